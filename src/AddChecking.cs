@@ -19,7 +19,6 @@ using Android.Provider;
 using Java.Lang.Ref;
 using IxteRel.Helper;
 using IxteRel.Models;
-using IxteRel.Adapters;
 
 namespace IxteRel
 {

@@ -462,7 +462,7 @@ namespace IxteRel
                 ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
-        void HandleDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
+        void HandleDateSet(object sender, Android.App.DatePickerDialog.DateSetEventArgs e)
         {
 
             _date = e.Date;
@@ -480,11 +480,11 @@ namespace IxteRel
         {
             if (EditexpMonth != 0)
             {
-                return new DatePickerDialog(this, HandleDateSet, EditexpYear, EditexpMonth - 1, DateTime.DaysInMonth(EditexpYear, EditexpMonth));
+                return new Android.App.DatePickerDialog(this, HandleDateSet, EditexpYear, EditexpMonth - 1, DateTime.DaysInMonth(EditexpYear, EditexpMonth));
             }
             else
             {
-                return new DatePickerDialog(this, HandleDateSet, _date.Year, _date.Month - 1, _date.Day);
+                return new Android.App.DatePickerDialog(this, HandleDateSet, _date.Year, _date.Month - 1, _date.Day);
             }
         }
 

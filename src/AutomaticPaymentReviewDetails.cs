@@ -10,8 +10,6 @@ using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
-using Passcode.Google.Sdk.LicenseVerifier;
-using IxteRel.Fragment;
 using IxteRel.Models;
 using IxteRel.Helper;
 using System.Net.Http;

@@ -10,8 +10,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
-using Passcode.Google.Sdk.LicenseVerifier;
-using IxteRel.Fragment;
 using IxteRel.Helper;
 using IxteRel.Models;
 using Android.Net;

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Passcode.Google.Sdk.LicenseVerifier;
 
 namespace IxteRel
 {

@@ -8,7 +8,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Passcode.Lock.UI.Core;
 using Java.Security;
 using Javax.Crypto;
 using Android.Util;
@@ -20,7 +19,6 @@ using Android.Views.InputMethods;
 using System.Timers;
 using IxteRel.Helper;
 using Android.Content.PM;
-using IxteRel.Model;
 using Newtonsoft.Json;
 
 namespace IxteRel

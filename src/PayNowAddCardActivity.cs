@@ -409,7 +409,7 @@ namespace IxteRel
             return isValidated;
         }
 
-        void HandleDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
+        void HandleDateSet(object sender, Android.App.DatePickerDialog.DateSetEventArgs e)
         {
             _date = e.Date;
 
@@ -425,7 +425,7 @@ namespace IxteRel
 
         protected override Dialog OnCreateDialog(int id)
         {
-            return new DatePickerDialog(this, HandleDateSet, _date.Year, _date.Month - 1, _date.Day);
+            return new Android.App.DatePickerDialog(this, HandleDateSet, _date.Year, _date.Month - 1, _date.Day);
         }
 
         public void ValidateAddCardNumber(object sender, EventArgs e)

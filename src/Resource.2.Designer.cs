@@ -16,6 +16,49 @@ namespace IxteRel {
             }
         }
         
+        public class Drawable {
+            
+            // aapt resource value: 0x7f020000
+            public const int collapse = 2130837504;
+            
+            // aapt resource value: 0x7f020001
+            public const int down_collapse_arrow = 2130837505;
+            
+            // aapt resource value: 0x7f020002
+            public const int expand = 2130837506;
+            
+            // aapt resource value: 0x7f020003
+            public const int Greybutton = 2130837507;
+            
+            // aapt resource value: 0x7f020004
+            public const int ic_action_action_close = 2130837508;
+            
+            // aapt resource value: 0x7f020005
+            public const int ic_action_action_search = 2130837509;
+            
+            // aapt resource value: 0x7f020006
+            public const int ic_arrow_down = 2130837510;
+            
+            // aapt resource value: 0x7f020007
+            public const int ic_arrow_up = 2130837511;
+            
+            // aapt resource value: 0x7f020008
+            public const int minus = 2130837512;
+            
+            // aapt resource value: 0x7f020009
+            public const int plus = 2130837513;
+            
+            // aapt resource value: 0x7f02000a
+            public const int right_collapse_arrow = 2130837514;
+            
+            static Drawable() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Drawable() {
+            }
+        }
+        
         public class Layout {
             
             // aapt resource value: 0x7f030000
@@ -99,11 +142,32 @@ namespace IxteRel {
             // aapt resource value: 0x7f03001a
             public const int abc_select_dialog_material = 2130903066;
             
+            // aapt resource value: 0x7f030066
+            public const int accountterms = 2130903142;
+            
+            // aapt resource value: 0x7f030067
+            public const int activity_document_viewer = 2130903143;
+            
+            // aapt resource value: 0x7f030068
+            public const int activity_paynowAddCard = 2130903144;
+            
+            // aapt resource value: 0x7f030069
+            public const int ActivityForgotPassCode = 2130903145;
+            
+            // aapt resource value: 0x7f03006a
+            public const int ActivityForgotRecovery = 2130903146;
+            
             // aapt resource value: 0x7f03001b
             public const int AddChecking = 2130903067;
             
             // aapt resource value: 0x7f03001c
             public const int AddNewCard = 2130903068;
+            
+            // aapt resource value: 0x7f03006b
+            public const int AlertCustomLayout = 2130903147;
+            
+            // aapt resource value: 0x7f03006c
+            public const int APSelectPaymentMethod = 2130903148;
             
             // aapt resource value: 0x7f03001d
             public const int AutomaticPaymentConfirmation = 2130903069;
@@ -111,14 +175,23 @@ namespace IxteRel {
             // aapt resource value: 0x7f03001e
             public const int AutomaticPaymentReviewDetails = 2130903070;
             
+            // aapt resource value: 0x7f03006d
+            public const int AutomaticPaymentReviewPage = 2130903149;
+            
             // aapt resource value: 0x7f03001f
             public const int AutomaticPaymentSelectPayment = 2130903071;
             
             // aapt resource value: 0x7f030020
             public const int AutomaticPaymentSetup = 2130903072;
             
+            // aapt resource value: 0x7f03006e
+            public const int AutomaticPaymentSetUpPage = 2130903150;
+            
             // aapt resource value: 0x7f030021
             public const int CardList = 2130903073;
+            
+            // aapt resource value: 0x7f03006f
+            public const int CardListChildRow = 2130903151;
             
             // aapt resource value: 0x7f030022
             public const int CardListDetails = 2130903074;
@@ -126,20 +199,38 @@ namespace IxteRel {
             // aapt resource value: 0x7f030023
             public const int CardListGroup = 2130903075;
             
+            // aapt resource value: 0x7f030070
+            public const int CardListHeaderRow = 2130903152;
+            
             // aapt resource value: 0x7f030024
             public const int ChangePasscode = 2130903076;
             
             // aapt resource value: 0x7f030025
             public const int CheckingDetailItem = 2130903077;
             
+            // aapt resource value: 0x7f030071
+            public const int CheckingList = 2130903153;
+            
             // aapt resource value: 0x7f030026
             public const int CheckingListGroup = 2130903078;
+            
+            // aapt resource value: 0x7f030072
+            public const int ClaimHistoryPanel = 2130903154;
+            
+            // aapt resource value: 0x7f030073
+            public const int ClaimsHistoryChildRow = 2130903155;
+            
+            // aapt resource value: 0x7f030074
+            public const int ClaimsHistoryRow = 2130903156;
             
             // aapt resource value: 0x7f030027
             public const int ContactInformation = 2130903079;
             
             // aapt resource value: 0x7f030028
             public const int DocumentViewer = 2130903080;
+            
+            // aapt resource value: 0x7f030075
+            public const int ExpandableGroupRow = 2130903157;
             
             // aapt resource value: 0x7f030029
             public const int ForgotMemberCredentials = 2130903081;
@@ -162,6 +253,9 @@ namespace IxteRel {
             // aapt resource value: 0x7f03002f
             public const int fragment_ContactSimplicity = 2130903087;
             
+            // aapt resource value: 0x7f030076
+            public const int fragment_payment_history = 2130903158;
+            
             // aapt resource value: 0x7f030030
             public const int fragment_PaymentHistory = 2130903088;
             
@@ -179,6 +273,9 @@ namespace IxteRel {
             
             // aapt resource value: 0x7f030035
             public const int fragment_StateDetails = 2130903093;
+            
+            // aapt resource value: 0x7f030077
+            public const int fragment_statement_history = 2130903159;
             
             // aapt resource value: 0x7f030036
             public const int fragment_StatementHeader = 2130903094;
@@ -198,11 +295,20 @@ namespace IxteRel {
             // aapt resource value: 0x7f03003b
             public const int Landing = 2130903099;
             
+            // aapt resource value: 0x7f030078
+            public const int Login = 2130903160;
+            
+            // aapt resource value: 0x7f030079
+            public const int MemberContactDetailsLayout = 2130903161;
+            
             // aapt resource value: 0x7f03003c
             public const int MemberCredentialInfo = 2130903100;
             
             // aapt resource value: 0x7f03003d
             public const int MemberProfileInfo = 2130903101;
+            
+            // aapt resource value: 0x7f03007a
+            public const int MemberTempInfo = 2130903162;
             
             // aapt resource value: 0x7f03003e
             public const int MemberTempPasswordChange = 2130903102;
@@ -210,11 +316,26 @@ namespace IxteRel {
             // aapt resource value: 0x7f03003f
             public const int MemberVerification = 2130903103;
             
+            // aapt resource value: 0x7f03007b
+            public const int Menulayout = 2130903163;
+            
+            // aapt resource value: 0x7f03007c
+            public const int MyInfo = 2130903164;
+            
             // aapt resource value: 0x7f030040
             public const int MyInformation = 2130903104;
             
+            // aapt resource value: 0x7f03007d
+            public const int MyInfoView = 2130903165;
+            
+            // aapt resource value: 0x7f03007e
+            public const int myPopupMenu = 2130903166;
+            
             // aapt resource value: 0x7f030041
             public const int MyProfile = 2130903105;
+            
+            // aapt resource value: 0x7f03007f
+            public const int MyProfileLayout = 2130903167;
             
             // aapt resource value: 0x7f030042
             public const int notification_action = 2130903106;
@@ -264,14 +385,38 @@ namespace IxteRel {
             // aapt resource value: 0x7f030051
             public const int passcode_main = 2130903121;
             
+            // aapt resource value: 0x7f030080
+            public const int PasscodeChangeLayout = 2130903168;
+            
             // aapt resource value: 0x7f030052
             public const int PasscodeForgot = 2130903122;
             
             // aapt resource value: 0x7f030053
             public const int PasscodeSignIn = 2130903123;
             
+            // aapt resource value: 0x7f030081
+            public const int payment_confirmation = 2130903169;
+            
+            // aapt resource value: 0x7f030082
+            public const int payment_received_summary = 2130903170;
+            
+            // aapt resource value: 0x7f030083
+            public const int PaymentHistoryChildRow = 2130903171;
+            
+            // aapt resource value: 0x7f030084
+            public const int PaymentHistoryDataRow = 2130903172;
+            
+            // aapt resource value: 0x7f030085
+            public const int PaymentHistoryRow = 2130903173;
+            
+            // aapt resource value: 0x7f030086
+            public const int PaymentInfo = 2130903174;
+            
             // aapt resource value: 0x7f030054
             public const int PaymentInformation = 2130903124;
+            
+            // aapt resource value: 0x7f030087
+            public const int PaymentMethodRow = 2130903175;
             
             // aapt resource value: 0x7f030055
             public const int PaymentPlanAuthorization = 2130903125;
@@ -282,6 +427,15 @@ namespace IxteRel {
             // aapt resource value: 0x7f030057
             public const int PaymentPlanEnrollment = 2130903127;
             
+            // aapt resource value: 0x7f030088
+            public const int PaymentSettingsCheckingChildRow = 2130903176;
+            
+            // aapt resource value: 0x7f030089
+            public const int PayNow = 2130903177;
+            
+            // aapt resource value: 0x7f03008a
+            public const int PayNowAddCheckingLayout = 2130903178;
+            
             // aapt resource value: 0x7f030058
             public const int PayNowConfirmation = 2130903128;
             
@@ -290,6 +444,24 @@ namespace IxteRel {
             
             // aapt resource value: 0x7f03005a
             public const int psts_tab = 2130903130;
+            
+            // aapt resource value: 0x7f03008b
+            public const int reg_profile_info_layout = 2130903179;
+            
+            // aapt resource value: 0x7f03008c
+            public const int reg_profile_member_credential_layout = 2130903180;
+            
+            // aapt resource value: 0x7f03008d
+            public const int regDocViewer = 2130903181;
+            
+            // aapt resource value: 0x7f03008e
+            public const int RegMemberVerification = 2130903182;
+            
+            // aapt resource value: 0x7f03008f
+            public const int sd_new_charges_screen_layout = 2130903183;
+            
+            // aapt resource value: 0x7f030090
+            public const int SDPaperlessSettingsLayout = 2130903184;
             
             // aapt resource value: 0x7f03005b
             public const int select_dialog_item_material = 2130903131;
@@ -303,6 +475,9 @@ namespace IxteRel {
             // aapt resource value: 0x7f03005e
             public const int SetAppPasscode = 2130903134;
             
+            // aapt resource value: 0x7f030091
+            public const int SetPasscodeLayout = 2130903185;
+            
             // aapt resource value: 0x7f03005f
             public const int StatementDeliveryNewCharges = 2130903135;
             
@@ -312,8 +487,14 @@ namespace IxteRel {
             // aapt resource value: 0x7f030061
             public const int StatementDeliveryPreferences = 2130903137;
             
+            // aapt resource value: 0x7f030092
+            public const int StatementDetailsFragment = 2130903186;
+            
             // aapt resource value: 0x7f030062
             public const int support_simple_spinner_dropdown_item = 2130903138;
+            
+            // aapt resource value: 0x7f030093
+            public const int tabs = 2130903187;
             
             // aapt resource value: 0x7f030063
             public const int TermsCondition = 2130903139;
@@ -334,8 +515,26 @@ namespace IxteRel {
         
         public class Menu {
             
+            // aapt resource value: 0x7f0d0002
+            public const int action_items = 2131558402;
+            
             // aapt resource value: 0x7f0d0000
             public const int activity_main_actions = 2131558400;
+            
+            // aapt resource value: 0x7f0d0003
+            public const int example_popup = 2131558403;
+            
+            // aapt resource value: 0x7f0d0004
+            public const int main_menu = 2131558404;
+            
+            // aapt resource value: 0x7f0d0005
+            public const int pop_menu = 2131558405;
+            
+            // aapt resource value: 0x7f0d0006
+            public const int popup_menu = 2131558406;
+            
+            // aapt resource value: 0x7f0d0007
+            public const int RefreshIcon = 2131558407;
             
             // aapt resource value: 0x7f0d0001
             public const int CustomPopupMenu = 2131558401;
@@ -452,6 +651,12 @@ namespace IxteRel {
             // aapt resource value: 0x7f050026
             public const int ApplicationName = 2131034150;
             
+            // aapt resource value: 0x7f05002e
+            public const int APTermsConditions = 2131034158;
+            
+            // aapt resource value: 0x7f05002f
+            public const int close_drawer = 2131034159;
+            
             // aapt resource value: 0x7f05002a
             public const int closeDrawer = 2131034154;
             
@@ -460,6 +665,9 @@ namespace IxteRel {
             
             // aapt resource value: 0x7f050021
             public const int library_name = 2131034145;
+            
+            // aapt resource value: 0x7f050030
+            public const int open_drawer = 2131034160;
             
             // aapt resource value: 0x7f050029
             public const int openDrawer = 2131034153;

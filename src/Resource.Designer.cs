@@ -20,6 +20,8 @@ namespace IxteRel {
 			
 			public const int APSelectPaymentButton = 2131361962;
 			
+			public const int APTermsCondition = 2131362448;
+			
 			public const int AddCardExpandableListDefaultImageView = 2131361999;
 			
 			public const int AddCardExpandableListImageView = 2131362000;
@@ -45,6 +47,8 @@ namespace IxteRel {
 			public const int AmountDue = 2131362201;
 			
 			public const int ApproveButton = 2131362396;
+			
+			public const int BankName = 2131362449;
 			
 			public const int BenefitPayments = 2131362131;
 			
@@ -86,6 +90,8 @@ namespace IxteRel {
 			
 			public const int DataHeader = 2131361998;
 			
+			public const int Delete = 2131362450;
+			
 			public const int DeleteCard = 2131361996;
 			
 			public const int DeleteChecking = 2131362025;
@@ -98,6 +104,8 @@ namespace IxteRel {
 			
 			public const int EnterNewCardInfor = 2131361947;
 			
+			public const int ExpandableListViewPaymentHistory = 2131362451;
+			
 			public const int IsHSA = 2131361890;
 			
 			public const int LinearLayoutCard1 = 2131361895;
@@ -108,7 +116,11 @@ namespace IxteRel {
 			
 			public const int PayMinimum = 2131362401;
 			
+			public const int PayNowButton = 2131362452;
+			
 			public const int PayinFull = 2131362398;
+			
+			public const int SCROLLER_ID = 2131362453;
 			
 			public const int SCROLL_ID = 2131362436;
 			
@@ -123,6 +135,8 @@ namespace IxteRel {
 			public const int SetCheckingDefault = 2131362024;
 			
 			public const int SubmitButton = 2131362354;
+			
+			public const int TableRow19 = 2131362454;
 			
 			public const int ViewStatementButton = 2131362203;
 			
@@ -170,9 +184,37 @@ namespace IxteRel {
 			
 			public const int @add = 2131361816;
 			
+			public const int add_email_address = 2131362455;
+			
+			public const int add_email_cancel = 2131362456;
+			
+			public const int add_email_reset = 2131362457;
+			
+			public const int add_email_signup_email_IsHSATextView = 2131362458;
+			
+			public const int add_email_signup_email_saveInfoTextViewBank = 2131362459;
+			
+			public const int add_email_submit = 2131362460;
+			
+			public const int add_email_type = 2131362461;
+			
+			public const int addr1 = 2131362462;
+			
+			public const int addressTextView = 2131362463;
+			
+			public const int addressTextView2 = 2131362464;
+			
 			public const int alertTitle = 2131361853;
 			
 			public const int always = 2131361821;
+			
+			public const int backBtn = 2131362465;
+			
+			public const int backButton = 2131362466;
+			
+			public const int backButtonToolbar = 2131362467;
+			
+			public const int badgeImage = 2131362468;
 			
 			public const int beginning = 2131361818;
 			
@@ -188,13 +230,27 @@ namespace IxteRel {
 			
 			public const int btnClaimHistorySearch = 2131362098;
 			
+			public const int btnClear = 2131362469;
+			
 			public const int btnClose = 2131362441;
 			
 			public const int btnContactSimplicity = 2131362143;
 			
 			public const int btnContinue = 2131362253;
 			
+			public const int btnDelete = 2131362470;
+			
+			public const int btnEdit = 2131362471;
+			
 			public const int btnEligibility = 2131362220;
+			
+			public const int btnForgotSubmit = 2131362472;
+			
+			public const int btnMark = 2131362473;
+			
+			public const int btnPay = 2131362474;
+			
+			public const int btnPayNow = 2131362475;
 			
 			public const int btnPaymentHistoryClear = 2131362165;
 			
@@ -204,25 +260,41 @@ namespace IxteRel {
 			
 			public const int btnRegister = 2131362208;
 			
+			public const int btnRegisterPageLayout = 2131362476;
+			
 			public const int btnResend = 2131362271;
+			
+			public const int btnSave = 2131362477;
 			
 			public const int btnSaveContact = 2131362040;
 			
+			public const int btnSaveContactInfo = 2131362478;
+			
 			public const int btnSaveProfile = 2131362229;
+			
+			public const int btnSetPasscode = 2131362479;
 			
 			public const int btnSign = 2131362209;
 			
 			public const int btnSignIn = 2131362212;
 			
+			public const int btnSignInPageLayout = 2131362480;
+			
 			public const int btnSignPasscode = 2131362333;
 			
 			public const int btnStatementHistoryClear = 2131362195;
+			
+			public const int btnStatementHistoryDataSendStatement = 2131362481;
+			
+			public const int btnStatementHistoryDataViewStatement = 2131362482;
 			
 			public const int btnStatementHistorySearch = 2131362194;
 			
 			public const int btnSubmit = 2131362048;
 			
 			public const int btnSubmitButton = 2131362410;
+			
+			public const int btnSubmitProfile = 2131362483;
 			
 			public const int btnSummaryViewStatementButton = 2131362088;
 			
@@ -238,13 +310,35 @@ namespace IxteRel {
 			
 			public const int btnViewEOB = 2131362144;
 			
+			public const int btnViewStatements = 2131362484;
+			
+			public const int btn_Close = 2131362485;
+			
+			public const int btn_Submit = 2131362486;
+			
+			public const int btn_confirm_payment = 2131362487;
+			
+			public const int btn_enroll_payment = 2131362488;
+			
+			public const int buttonAPReviewSubmit = 2131362489;
+			
+			public const int buttonCancel = 2131362490;
+			
+			public const int buttonEdit = 2131362491;
+			
 			public const int buttonPanel = 2131361840;
+			
+			public const int buttonSelectPayment = 2131362492;
 			
 			public const int buttonViewPDF = 2131362167;
 			
 			public const int cancel_action = 2131362295;
 			
+			public const int cardExpListView = 2131362493;
+			
 			public const int cardExpandableListview = 2131361989;
+			
+			public const int checkBackButton = 2131362494;
 			
 			public const int checkBoxFull = 2131362399;
 			
@@ -254,15 +348,27 @@ namespace IxteRel {
 			
 			public const int checkbox = 2131361856;
 			
+			public const int checkingSaveinfo = 2131362495;
+			
 			public const int checkingtextView1 = 2131362012;
 			
 			public const int chkCommunication = 2131362437;
 			
 			public const int chkTila = 2131362439;
 			
+			public const int chk_TiLa = 2131362496;
+			
+			public const int chk_communnication = 2131362497;
+			
 			public const int chronometer = 2131362303;
 			
+			public const int cityTextView = 2131362498;
+			
 			public const int collapseActionView = 2131361822;
+			
+			public const int confirmPasswordTextView = 2131362499;
+			
+			public const int confirmsAddCheckingBankAccountNumber = 2131362500;
 			
 			public const int contentPanel = 2131361843;
 			
@@ -272,6 +378,8 @@ namespace IxteRel {
 			
 			public const int decor_content_parent = 2131361863;
 			
+			public const int defaultTick = 2131362501;
+			
 			public const int default_activity_button = 2131361836;
 			
 			public const int disableHome = 2131361804;
@@ -280,7 +388,19 @@ namespace IxteRel {
 			
 			public const int docWebView = 2131362041;
 			
+			public const int drawer = 2131362502;
+			
+			public const int drawerLayout = 2131362503;
+			
 			public const int drawer_layout = 2131362002;
+			
+			public const int edPayOtherEditText = 2131362504;
+			
+			public const int editDOB_DatePicker = 2131362505;
+			
+			public const int editGrpNumber = 2131362506;
+			
+			public const int editMemberId = 2131362507;
 			
 			public const int editTxtDOB = 2131362219;
 			
@@ -292,7 +412,29 @@ namespace IxteRel {
 			
 			public const int editTxtUserName = 2131362210;
 			
+			public const int editUserName = 2131362508;
+			
 			public const int edit_query = 2131361867;
+			
+			public const int editpassWord = 2131362509;
+			
+			public const int edtConfirmpwd = 2131362510;
+			
+			public const int edtFirstName = 2131362511;
+			
+			public const int edtGrpNumber = 2131362512;
+			
+			public const int edtLastName = 2131362513;
+			
+			public const int edtMemberId = 2131362514;
+			
+			public const int edtNewPassword = 2131362515;
+			
+			public const int edtTempPassword = 2131362516;
+			
+			public const int edtUserName = 2131362517;
+			
+			public const int edtetPassword = 2131362518;
 			
 			public const int elClaimHistory = 2131362101;
 			
@@ -300,17 +442,29 @@ namespace IxteRel {
 			
 			public const int elStatementHistory = 2131362197;
 			
+			public const int emailTextView = 2131362519;
+			
+			public const int email_NextButton = 2131362520;
+			
 			public const int end = 2131361819;
 			
 			public const int end_padder = 2131362313;
 			
 			public const int enrollButton = 2131362369;
 			
+			public const int etAddCardCVC = 2131362521;
+			
+			public const int etAddCardNumber = 2131362522;
+			
 			public const int etBillingAddressLine1 = 2131361901;
 			
 			public const int etBillingAddressLine2 = 2131361902;
 			
+			public const int etCVC = 2131362523;
+			
 			public const int etCardCVC = 2131361898;
+			
+			public const int etCardDescription = 2131362524;
 			
 			public const int etCardNumber = 2131361897;
 			
@@ -327,6 +481,10 @@ namespace IxteRel {
 			public const int etClaimHistoryProviderName = 2131362093;
 			
 			public const int etClaimHistoryStatus = 2131362181;
+			
+			public const int etConfirmEmail = 2131362525;
+			
+			public const int etConfirmEmailTextView = 2131362526;
 			
 			public const int etConfirmPasscode = 2131362005;
 			
@@ -400,6 +558,8 @@ namespace IxteRel {
 			
 			public const int etState = 2131361904;
 			
+			public const int etStateSpinner = 2131362527;
+			
 			public const int etStatementHistorDateTo = 2131362193;
 			
 			public const int etStatementHistoryDateFrom = 2131362192;
@@ -412,13 +572,25 @@ namespace IxteRel {
 			
 			public const int etUserName = 2131362225;
 			
+			public const int etZIP = 2131362528;
+			
 			public const int etZip = 2131361905;
 			
 			public const int etemail = 2131362245;
 			
+			public const int expDate = 2131362529;
+			
+			public const int expandCheckingListView = 2131362530;
+			
 			public const int expand_activities_button = 2131361834;
 			
+			public const int expandableListView1 = 2131362531;
+			
 			public const int expanded_menu = 2131361855;
+			
+			public const int extensionTextView = 2131362532;
+			
+			public const int firstName = 2131362533;
 			
 			public const int headerTitle = 2131362418;
 			
@@ -438,11 +610,19 @@ namespace IxteRel {
 			
 			public const int imageView1 = 2131362284;
 			
+			public const int imgDefaultCard = 2131362534;
+			
 			public const int imgLogo = 2131362206;
+			
+			public const int imgStatementDetailsExpandArrow = 2131362535;
 			
 			public const int info = 2131362304;
 			
+			public const int ischeckHSA = 2131362536;
+			
 			public const int italic = 2131361829;
+			
+			public const int ivAPBack = 2131362537;
 			
 			public const int ivAutoPaymentBack = 2131361952;
 			
@@ -466,11 +646,15 @@ namespace IxteRel {
 			
 			public const int ivContact = 2131362277;
 			
+			public const int ivInfo = 2131362538;
+			
 			public const int ivMyInfo = 2131362274;
 			
 			public const int ivNewCard = 2131361948;
 			
 			public const int ivPaymentHistory = 2131362171;
+			
+			public const int ivProfileBack = 2131362539;
 			
 			public const int ivSelectPaymentMethod = 2131361941;
 			
@@ -478,13 +662,23 @@ namespace IxteRel {
 			
 			public const int ivStatementHistory = 2131362188;
 			
+			public const int ivStatementPreference = 2131362540;
+			
 			public const int ivUseCardAccountEndingIn = 2131361945;
 			
 			public const int ivUserInfo = 2131362279;
 			
+			public const int ivback = 2131362541;
+			
 			public const int ivtxtNewCharges = 2131362432;
 			
 			public const int ivtxtPaperLessSettings = 2131362429;
+			
+			public const int landingtoolbar = 2131362542;
+			
+			public const int lastName = 2131362543;
+			
+			public const int leftDrawer = 2131362544;
 			
 			public const int left_drawer = 2131362009;
 			
@@ -504,13 +698,23 @@ namespace IxteRel {
 			
 			public const int list_item = 2131361837;
 			
+			public const int lvClaimHistory = 2131362545;
+			
 			public const int lvStates = 2131362186;
+			
+			public const int maskedAccntNum = 2131362546;
 			
 			public const int media_actions = 2131362297;
 			
+			public const int menu_settings = 2131362547;
+			
 			public const int middle = 2131361820;
 			
+			public const int mobileTextView = 2131362548;
+			
 			public const int multiply = 2131361811;
+			
+			public const int nameOnAcc = 2131362549;
 			
 			public const int never = 2131361824;
 			
@@ -527,6 +731,14 @@ namespace IxteRel {
 			public const int onlineCheckBox = 2131362421;
 			
 			public const int onlineMailCheckBox = 2131362423;
+			
+			public const int onlineMailcheck = 2131362550;
+			
+			public const int onlinecheck = 2131362551;
+			
+			public const int pageEnrollmentPayment = 2131362552;
+			
+			public const int pageViewSummaryPayment = 2131362553;
 			
 			public const int pager = 2131362241;
 			
@@ -562,11 +774,21 @@ namespace IxteRel {
 			
 			public const int passcode_toplayout = 2131362316;
 			
+			public const int passwordTextView = 2131362554;
+			
+			public const int payHistexpListView = 2131362555;
+			
 			public const int payMinimumRelativeLayout = 2131362400;
 			
 			public const int payNowButton = 2131361894;
 			
 			public const int payOtherEditText = 2131362405;
+			
+			public const int payments_listView = 2131362556;
+			
+			public const int phoneTextView = 2131362557;
+			
+			public const int post_writing_ViewPager = 2131362558;
 			
 			public const int progress_circular = 2131361797;
 			
@@ -575,6 +797,16 @@ namespace IxteRel {
 			public const int psts_tab_title = 2131362407;
 			
 			public const int radio = 2131361858;
+			
+			public const int raltivelayout2 = 2131362559;
+			
+			public const int regProceed = 2131362560;
+			
+			public const int regcontinue = 2131362561;
+			
+			public const int relRegister = 2131362562;
+			
+			public const int relSign = 2131362563;
 			
 			public const int relativeLayoutRegister = 2131362216;
 			
@@ -611,6 +843,8 @@ namespace IxteRel {
 			public const int rlStatementSearch = 2131362191;
 			
 			public const int rlStatementlst = 2131362196;
+			
+			public const int save = 2131362564;
 			
 			public const int saveButton = 2131362417;
 			
@@ -666,6 +900,8 @@ namespace IxteRel {
 			
 			public const int separator5 = 2131362290;
 			
+			public const int setDefault = 2131362565;
+			
 			public const int shortcut = 2131361857;
 			
 			public const int showCustom = 2131361807;
@@ -683,6 +919,8 @@ namespace IxteRel {
 			public const int src_in = 2131361814;
 			
 			public const int src_over = 2131361815;
+			
+			public const int statements_listView = 2131362566;
 			
 			public const int status_bar_latest_event_content = 2131362296;
 			
@@ -705,6 +943,10 @@ namespace IxteRel {
 			public const int svPlanConfirmation = 2131361914;
 			
 			public const int svUserInfo = 2131362030;
+			
+			public const int tNCErrorTextView = 2131362567;
+			
+			public const int tNCErrorTextView2 = 2131362568;
 			
 			public const int tabMode = 2131361803;
 			
@@ -784,6 +1026,34 @@ namespace IxteRel {
 			
 			public const int textView7 = 2131361993;
 			
+			public const int textViewAPLastUpdatedLabel = 2131362569;
+			
+			public const int textViewAPNonSetup1 = 2131362570;
+			
+			public const int textViewAPNonSetup2 = 2131362571;
+			
+			public const int textViewAPPaymentMethod = 2131362572;
+			
+			public const int textViewAPSummaryHeaderName = 2131362573;
+			
+			public const int textViewAPTermsConditions = 2131362574;
+			
+			public const int textViewAutoPayAmountDue = 2131362575;
+			
+			public const int textViewAutoPayScheduledfor = 2131362576;
+			
+			public const int textViewAutoPayTNC = 2131362577;
+			
+			public const int textViewAutopayNonSetupInfo = 2131362578;
+			
+			public const int textViewDueCardDetails = 2131362579;
+			
+			public const int textViewDueDate = 2131362580;
+			
+			public const int textViewPhoneNumber = 2131362581;
+			
+			public const int textViewTermsConditions = 2131362582;
+			
 			public const int time = 2131362302;
 			
 			public const int title = 2131361839;
@@ -833,6 +1103,8 @@ namespace IxteRel {
 			public const int tlStatement = 2131362050;
 			
 			public const int toolBar = 2131362001;
+			
+			public const int toolbar = 2131362583;
 			
 			public const int top = 2131361827;
 			
@@ -992,6 +1264,12 @@ namespace IxteRel {
 			
 			public const int tvAcceptMinimum = 2131362434;
 			
+			public const int tvAcceptMinimumAmount = 2131362584;
+			
+			public const int tvAccountNickName = 2131362585;
+			
+			public const int tvAccountNumber = 2131362586;
+			
 			public const int tvAccountSummaryText = 2131362066;
 			
 			public const int tvAddCard = 2131361987;
@@ -1013,6 +1291,8 @@ namespace IxteRel {
 			public const int tvAutoPayAmountDue = 2131361973;
 			
 			public const int tvAutoPayAmountDueText = 2131361970;
+			
+			public const int tvAutoPayClose = 2131362587;
 			
 			public const int tvAutoPayNonSetup1 = 2131361959;
 			
@@ -1048,6 +1328,26 @@ namespace IxteRel {
 			
 			public const int tvCheckNoRecord = 2131362445;
 			
+			public const int tvClaimHistoryChildBilledCharges = 2131362588;
+			
+			public const int tvClaimHistoryChildConsideredCharges = 2131362589;
+			
+			public const int tvClaimHistoryChildMemberResponsibility = 2131362590;
+			
+			public const int tvClaimHistoryChildNotPayable = 2131362591;
+			
+			public const int tvClaimHistoryChildPatientName = 2131362592;
+			
+			public const int tvClaimHistoryChildPlanPaid = 2131362593;
+			
+			public const int tvClaimHistoryChildProviderName = 2131362594;
+			
+			public const int tvClaimHistoryChildServiceDate = 2131362595;
+			
+			public const int tvClaimHistoryRowDate = 2131362596;
+			
+			public const int tvClaimHistoryRowTitle = 2131362597;
+			
 			public const int tvClaimHistorySearch = 2131362090;
 			
 			public const int tvClaimNumberText = 2131362149;
@@ -1055,6 +1355,10 @@ namespace IxteRel {
 			public const int tvClaimNumberValue = 2131362150;
 			
 			public const int tvClose = 2131361912;
+			
+			public const int tvCloseRegMemberCredentials = 2131362598;
+			
+			public const int tvCommUnication = 2131362599;
 			
 			public const int tvComments = 2131362154;
 			
@@ -1076,13 +1380,21 @@ namespace IxteRel {
 			
 			public const int tvEdit = 2131362029;
 			
+			public const int tvExpirationDate = 2131362600;
+			
 			public const int tvForgotPasscode = 2131362332;
 			
 			public const int tvForgotType = 2131362043;
 			
+			public const int tvIsHSA = 2131362601;
+			
 			public const int tvLastStatementBalance = 2131362069;
 			
+			public const int tvLateChargeAmount = 2131362602;
+			
 			public const int tvLatefee = 2131362071;
+			
+			public const int tvMedicalCharges = 2131362603;
 			
 			public const int tvMedicalChargesIncurred = 2131362058;
 			
@@ -1093,6 +1405,8 @@ namespace IxteRel {
 			public const int tvMemberDueDate = 2131362238;
 			
 			public const int tvMinimumPaymentText = 2131362380;
+			
+			public const int tvNameOnAccount = 2131362604;
 			
 			public const int tvNewChargeText = 2131362068;
 			
@@ -1132,9 +1446,13 @@ namespace IxteRel {
 			
 			public const int tvPayConfirmFooter = 2131362395;
 			
+			public const int tvPayMinimum = 2131362605;
+			
 			public const int tvPayNowHeader = 2131362397;
 			
 			public const int tvPayamountSeparator = 2131362403;
+			
+			public const int tvPayinFull = 2131362606;
 			
 			public const int tvPaymentAccount = 2131362178;
 			
@@ -1146,6 +1464,14 @@ namespace IxteRel {
 			
 			public const int tvPaymentFrom = 2131362391;
 			
+			public const int tvPaymentHistoryChildAccountNumberValue = 2131362607;
+			
+			public const int tvPaymentHistoryChildBalanceValue = 2131362608;
+			
+			public const int tvPaymentHistoryChildPaymentMethodValue = 2131362609;
+			
+			public const int tvPaymentHistoryChildStatusValue = 2131362610;
+			
 			public const int tvPaymentHistoryRowTitle = 2131362170;
 			
 			public const int tvPaymentHistorySearch = 2131362157;
@@ -1153,6 +1479,8 @@ namespace IxteRel {
 			public const int tvPaymentInfo = 2131362335;
 			
 			public const int tvPaymentMethod = 2131362176;
+			
+			public const int tvPaymentMethodRowTitle = 2131362611;
 			
 			public const int tvPaymentMethodText = 2131362175;
 			
@@ -1190,6 +1518,10 @@ namespace IxteRel {
 			
 			public const int tvRegisterTNC2 = 2131362250;
 			
+			public const int tvRoutingNumber = 2131362612;
+			
+			public const int tvSaveInfo = 2131362613;
+			
 			public const int tvScheduledforText = 2131361975;
 			
 			public const int tvServiceDateText = 2131362117;
@@ -1200,9 +1532,15 @@ namespace IxteRel {
 			
 			public const int tvIxteRelText = 2131362133;
 			
+			public const int tvState = 2131362614;
+			
 			public const int tvStatement = 2131362052;
 			
 			public const int tvStatementBalance = 2131362084;
+			
+			public const int tvStatementHistoryDataAmountDue = 2131362615;
+			
+			public const int tvStatementHistoryDataDeliveredDate = 2131362616;
 			
 			public const int tvStatementHistoryRowTitle = 2131362187;
 			
@@ -1228,9 +1566,13 @@ namespace IxteRel {
 			
 			public const int tvTempPassword = 2131362254;
 			
+			public const int tvTiLaTerms = 2131362617;
+			
 			public const int tvTotalAccountBalance = 2131362387;
 			
 			public const int tvTotalAmountDue = 2131362087;
+			
+			public const int tvTotalAmountDueMain = 2131362618;
 			
 			public const int tvTotalAmountDueTitle = 2131362086;
 			
@@ -1243,6 +1585,36 @@ namespace IxteRel {
 			public const int tvVerifyMsg = 2131362261;
 			
 			public const int tvVersionNumberLabel = 2131362221;
+			
+			public const int tv_Terms_Conditions_simplicity_payment = 2131362619;
+			
+			public const int tv_Terms_Conditions_summary_payment = 2131362620;
+			
+			public const int tv_lastUpdated_payment = 2131362621;
+			
+			public const int tv_min_payment = 2131362622;
+			
+			public const int tv_nextPaymentDue_payment = 2131362623;
+			
+			public const int tv_pay_confirm_amount = 2131362624;
+			
+			public const int tv_pay_confirm_date = 2131362625;
+			
+			public const int tv_pay_confirm_due_date = 2131362626;
+			
+			public const int tv_pay_confirm_footer = 2131362627;
+			
+			public const int tv_pay_confirm_from = 2131362628;
+			
+			public const int tv_planEnrollment_payment = 2131362629;
+			
+			public const int tv_plansetup_1_payment = 2131362630;
+			
+			public const int tv_status = 2131362631;
+			
+			public const int tv_summary_header_1_payment = 2131362632;
+			
+			public const int tv_totalBalance_payment = 2131362633;
 			
 			public const int txtAddCheck = 2131362444;
 			
@@ -1268,6 +1640,8 @@ namespace IxteRel {
 			
 			public const int txtForgotMsg = 2131362045;
 			
+			public const int txtForgotPassword = 2131362634;
+			
 			public const int txtNewCharges = 2131362431;
 			
 			public const int txtOnline = 2131362420;
@@ -1286,13 +1660,21 @@ namespace IxteRel {
 			
 			public const int txtPersonalInfo = 2131362252;
 			
+			public const int txtSave = 2131362635;
+			
 			public const int txtSavedPayment = 2131362283;
 			
 			public const int txtSimplicity = 2131362147;
 			
 			public const int txtStatementDF = 2131362280;
 			
+			public const int txtStatementPreference = 2131362636;
+			
+			public const int txtTermsConditions = 2131362637;
+			
 			public const int txtUserInfo = 2131362273;
+			
+			public const int txtUsernam = 2131362638;
 			
 			public const int txtViewCancel = 2131362146;
 			
@@ -1308,7 +1690,11 @@ namespace IxteRel {
 			
 			public const int txtYesEmailMeCheckBox = 2131362413;
 			
+			public const int txt_paymentplan_nonsetup_enroll_payment = 2131362639;
+			
 			public const int txttermsConditions = 2131362426;
+			
+			public const int txtuserInfo = 2131362640;
 			
 			public const int up = 2131361800;
 			
@@ -1316,7 +1702,17 @@ namespace IxteRel {
 			
 			public const int useLogo = 2131361810;
 			
+			public const int usernameTextView = 2131362641;
+			
+			public const int versionNumberlbl = 2131362642;
+			
+			public const int webView1 = 2131362643;
+			
+			public const int webview = 2131362644;
+			
 			public const int withText = 2131361825;
+			
+			public const int zipTextView = 2131362645;
 			
 			public const int wrap_content = 2131361817;
 			

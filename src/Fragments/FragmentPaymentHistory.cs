@@ -32,7 +32,7 @@ namespace IxteRel.Fragments
     /// Payment history screen. It shows a list and a collapsible search panel with status, method
     /// and date filters.
     /// </summary>
-    class FragmentPaymentHistory : Android.Support.V4.App.Fragment, DatePickerDialog.IOnDateSetListener
+    class FragmentPaymentHistory : Android.Support.V4.App.Fragment, Android.App.DatePickerDialog.IOnDateSetListener
     {
         private List<IxteRel.Models.PaymentHistoryModel> m_lstPaymentHistory = null;                
         ExpandableListView listView = null;

@@ -14,7 +14,6 @@ using Newtonsoft.Json;
 using Android.Graphics;
 
 using IxteRel.Models;
-using static IxteRel.CheckoutActivity;
 using Android.App.Admin;
 using IxteRel.Adapter;
 using IxteRel.Helper;
@@ -32,7 +31,7 @@ namespace IxteRel.Fragments
     /// Statement history screen. It has the same layout as the payment screen, but its only filters
     /// are the two dates.
     /// </summary>
-    public class FragmentStatementHistory : Android.Support.V4.App.Fragment, DatePickerDialog.IOnDateSetListener
+    public class FragmentStatementHistory : Android.Support.V4.App.Fragment, Android.App.DatePickerDialog.IOnDateSetListener
     {
         private List<IxteRel.Models.StatementHistoryModel> m_lstStatementHistory = null;        
         ExpandableListView listView = null;

@@ -64,7 +64,7 @@ namespace IxteRel.Models
             AccountSummary _ActsummaryInfo = new AccountSummary();
             HttpClient httpClient = new HttpClient(new HttpClientHandler());
 
-            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, RefURL);
+            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, Helper.ServicePostDetails.ResolveUrl(RefURL));
             msg.Content = new StringContent(MemberData, Encoding.UTF8, "application/json");
             // If no token is stored under "AuthToken", the header is sent with an empty value
             // rather than left off.

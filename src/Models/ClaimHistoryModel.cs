@@ -56,7 +56,7 @@ namespace IxteRel.Models
             // next request without a restart.
             ISharedPreferences userinfo = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", userinfo.GetString("AuthToken", String.Empty));
-            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, RefURL);
+            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, Helper.ServicePostDetails.ResolveUrl(RefURL));
             msg.Content = new StringContent(MemberData, Encoding.UTF8, "application/json");
 
             using (HttpResponseMessage response = await httpClient.SendAsync(msg))
@@ -88,7 +88,7 @@ namespace IxteRel.Models
             HttpClient httpClient = new HttpClient(new HttpClientHandler());
             ISharedPreferences userinfo = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", userinfo.GetString("AuthToken", String.Empty));
-            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, RefURL);
+            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, Helper.ServicePostDetails.ResolveUrl(RefURL));
             // Keys must match the names the service expects; duplicates cannot occur because the
             // dictionary rejects them on insert.
             msg.Content = new StringContent(JsonConvert.SerializeObject(_filterClaimHistory), Encoding.UTF8, "application/json");

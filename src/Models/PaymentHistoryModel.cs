@@ -41,7 +41,7 @@ namespace IxteRel.Models
             ISharedPreferences userinfo = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             // An empty stored token still produces a Bearer header with no value.
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", userinfo.GetString("AuthToken", String.Empty));
-            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, RefURL);
+            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, Helper.ServicePostDetails.ResolveUrl(RefURL));
             msg.Content = new StringContent(MemberData, Encoding.UTF8, "application/json");
 
             using (HttpResponseMessage response = await httpClient.SendAsync(msg))
@@ -72,7 +72,7 @@ namespace IxteRel.Models
             HttpClient httpClient = new HttpClient(new HttpClientHandler());
             ISharedPreferences userinfo = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", userinfo.GetString("AuthToken", String.Empty));
-            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, RefURL);
+            HttpRequestMessage msg = new HttpRequestMessage(HttpMethod.Post, Helper.ServicePostDetails.ResolveUrl(RefURL));
             msg.Content = new StringContent(JsonConvert.SerializeObject(_filterPaymentHistory), Encoding.UTF8, "application/json");
 
             using (HttpResponseMessage response = await httpClient.SendAsync(msg))

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using IxteRel.Helper;
+using IxteRel.Models;
+using Newtonsoft.Json;
+
+namespace IxteRel
+{
+    /// <summary>
+    /// Lists the member's saved cards in an expandable list and links to adding a new one.
+    /// </summary>
+    [Activity(Label = "Simplicity", MainLauncher = false, ScreenOrientation = ScreenOrientation.Portrait, Theme = "@android:style/Theme.Holo.Light.NoActionBar", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
+    public class CardListActivity : CustomBaseActivity
+    {
+        List<CreditCard> myCards;
+        ExpandableListView listView;
+        string insuredRID;
+        Dictionary<string, string> memberDetails;
+        ImageView txtCardCancel;
+        TextView tvAddCard;
+        TextView tvCardNoRecord;
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            SetContentView(Resource.Layout.CardList);
+
+            ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+            memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(prefs.GetString("MemberDetails", ""));
+            insuredRID = memberDetails["InsuredRid"].ToString();
+
+            txtCardCancel = FindViewById<ImageView>(Resource.Id.tvCardCancel);
+            tvCardNoRecord = FindViewById<TextView>(Resource.Id.tvCardNoRecord);
+            tvAddCard = FindViewById<TextView>(Resource.Id.tvAddCard);
+            listView = FindViewById<ExpandableListView>(Resource.Id.cardExpListView);
+            // Starts with an empty adapter so the list can draw before the cards arrive in
+            // OnResume.
+            listView.SetAdapter(new CardListDataAdapter(this, null, null));
+
+            tvAddCard.Click += delegate (object sender, EventArgs e)
+            {
+                var detailsPage = new Intent(this, typeof(AddNewCard));
+                // The add screen checks the new description against this list.
+                detailsPage.PutExtra("CardDetails", JsonConvert.SerializeObject(myCards));
+                this.StartActivity(detailsPage);
+            };
+
+            txtCardCancel.Click += delegate (object sender, EventArgs e)
+            {
+                Finish();
+            };
+
+            bool termsConditionsAccepted = prefs.GetBoolean("TermsConditionsAccepted", false);
+
+            if (!termsConditionsAccepted.Equals(true))
+            {
+                Intent termsCondtion = new Intent(this, typeof(TermsConditionActivity));
+                termsCondtion.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsCondtion, 0);
+            }
+        }
+
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+            if (resultCode == Result.Canceled)
+            {
+                FinishAffinity();
+            }
+        }
+
+        /// <summary>
+        /// The cards reload every time the page resumes, so returning from the add or edit screen
+        /// shows the change.
+        /// </summary>
+        protected override async void OnResume()
+        {
+            if (m_isAppWentToBg)
+            {
+                var passcodeSignInPage = new Intent(this, typeof(PasscodeSignInActivity));
+                this.StartActivity(passcodeSignInPage);
+                m_isAppWentToBg = false;
+            }
+            base.OnResume();
+            Dictionary<string, string> createUserDetails = new Dictionary<string, string>();
+            createUserDetails.Add("AccountNumber", null);
+            createUserDetails.Add("BankName", null);
+            createUserDetails.Add("NameOnAccount", null);
+            createUserDetails.Add("RoutingNumber", null);
+            createUserDetails.Add("InsuredRid", insuredRID);
+            myCards = new List<CreditCard>();
+
+            var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
+
+            HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(createUserDetails, "https://payments.example/simplicityapi/api/MemberAccountSettings/CardInformationList");
+            var stringContent = string.Empty;
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            {
+                stringContent = await response.Content.ReadAsStringAsync();
+                if (stringContent == "")
+                {
+                    StopProgress(progressDialog);
+                }
+                else
+                {
+                    CardInformation cardInformation = new CardInformation();
+                    cardInformation = JsonConvert.DeserializeObject<CardInformation>(stringContent);
+                    // A reply without a card list counts as no cards.
+                    myCards = cardInformation.creditCard ?? new List<CreditCard>();
+                    StopProgress(progressDialog);
+                    if (myCards.Count > 0)
+                    {
+                        tvCardNoRecord.Visibility = ViewStates.Gone;
+                        listView.SetAdapter(new CardListDataAdapter(this, myCards, memberDetails));
+                    }
+                    else
+                    {
+                        tvCardNoRecord.Visibility = ViewStates.Visible;
+                        listView.SetAdapter(new CardListDataAdapter(this, null, null));
+                    }
+                }
+            }
+            else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+            {
+                this.NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+            }
+        }
+
+        static void StopProgress(ProgressDialog progressDialog)
+        {
+            progressDialog.Hide();
+            progressDialog.Dismiss();
+        }
+        public override void OnBackPressed()
+        {
+        }
+        protected override void OnStop()
+        {
+            s_activitycounter--;
+            base.OnPause();
+        }
+
+        protected override void OnStart()
+        {
+            s_activitycounter++;
+            base.OnStart();
+        }
+        /// <summary>
+        /// Opens the home screen and finishes this page, then clears the stored session values and
+        /// sets IsLogout to "True".
+        /// </summary>
+        public void NavigateToLoginScreen()
+        {
+            ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+
+            var home = new Intent(this, typeof(HomeActivity));
+            this.StartActivity(home);
+            Finish();
+
+            ISharedPreferencesEditor memberInformation = prefs.Edit();
+            memberInformation.PutString("IsAppInBackground", "False");
+            memberInformation.PutString("MemberDetails", string.Empty);
+            memberInformation.PutString("Username", string.Empty);
+            memberInformation.PutString("Password", string.Empty);
+            memberInformation.PutString("IsLogout", "True");
+            memberInformation.PutString("AuthToken", string.Empty);
+            memberInformation.Apply();
+        }
+    }
+}

@@ -1,0 +1,2 @@
+// Stand-in for the Simplicity web service: entry point.
+SimplicityApi.ApiServer.Create(args).Run();

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using AndroidHost;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using SimplicityApi;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace IxteRel.Tests
+{
+    /// <summary>
+    /// One run of the app as a user meets it: the service stand-in on a free loopback port with
+    /// its seeded data, a fresh ANDROID_DATA, and HomeActivity started on the stand-in device.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        readonly WebApplication api;
+        readonly string folder;
+
+        public Device Device { get; }
+        public MemberStore Store { get; }
+        public string Outbox { get; }
+
+        public AppSession()
+        {
+            folder = Path.Combine(Path.GetTempPath(), "ixterel-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Outbox = Path.Combine(folder, "outbox");
+            api = ApiServer.Create(new[] { "--urls", "http://127.0.0.1:0" }, Path.Combine(AppContext.BaseDirectory, "data.json"), Outbox);
+            api.StartAsync().GetAwaiter().GetResult();
+            Store = api.Services.GetRequiredService<MemberStore>();
+            string url = api.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            Environment.SetEnvironmentVariable("SIMPLICITY_API_URL", url);
+            Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
+            Device = Device.Launch(typeof(HomeActivity).Assembly);
+        }
+
+        public ISharedPreferences Prefs => Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+
+        public string Top => Device.TopActivity?.GetType().Name;
+
+        public void Dispose()
+        {
+            api.StopAsync().GetAwaiter().GetResult();
+            try { Directory.Delete(folder, true); } catch (IOException) { }
+        }
+    }
+}
