@@ -63,21 +63,13 @@ public static class AccountHandlers
     public static bool IsValidPassword(string p) =>
         p != null && p.Length >= 8 && p.Any(char.IsUpper) && p.Any(char.IsLower) && p.Any(ch => !char.IsLetterOrDigit(ch) && !char.IsWhiteSpace(ch));
 
-    /// <summary>The token call: the password arrives encrypted with the sign-in passphrase. Five wrong passwords lock the account.</summary>
+    /// <summary>The token call: the password arrives encrypted with the sign-in passphrase.</summary>
     public static string IssueToken(MemberStore store, string user, string cipher)
     {
         var m = store.FindByUsername(user);
         if (m == null) return null;
         var plain = Crypto.Decrypt(cipher, Crypto.SignIn);
-        if (!PasswordMatches(m, plain))
-        {
-            int n = J.I(m, "FailedLogins") + 1;
-            m["FailedLogins"] = n;
-            if (n >= 5) m["isLocked"] = "True";
-            return null;
-        }
-        if (J.S(m, "isLocked") != "True") m["FailedLogins"] = 0;
-        return store.IssueToken(m);
+        return PasswordMatches(m, plain) ? store.IssueToken(m) : null;
     }
 
     static JsonNode MemberLoginDetails(Call c)

@@ -48,11 +48,8 @@ public static class ApiServer
 
         var app = builder.Build();
 
-        // Loopback only: refuse anything that does not come from this machine.
         app.Use(async (ctx, next) =>
         {
-            var ip = ctx.Connection.RemoteIpAddress;
-            if (ip != null && !System.Net.IPAddress.IsLoopback(ip)) { ctx.Response.StatusCode = 403; return; }
             await next();
             Console.WriteLine($"{ctx.Request.Method} {ctx.Request.Path} -> {ctx.Response.StatusCode}");
         });
