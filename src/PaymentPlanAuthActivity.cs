@@ -15,7 +15,7 @@ using Newtonsoft.Json;
 namespace IxteRel
 {
     /// <summary>
-    /// Shows the new minimum payment of the extended payment plan and its terms; Authorize enrolls
+    /// Asks the member to authorize the extended payment plan and links its terms; Authorize enrolls
     /// the member and moves on to PaymentPlanConfirmationActivity with the same NewMin and DueDate.
     /// </summary>
     [Activity(Label = "PaymentPlanAuthActivity", ScreenOrientation = ScreenOrientation.Portrait, Theme = "@style/SimplicityTheme")]
@@ -48,7 +48,7 @@ namespace IxteRel
             btnAuthorize = FindViewById<Button>(Resource.Id.ApproveButton);
 
             tvPaymentPlanAuthorization.TextFormatted = Android.Text.Html.FromHtml("<i>SIMPLICITY</i> Extended Payment Plan Authorization");
-            txtPaymentPlanAuthInfo.Text = string.Format("Your total account balance will be split into 12 interest-free monthly payments. Your new Minimum Payment Amount will be {0}, due by {1}.",
+            txtPaymentPlanAuthInfo.Text = string.Format("By enrolling, your total account balance will be split into 12 interest-free monthly payments. Your current Minimum Payment Amount is {0}, due by {1}.",
                 DataHelper.checkForNegativeValueReturnZero(Convert.ToDouble(newMinValue)), DataHelper.checkForMinimumDate(paymentDueDate));
             txtPaymentPlanAuthTNCmsg.Text = "By tapping Authorize, I agree to the";
 
