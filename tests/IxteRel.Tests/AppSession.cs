@@ -42,6 +42,23 @@ namespace IxteRel.Tests
             Device = Device.Launch(typeof(HomeActivity).Assembly);
         }
 
+        /// <summary>Types the credentials on the sign-in screen and taps Sign In.</summary>
+        public string SignIn(string user, string password)
+        {
+            Device.Type("editUserName", user);
+            Device.Type("editpassWord", password);
+            return Device.Tap("btnSign");
+        }
+
+        /// <summary>Signs in and sets the app PIN, which lands on the home screen.</summary>
+        public string SignInToLanding(string user, string password, string pin = "2468")
+        {
+            SignIn(user, password);
+            Device.Type("etSetpasscode", pin);
+            Device.Type("etConfirmPasscode", pin);
+            return Device.Tap("btnSetPasscode");
+        }
+
         public ISharedPreferences Prefs => Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
 
         public string Top => Device.TopActivity?.GetType().Name;

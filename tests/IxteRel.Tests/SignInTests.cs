@@ -5,13 +5,6 @@ namespace IxteRel.Tests
     /// <summary>The first screen: version label, sign-in and setting the app PIN.</summary>
     public class SignInTests
     {
-        static string SignIn(AppSession app, string user, string password)
-        {
-            app.Device.Type("editUserName", user);
-            app.Device.Type("editpassWord", password);
-            return app.Device.Tap("btnSign");
-        }
-
         [Fact]
         public void VersionLabelComesFromTheServiceAndOfflineShowsNetworkError()
         {
@@ -30,13 +23,13 @@ namespace IxteRel.Tests
             Assert.Contains("\"Please input valid Username and Password.\"", app.Device.Tap("btnSign"));
             app.Device.Press("OK");
 
-            Assert.Contains("\"The User Name or Password you entered does not match our records.\"", SignIn(app, "jdoe", "Wrong1!x"));
+            Assert.Contains("\"The User Name or Password you entered does not match our records.\"", app.SignIn("jdoe", "Wrong1!x"));
             app.Device.Press("OK");
 
-            Assert.Contains("\"Your account is Locked. Please contact 1-800-555-0100 for assistance.\"", SignIn(app, "rlocke", "L0cked!Out"));
+            Assert.Contains("\"Your account is Locked. Please contact 1-800-555-0100 for assistance.\"", app.SignIn("rlocke", "L0cked!Out"));
             app.Device.Press("OK");
 
-            Assert.Contains("\"Account has already been created and awaiting for verification.\"", SignIn(app, "msmith", "Welc0me#2026"));
+            Assert.Contains("\"Account has already been created and awaiting for verification.\"", app.SignIn("msmith", "Welc0me#2026"));
             Assert.Equal("HomeActivity", app.Top);
         }
 
@@ -44,7 +37,7 @@ namespace IxteRel.Tests
         public void GoodSignInStoresMemberAndTokenAndAsksForPin()
         {
             using var app = new AppSession();
-            SignIn(app, "jdoe", "Passw0rd!");
+            app.SignIn("jdoe", "Passw0rd!");
 
             Assert.Equal("SetAppPasscodeActivity", app.Top);
             Assert.Contains("\"M100234-01\"", app.Prefs.GetString("MemberDetails", ""));
@@ -55,7 +48,7 @@ namespace IxteRel.Tests
         public void SetPinChecksEachFieldThenStoresItAndGoesOn()
         {
             using var app = new AppSession();
-            SignIn(app, "jdoe", "Passw0rd!");
+            app.SignIn("jdoe", "Passw0rd!");
             string Submit(string pin, string confirm)
             {
                 app.Device.Type("etSetpasscode", pin);
