@@ -25,5 +25,15 @@ namespace IxteRel
                 m_isAppWentToBg = true;
             }
         }
+
+        /// <summary>The same check for subclasses whose OnStop calls base.OnStop().</summary>
+        protected override void OnStop()
+        {
+            base.OnStop();
+            if (!s_mainactivityvisible && s_activitycounter < 1)
+            {
+                m_isAppWentToBg = true;
+            }
+        }
     }
 }

@@ -74,6 +74,7 @@ namespace IxteRel
                         memberDetails["Password"] = etNewPassword.Text;
                         var editor = pref.Edit();
                         editor.PutString("Password", etNewPassword.Text.Trim());
+                        editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
                         editor.Apply();
                         Intent intent = new Intent(this, typeof(LandingActivity));
                         this.StartActivity(intent);

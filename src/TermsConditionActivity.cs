@@ -20,7 +20,7 @@ using System.Net.Http;
 namespace IxteRel
 {
     [Activity(Label = "Simplicity", Theme = ("@android:style/Theme.Holo.Light.NoActionBar"), ConfigurationChanges = (ConfigChanges.Orientation | ConfigChanges.ScreenSize), ScreenOrientation = ScreenOrientation.Portrait)]
-    public class TermsConditionActivity : Activity, ScrollViewExt.ScrollViewListener
+    public class TermsConditionActivity : CustomBaseActivity, ScrollViewExt.ScrollViewListener
     {
         private bool _isReachedBottom = false;
         private ScrollViewExt SCROLLER_ID;
@@ -230,6 +230,20 @@ namespace IxteRel
         public override void OnBackPressed()
         {
 
+        }
+
+        // Counted like the other screens, so opening a disclosure or going back to the caller is
+        // not taken for the app going to the background.
+        protected override void OnStart()
+        {
+            s_activitycounter++;
+            base.OnStart();
+        }
+
+        protected override void OnStop()
+        {
+            s_activitycounter--;
+            base.OnStop();
         }
 
         public void NavigateToLoginScreen()
