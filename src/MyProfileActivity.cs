@@ -224,6 +224,8 @@ namespace IxteRel
 		private async void updateData()
 		{
 			ProgressDialog progress = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
+			// Other screens change the stored details (a new password), so sign in with what is stored now.
+			memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(pref.GetString("MemberDetails", "")) ?? memberDetails;
 			AESEcryptor objEnc = new AESEcryptor();
 			string strPwdIV = AESEcryptor.GenerateRandomIV(16);
 			string strPwdKey = AESEcryptor.getHashSha256("<secret-key>", 31);
