@@ -22,10 +22,11 @@ namespace IxteRel.Tests
 
         static string Stored(AppSession app) => app.Prefs.GetString("MemberDetails", "");
 
-        static string Answer(AppSession app, string button = "OK")
+        /// <summary>The screen with its alert, then OK.</summary>
+        static string Answer(AppSession app)
         {
             string screen = app.Device.Screen();
-            app.Device.Press(button);
+            app.Device.Press("OK");
             return screen;
         }
 
