@@ -334,6 +334,7 @@ namespace IxteRel
             EditexpMonth = Convert.ToInt32(editCardDetail.ExpirationDate.Substring(0, editCardDetail.ExpirationDate.IndexOf("/")));
             EditexpYear = Convert.ToInt32("20" + editCardDetail.ExpirationDate.Substring(editCardDetail.ExpirationDate.IndexOf("/") + 1));
             etExpirationDate.Text = EditexpMonth + "/" + EditexpYear;
+            _date = new DateTime(EditexpYear, EditexpMonth, 1);
             etNameOnCard.Text = editCardDetail.Name;
             etDescription.Text = editCardDetail.Description;
             if (editCardDetail.IsHSA == "True")

@@ -309,7 +309,7 @@ namespace IxteRel.Activities
 
         public override void OnGroupExpanded(int groupPosition)
         {
-            ExpandableListView parent = Context.FindViewById<ExpandableListView>(Resource.Id.expandableListView1);
+            ExpandableListView parent = Context.FindViewById<ExpandableListView>(Resource.Id.expandCheckingListView);
             if (lastExpandedPosition != -1 && groupPosition != lastExpandedPosition)
             {
                 parent.CollapseGroup(lastExpandedPosition);
