@@ -172,11 +172,11 @@ namespace IxteRel
         /// <summary>
         /// Fields are compared with what was loaded, so the flag tells the server whether the user
         /// changed the address. After a trip back from step two the stored values are the earlier
-        /// edits, so the flag compares against those, not the original record.
+        /// edits, so a change flagged then stays flagged.
         /// </summary>
         private void AssignValuesToDictionary()
         {
-            IsAddressChanged = false;
+            IsAddressChanged = registrationStepOneDetails.ContainsKey("isAddressModified") && registrationStepOneDetails["isAddressModified"] == "True";
 
 
 
