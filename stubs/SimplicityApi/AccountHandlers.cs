@@ -122,8 +122,7 @@ public static class AccountHandlers
     // ---- registration ----
     static JsonNode PostEligibility(Call c)
     {
-        var dob = c.S("DateOfBirth");
-        var m = c.Store.FindByIds(c.S("Groupnumber"), c.S("MemberID"), string.IsNullOrWhiteSpace(dob) ? null : dob);
+        var m = c.Store.FindByIds(c.S("Groupnumber"), c.S("MemberID"), c.S("DateOfBirth") ?? "");
         if (m == null) return ErrorDict("The information you entered does not match our records.");
         var o = MemberDict(m, withCredentials: false);
         o["IsActive"] = MemberStore.IsRegistered(m) && J.S(m, "IsActive") == "True" ? "True" : "False";

@@ -64,6 +64,8 @@ namespace IxteRel.Tests
             Assert.Contains("\"Alert!\" \"Group ID required.\"", Alert(app, () => app.Device.Tap("btnRegister")));
             app.Device.Type("editGrpNumber", "SIM100");
             Assert.Contains("\"Alert!\" \"Member Id required.\"", Alert(app, () => app.Device.Tap("btnRegister")));
+            app.Device.Type("editMemberId", "M100577-01");
+            Assert.Contains("does not match our records.", Alert(app, () => app.Device.Tap("btnRegister")));
 
             app.Device.Tap("editDOB_DatePicker");
             Assert.Contains("editDOB_DatePicker: TextView \"" + DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "\"", app.Device.Date("07/04/2099"));
@@ -228,6 +230,7 @@ namespace IxteRel.Tests
             Assert.Equal("HomeActivity", app.Top);
             app.SignIn("eturner", "Tulip#2026");
             Assert.Equal("eturner", app.Store.MemberForToken(app.Prefs.GetString("AuthToken", ""))["userName"].ToString());
+            Assert.Contains("\"userName\":\"eturner\"", app.Prefs.GetString("MemberDetails", ""));
             Assert.NotEqual("HomeActivity", app.Top);
         }
 
