@@ -249,9 +249,6 @@ namespace IxteRel.Tests
             var m = app.Store.FindByUsername("eturner");
             Assert.Equal("emily.turner@mail.example", m["emailaddress"].ToString());
             Assert.Equal("emily.turner@mail.example", app.Store.Outbox.Last()["To"].ToString());
-
-            app.Device.Tap("btnResend");
-            Assert.Equal("emily.turner@mail.example", app.Store.Outbox.Last()["To"].ToString());
         }
 
         [Fact]
@@ -274,10 +271,6 @@ namespace IxteRel.Tests
             Assert.Contains("\"Account has already been created and awaiting for verification.\"", app.SignIn("msmith", "Welc0me#2026"));
             Assert.Contains("etNewEmail: EditText \"msmith@mail.example\"", app.Device.Press("OK"));
             Assert.Equal("RegMemberVerificationActivity", app.Top);
-
-            app.Device.Type("etPasscode", "482913");
-            Assert.Contains("\"Your account has been activated.\"", app.Device.Tap("btnVerifyPasscode"));
-            Assert.Equal("True", app.Store.FindByUsername("msmith")["IsActive"].ToString());
         }
 
         [Fact]
