@@ -81,7 +81,11 @@ namespace IxteRel.Helper
             msg.Headers.Authorization = new AuthenticationHeaderValue("Bearer", userinfo.GetString("AuthToken", String.Empty));
             msg.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
-            return await httpClient.SendAsync(msg);
+            HttpResponseMessage response = await httpClient.SendAsync(msg);
+            // A loopback answer can be complete before the caller awaits it; the reply still comes
+            // back in a later UI callback, as a network answer does, never inside the caller's OnCreate.
+            await Task.Yield();
+            return response;
         }
     }
 }
