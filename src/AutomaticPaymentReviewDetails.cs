@@ -109,8 +109,7 @@ namespace IxteRel
 
         /// <summary>
         /// Posts the enrollment and, on a true "Success", forwards the review data to the
-        /// confirmation screen; any other answer on a 200 shows a failure alert and closes this
-        /// screen.
+        /// confirmation screen; any other answer on a 200 shows a failure alert on this screen.
         /// </summary>
         private async void makeAPICallToUpdateSettings(Dictionary<string, string> dataDictionary)
         {
@@ -127,7 +126,6 @@ namespace IxteRel
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Payment Status", "Update Unsuccessful");
-                    Finish();
                     return;
                 }
 
@@ -145,7 +143,6 @@ namespace IxteRel
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Payment Status", "Update Unsuccessful");
-                    Finish();
                 }
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)

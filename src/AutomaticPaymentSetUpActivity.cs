@@ -354,12 +354,11 @@ namespace IxteRel
                 responseString = response.Content.ReadAsStringAsync().Result;
                 var deSerilizedPDFString = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseString);
                 // Same result handling as enrollment: an empty value or anything but "true" in any
-                // case is treated as a failure and this screen closes.
+                // case is treated as a failure and shown on this screen.
                 if (string.IsNullOrEmpty(deSerilizedPDFString["Success"]))
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Payment Status", "Update Unsuccessful");
-                    Finish();
                     return;
                 }
 
@@ -373,7 +372,6 @@ namespace IxteRel
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Payment Status", "Update Unsuccessful");
-                    Finish();
                 }
 
             }
