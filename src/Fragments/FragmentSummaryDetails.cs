@@ -335,6 +335,7 @@ namespace IxteRel.Fragments
 
             Intent newloginScreen = new Intent(Activity, typeof(HomeActivity));
             StartActivity(newloginScreen);
+            Activity.Finish();
 
             ISharedPreferencesEditor editor = prefs.Edit();
             editor.PutString("IsAppInBackground", "False");

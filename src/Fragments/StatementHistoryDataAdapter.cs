@@ -162,7 +162,7 @@ namespace IxteRel.Fragments
         /// </summary>
         public override void OnGroupExpanded(int groupPosition)
         {
-            ExpandableListView expListView = Context.FindViewById<ExpandableListView>(Resource.Id.payHistexpListView);
+            ExpandableListView expListView = Context.FindViewById<ExpandableListView>(Resource.Id.statements_listView);
 
             // Skips the collapse on the first expansion (-1) and when the same group is reopened.
             if (lastExpandedPosition != -1
@@ -404,6 +404,16 @@ namespace IxteRel.Fragments
 
         public void NavigateToLoginScreen()
         {
+            Context.StartActivity(new Intent(Context, typeof(HomeActivity)));
+            Context.Finish();
+            ISharedPreferencesEditor editor = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private).Edit();
+            editor.PutString("IsAppInBackground", "False");
+            editor.PutString("MemberDetails", string.Empty);
+            editor.PutString("Username", string.Empty);
+            editor.PutString("Password", string.Empty);
+            editor.PutString("IsLogout", "True");
+            editor.PutString("AuthToken", string.Empty);
+            editor.Apply();
         }
     }
 }

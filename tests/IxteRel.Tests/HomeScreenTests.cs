@@ -1,0 +1,264 @@
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using SimplicityApi;
+using Xunit;
+
+namespace IxteRel.Tests
+{
+    /// <summary>The home screen: summary and statement history tabs, documents, refresh, drawer, change PIN, 401.</summary>
+    public class HomeScreenTests
+    {
+        /// <summary>The text of the first view with that id on the screen.</summary>
+        static string Text(string screen, string id) => Regex.Match(screen, "(?m)" + id + @": \w+ ""([^""]*)""").Groups[1].Value;
+
+        /// <summary>The text of the PDF the document viewer was given, as the service serves it.</summary>
+        static string Document(AppSession app, string screen)
+        {
+            Assert.Equal("DocumentViewerActivity", app.Top);
+            string id = Regex.Match(screen, @"web: \S+url=http://127\.0\.0\.1:\d+/docs/(\w+)\.pdf").Groups[1].Value;
+            lock (app.Store.Sync) return Encoding.ASCII.GetString(app.Store.Document(id));
+        }
+
+        static JsonObject Jdoe(AppSession app) => app.Store.FindByUsername("jdoe");
+
+        [Fact]
+        public void SummaryTabShowsTheAccountFromTheService()
+        {
+            using var app = new AppSession();
+            // jdoe's newest statement (5003): 120.00 before, 100.00 paid, 10.00 credits, 96.40 new, 412.50 by the employer;
+            // 25.00 paid on 12/05 since then (the pending 12/09 payment does not count).
+            string s = app.SignInToLanding("jdoe", "Passw0rd!");
+            Assert.Equal("12/25/2026", Text(s, "tvMemberDueDate"));
+            Assert.Equal("$81.40", Text(s, "tvCurrentBalance"));
+            Assert.Equal("$81.40", Text(s, "tvTotalAmountDueMain"));
+            Assert.Equal("11/01/2026-11/30/2026", Text(s, "tvStatementPeriod"));
+            Assert.Equal("$508.90", Text(s, "tvMedicalCharges"));
+            Assert.Equal("Amount Paid by Acme Tools Inc:", Text(s, "tvAmountPaidByTitle"));
+            Assert.Equal("$412.50", Text(s, "tvAmountPaidBy"));
+            Assert.Equal("$96.40", Text(s, "tvNewChargesYouOwe"));
+            Assert.Equal("$120.00", Text(s, "tvLastStatementBalance"));
+            Assert.Equal("Payment received on 12/05/2026:", Text(s, "tvPaymentReceivedText"));
+            Assert.Equal("($25.00)", Text(s, "tvPaymentReceived"));
+            Assert.Equal("($10.00)", Text(s, "tvCreditAdjustment"));
+            Assert.Equal("$10.00", Text(s, "tvAdjustedBalance"));
+            Assert.Equal("$0.00", Text(s, "tvLateChargeAmount"));
+            Assert.Equal("$96.40", Text(s, "tvNewCharges"));
+            Assert.Equal("$106.40", Text(s, "tvStatementBalance"));
+            Assert.Equal("Amount Due by 12/25/2026:", Text(s, "tvTotalAmountDueTitle"));
+            Assert.Equal("$81.40", Text(s, "tvTotalAmountDue"));
+        }
+
+        [Fact]
+        public void ViewStatementOpensTheCurrentStatementOrSaysThereIsNone()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            string pdf = Document(app, app.Device.Tap("btnViewStatements"));
+            Assert.Contains("Statement: 5003", pdf);
+            Assert.Contains("Statement period: 11/01/2026 - 11/30/2026", pdf);
+            app.Device.Tap("ivAPBack");
+
+            lock (app.Store.Sync) ((JsonArray)Jdoe(app)["Statements"]).Clear();
+            app.Device.Menu("menu_settings");
+            Assert.Contains("\"No Statements have been generated.\"", app.Device.Tap("btnViewStatements"));
+            Assert.Equal("LandingActivity", app.Top);
+        }
+
+        [Fact]
+        public void StatementHistoryExpandsOneStatementAtATime()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            string s = app.Device.Item("tabs", 3);
+            Assert.Contains("0: tvStatementHistoryRowTitle: TextView \"11/01/2026-11/30/2026\"", s);
+            Assert.Contains("1: tvStatementHistoryRowTitle: TextView \"10/01/2026-10/31/2026\"", s);
+            Assert.Contains("2: tvStatementHistoryRowTitle: TextView \"09/01/2026-09/30/2026\"", s);
+
+            s = app.Device.Item("statements_listView", 0);
+            Assert.Contains("0.0: TextView \"Delivered On:\" | tvStatementHistoryDataDeliveredDate: TextView \"12/03/2026\" | TextView \"Amount Due:\" | tvStatementHistoryDataAmountDue: TextView \"$106.40\"", s);
+            s = app.Device.Item("statements_listView", 1);
+            Assert.DoesNotContain("0.0:", s);
+            Assert.Contains("1.0: TextView \"Delivered On:\" | tvStatementHistoryDataDeliveredDate: TextView \"11/03/2026\" | TextView \"Amount Due:\" | tvStatementHistoryDataAmountDue: TextView \"$120.00\"", s);
+            s = app.Device.Item("statements_listView", 2);
+            Assert.DoesNotContain("1.0:", s);
+            Assert.Contains("2.0: TextView \"Delivered On:\" | tvStatementHistoryDataDeliveredDate: TextView \"10/03/2026\"", s);
+            Assert.DoesNotContain("CRASH", s);
+        }
+
+        [Fact]
+        public void FilterStatementHistoryByDates()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            app.Device.Item("tabs", 3);
+            app.Device.Tap("tvStatementHistorySearch");
+            app.Device.Tap("etStatementHistoryDateFrom");
+            app.Device.Date("01/01/2020");
+            Assert.Equal("", Text(app.Device.Tap("btnStatementHistoryClear"), "etStatementHistoryDateFrom"));
+
+            app.Device.Tap("etStatementHistoryDateFrom");
+            app.Device.Date("10/01/2026");
+            app.Device.Tap("etStatementHistorDateTo");
+            Assert.Equal("10/31/2026", Text(app.Device.Date("10/31/2026"), "etStatementHistorDateTo"));
+            string s = app.Device.Tap("btnStatementHistorySearch");
+            Assert.Contains("0: tvStatementHistoryRowTitle: TextView \"10/01/2026-10/31/2026\"", s);
+            Assert.DoesNotContain("1: tvStatementHistoryRowTitle", s);
+
+            app.Device.Tap("tvStatementHistorySearch");
+            app.Device.Tap("etStatementHistoryDateFrom");
+            app.Device.Date("01/01/2025");
+            app.Device.Tap("etStatementHistorDateTo");
+            app.Device.Date("02/01/2025");
+            s = app.Device.Tap("btnStatementHistorySearch");
+            Assert.Contains("\"Alert!\" \"No records found.\"", s);
+        }
+
+        [Fact]
+        public void ViewAPastStatementAndSendOneByMail()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            app.Device.Item("tabs", 3);
+            app.Device.Item("statements_listView", 1);
+            string pdf = Document(app, app.Device.Tap("btnStatementHistoryDataViewStatement"));
+            Assert.Contains("Statement: 5002", pdf);
+            Assert.Contains("Amount due: $120.00", pdf);
+            app.Device.Tap("ivAPBack");
+
+            app.Device.Item("tabs", 3);
+            app.Device.Item("statements_listView", 0);
+            string s = app.Device.Tap("btnStatementHistoryDataSendStatement");
+            Assert.Contains("\"Success !\" \"Statement sent successfully to jdoe@mail.example\"", s);
+            var mail = Assert.Single(app.Store.Outbox);
+            Assert.Equal("jdoe@mail.example", mail["To"].ToString());
+            Assert.Contains("11/01/2026 - 11/30/2026", mail["Subject"].ToString());
+        }
+
+        [Fact]
+        public void RefreshReloadsTheTabsAndOfflineSaysNetworkError()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            app.Device.Item("tabs", 3);
+            lock (app.Store.Sync) MemberStore.CurrentStatement(Jdoe(app))["LateFee"] = 5.00m;
+
+            string s = app.Device.Menu("menu_settings");
+            Assert.Contains("[Summary]", s);
+            Assert.Equal("$5.00", Text(s, "tvLateChargeAmount"));
+            Assert.Equal("$86.40", Text(s, "tvCurrentBalance"));
+            app.Device.Item("tabs", 3);
+            Assert.Equal("$111.40", Text(app.Device.Item("statements_listView", 0), "tvStatementHistoryDataAmountDue"));
+
+            app.Device.Network(false);
+            Assert.Contains("\"Network Error. Please try again in a few moments.\"", app.Device.Menu("menu_settings"));
+        }
+
+        [Fact]
+        public void DrawerGoesHomeToProfileToChangePinAndLogsOut()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            Assert.Contains("(drawer open)", app.Device.Menu("home"));
+            Assert.DoesNotContain("(drawer open)", app.Device.Item("leftDrawer", 0));
+            Assert.Equal("LandingActivity", app.Top);
+
+            app.Device.Menu("home");
+            app.Device.Item("leftDrawer", 1);
+            Assert.Equal("MyProfileActivity", app.Top);
+            app.Device.Menu("home");
+            app.Device.Item("left_drawer", 0);
+
+            app.Device.Menu("home");
+            app.Device.Item("leftDrawer", 2);
+            Assert.Equal("PasscodeChangeActivity", app.Top);
+            app.Device.Tap("btnCancelPasscode");
+
+            app.Device.Menu("home");
+            string s = app.Device.Item("leftDrawer", 3);
+            Assert.Equal("HomeActivity", app.Top);
+            Assert.Equal("", app.Prefs.GetString("MemberDetails", null));
+            Assert.Equal("True", app.Prefs.GetString("IsLogout", null));
+
+            Assert.Contains("[no activity]", app.Device.Back());
+            s = app.Device.Open();
+            Assert.Equal("HomeActivity", app.Top);
+            Assert.Contains("editUserName: EditText \"\"", s);
+        }
+
+        [Fact]
+        public void ChangePinChecksEachFieldAndTheNewPinUnlocks()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            app.Device.Menu("home");
+            app.Device.Item("leftDrawer", 2);
+            string Submit(string current, string pin, string confirm)
+            {
+                app.Device.Type("etCurrentPasscode", current);
+                app.Device.Type("etNewPasscode", pin);
+                app.Device.Type("etConfirmPasscode", confirm);
+                string screen = app.Device.Tap("btnChangePasscode");
+                app.Device.Press("OK");
+                return screen;
+            }
+
+            Assert.Contains("\"Please provide current PIN.\"", Submit("", "", ""));
+            Assert.Contains("\"Please provide four digit current PIN.\"", Submit("24", "", ""));
+            Assert.Contains("\"Please provide new PIN.\"", Submit("2468", "", ""));
+            Assert.Contains("\"Please provide four digit new PIN.\"", Submit("2468", "13", ""));
+            Assert.Contains("\"Please provide confirm PIN.\"", Submit("2468", "1357", ""));
+            Assert.Contains("\"Please provide four digit confirm PIN.\"", Submit("2468", "1357", "13"));
+            Assert.Contains("\"PIN does not match.\"", Submit("2468", "1357", "7531"));
+            Assert.Contains("\"Alert!\" \"Current PIN is not correct.\"", Submit("1111", "1357", "1357"));
+            Assert.Contains("\"Success!\" \"PIN Updated\"", Submit("2468", "1357", "1357"));
+
+            app.Device.Home();
+            app.Device.Open();
+            Assert.Equal("PasscodeSignInActivity", app.Top);
+            app.Device.Type("etPasscodeSign", "2468");
+            Assert.Contains("\"Wrong PIN !\"", app.Device.Tap("btnSignPasscode"));
+            app.Device.Press("OK");
+            app.Device.Type("etPasscodeSign", "1357");
+            app.Device.Tap("btnSignPasscode");
+            Assert.Equal("PasscodeChangeActivity", app.Top);
+        }
+
+        [Fact]
+        public void UnknownTokenSignsOutAndBackDoesNotReturnToTheDeadHomeScreen()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            app.Prefs.Edit().PutString("AuthToken", "unknown-token").Apply();
+            app.Device.Menu("menu_settings");
+            Assert.Equal("HomeActivity", app.Top);
+            Assert.Equal("", app.Prefs.GetString("MemberDetails", null));
+            Assert.Equal("", app.Prefs.GetString("AuthToken", null));
+            Assert.Equal("True", app.Prefs.GetString("IsLogout", null));
+
+            string s = "";
+            for (int i = 0; i < 6 && !s.Contains("[no activity]"); i++)
+            {
+                s = app.Device.Back();
+                Assert.DoesNotContain("CRASH", s);
+                Assert.DoesNotContain("LandingActivity", s);
+            }
+            Assert.Contains("[no activity]", s);
+        }
+
+        [Fact]
+        public void SendStatementWithAnUnknownTokenSignsOut()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            app.Device.Item("tabs", 3);
+            app.Device.Item("statements_listView", 0);
+            app.Prefs.Edit().PutString("AuthToken", "unknown-token").Apply();
+            app.Device.Tap("btnStatementHistoryDataSendStatement");
+            Assert.Equal("HomeActivity", app.Top);
+            Assert.Equal("", app.Prefs.GetString("MemberDetails", null));
+            Assert.Equal("True", app.Prefs.GetString("IsLogout", null));
+            Assert.Empty(app.Store.Outbox);
+        }
+    }
+}
