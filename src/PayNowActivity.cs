@@ -879,8 +879,8 @@ namespace IxteRel
         }
 
         /// <summary>
-        /// The minimum row's visibility is set before the amounts. The default choice becomes the
-        /// full amount, stripped of "$", to match checkBoxFull being checked in OnCreate.
+        /// The minimum row's visibility is set before the amounts. The chosen amount, stripped of
+        /// "$", follows the checked box: the minimum when it is checked, else the full amount.
         /// </summary>
         public void updateUI()
         {
@@ -892,7 +892,7 @@ namespace IxteRel
             tvPayMinimum.Text = checkNegativeAmountValue(myCards.PayMinimum);
 
             //auto-fill the neccessary amount
-            selectedAmount = tvPayinFull.Text;
+            selectedAmount = checkBoxMinimum.Checked ? tvPayMinimum.Text : tvPayinFull.Text;
             selectedAmount = selectedAmount.Replace('$', ' ');
             selectedAmount = selectedAmount.Trim();
         }
