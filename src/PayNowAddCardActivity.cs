@@ -415,6 +415,7 @@ namespace IxteRel
 
             if (_date < DateTime.Today)
             {
+                _date = DateTime.Today;
                 AddCardExpirationDate.Text = string.Format(Convert.ToString(DateTime.Today.Month) + "/" + Convert.ToString(DateTime.Today.Year));
             }
             else

@@ -12,7 +12,7 @@ namespace IxteRel.Tests
     /// <summary>Pay Now: the payment screen, saved and new cards and accounts, confirmation and receipt.</summary>
     public class PayNowTests
     {
-        static readonly string Today = DateTime.Now.ToString("MM/dd/yyyy");
+        static readonly string Today = DateTime.Now.ToString("MM'/'dd'/'yyyy");
 
         static AppSession PayNow(string user, string pw)
         {
@@ -188,6 +188,9 @@ namespace IxteRel.Tests
             app.Device.Tap("btnPay");
             app.Device.Tap("EnterNewCardInfor");
             FillCard(app, "4111111111111111", "Travel");
+            app.Device.Tap("tvExpirationDate");
+            string thisMonth = DateTime.Today.Month + "/" + DateTime.Today.Year;
+            Assert.Contains("tvExpirationDate: TextView \"" + thisMonth + "\"", app.Device.Date("01/01/2020"));
             app.Device.Tap("tvSaveInfo");
             app.Device.Press("Yes");
             app.Device.Tap("btnPayNow");
@@ -196,7 +199,7 @@ namespace IxteRel.Tests
             Assert.Equal(("1111", 81.40m), (J.S(LastPayment(app, "jdoe"), "EndingDigit"), J.D(LastPayment(app, "jdoe"), "Amount")));
             Assert.Equal(0m, AmountDue(app, "jdoe"));
             var saved = J.Arr(app.Store.FindByUsername("jdoe"), "PaymentSettings").Last().AsObject();
-            Assert.Equal(("Travel", "1111", "05/35"), (J.S(saved, "Description"), J.S(saved, "Last4"), J.S(saved, "ExpirationDate")));
+            Assert.Equal(("Travel", "1111", DateTime.Today.ToString("MM'/'yy")), (J.S(saved, "Description"), J.S(saved, "Last4"), J.S(saved, "ExpirationDate")));
         }
 
         [Fact]
