@@ -470,6 +470,7 @@ namespace IxteRel
             TextView tvExpDate = FindViewById<TextView>(Resource.Id.etExpirationDate);
             if (_date < DateTime.Today)
             {
+                _date = DateTime.Today;
                 tvExpDate.Text = string.Format(Convert.ToString(DateTime.Today.Month) + "/" + Convert.ToString(DateTime.Today.Year));
             }
             else

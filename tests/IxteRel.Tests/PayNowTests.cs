@@ -281,6 +281,8 @@ namespace IxteRel.Tests
             app.Device.Tap("checkBoxMinimum");
             app.Device.Home();
             app.Device.Open();
+            app.Device.Type("etPasscodeSign", "2468");
+            app.Device.Tap("btnSignPasscode");
             Choose(app, "Card Payment", "XXXX0005-Amex");
             Assert.Contains("tv_pay_confirm_amount: TextView \"$75.00\"", app.Device.Tap("payNowButton"));
         }
