@@ -170,7 +170,7 @@ namespace IxteRel.Adapter
                     {
                         if (dialog != null)
                         {
-                            if (!dialog.ShowsDialog)
+                            if (!dialog.IsVisible)
                             {
                                 FragmentTransaction fragmentTransaction = Context.FragmentManager.BeginTransaction();
                                 // The dialog is built from CurrentGroupPosition, the last expanded
@@ -249,7 +249,7 @@ namespace IxteRel.Adapter
         /// </summary>
         public override void OnGroupExpanded(int groupPosition)
         {
-            ExpandableListView parent = Context.FindViewById<ExpandableListView>(Resource.Id.expandableListView1);
+            ExpandableListView parent = Context.FindViewById<ExpandableListView>(Resource.Id.lvClaimHistory);
             if (lastExpandedPosition != -1 && groupPosition != lastExpandedPosition)
             {
                 parent.CollapseGroup(lastExpandedPosition);

@@ -80,7 +80,7 @@ namespace IxteRel.Adapter
         /// </summary>
         public override void OnGroupExpanded(int groupPosition)
         {
-            var expList = Context.FindViewById<ExpandableListView>(Resource.Id.ExpandableListViewPaymentHistory);
+            var expList = Context.FindViewById<ExpandableListView>(Resource.Id.payments_listView);
             if (lastExpandedPosition != -1 && groupPosition != lastExpandedPosition)
             {
                 expList.CollapseGroup(lastExpandedPosition);

@@ -136,7 +136,7 @@ public static class HomeHandlers
     static JsonNode EdocumentforApps(Call c)
     {
         var cl = FindClaim(c);
-        if (cl == null) return J.Flat(("SuccessEOBUrl", "False"));
+        if (cl == null || string.IsNullOrEmpty(J.S(cl, "EOBID"))) return J.Flat(("SuccessEOBUrl", "False")); // no EOB issued for this claim
         var m = c.Member;
         var url = c.DocumentUrl("SIMPLICITY Explanation of Benefits", new List<string>
         {
