@@ -353,6 +353,7 @@ namespace IxteRel.Fragments
             ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             Intent intent = new Intent(this.Activity, typeof(HomeActivity));
             StartActivity(intent);
+            Activity.Finish();
 
             ISharedPreferencesEditor prefsEditor = prefs.Edit();
             prefsEditor.PutString("IsAppInBackground", "False");

@@ -451,6 +451,7 @@ namespace IxteRel.Fragments
             Intent intent;
             intent = new Intent(this.Activity, typeof(HomeActivity));
             StartActivity(intent);   
+            Activity.Finish();
             ISharedPreferencesEditor editor = prefs.Edit();
             editor.PutString("IsAppInBackground", "False");
             editor.PutString("MemberDetails", string.Empty);
