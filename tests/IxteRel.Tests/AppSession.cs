@@ -33,6 +33,7 @@ namespace IxteRel.Tests
             folder = Path.Combine(Path.GetTempPath(), "ixterel-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Outbox = Path.Combine(folder, "outbox");
+            Environment.SetEnvironmentVariable("DOTNET_hostBuilder__reloadConfigOnChange", "false");
             api = ApiServer.Create(new[] { "--urls", "http://127.0.0.1:0" }, Path.Combine(AppContext.BaseDirectory, "data.json"), Outbox);
             api.StartAsync().GetAwaiter().GetResult();
             Store = api.Services.GetRequiredService<MemberStore>();
@@ -66,6 +67,7 @@ namespace IxteRel.Tests
         public void Dispose()
         {
             api.StopAsync().GetAwaiter().GetResult();
+            api.DisposeAsync().AsTask().GetAwaiter().GetResult();
             try { Directory.Delete(folder, true); } catch (IOException) { }
         }
     }
