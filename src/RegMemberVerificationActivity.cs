@@ -70,8 +70,8 @@ namespace IxteRel
                 if (etPasscode.Text != string.Empty)
                 {
                     ProgressDialog progress = ProgressDialog.Show(this, "Please wait...", "Verifing passcode ..", true);
-                    verifyPasscode.Add("UserName", registrationVerificationDetails["userName"].ToString());
-                    verifyPasscode.Add("UserPassword", etPasscode.Text);
+                    verifyPasscode["UserName"] = registrationVerificationDetails["userName"].ToString();
+                    verifyPasscode["UserPassword"] = etPasscode.Text;
                     var response = await ServicePostDetails.ServiceSecurePostAPIData(verifyPasscode, "https://api.simplicity.example/simplicityapi/api/MemberAccountSettings/ConfirmMobileUser");
                     var resp = string.Empty;
                     if ((int)response.StatusCode == 200)

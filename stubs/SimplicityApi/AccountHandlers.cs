@@ -192,12 +192,12 @@ public static class AccountHandlers
     {
         var m = PendingAccount(c, "UserName");
         var code = c.S("UserPassword")?.Trim();
-        // The reply never carries UserName/UserPassword: the app re-uses it as the next request and adds those keys.
+        // The reply is the request model with the outcome filled in.
         if (m == null || string.IsNullOrEmpty(code) || J.S(m, "Passcode") != code)
-            return J.Flat(("IsActive", "False"), ("isError", "True"), ("errorBrief", "Unable to verify your passcode."));
+            return J.Flat(("UserName", c.S("UserName")), ("UserPassword", code), ("IsActive", "False"), ("isError", "True"), ("errorBrief", "Unable to verify your passcode."));
         m["IsActive"] = "True";
         m["Passcode"] = "";
-        return J.Flat(("IsActive", "True"), ("isError", "False"), ("errorBrief", ""));
+        return J.Flat(("UserName", c.S("UserName")), ("UserPassword", code), ("IsActive", "True"), ("isError", "False"), ("errorBrief", ""));
     }
 
     static JsonNode UpdateUserEmail(Call c)
