@@ -66,9 +66,6 @@ public static class ApiServer
             byte[] pdf; lock (store.Sync) pdf = store.Document(id);
             return pdf == null ? Results.NotFound() : Results.File(pdf, "application/pdf");
         });
-        // The two disclosures TermsConditionActivity links to (www.patientpay.example), if that host is sent here.
-        app.MapGet("/patientportal/Files/{file}", (string file) =>
-            Results.File(Pdf.Page(file.Replace(".pdf", ""), new List<string> { "SIMPLICITY disclosure (stand-in copy).", "", file }), "application/pdf"));
         return app;
     }
 
@@ -97,13 +94,7 @@ public static class ApiServer
     static async Task<IResult> Dispatch(HttpRequest req, MemberStore store, string controller, string action)
     {
         var key = controller + "/" + action;
-        if (!Routes.TryGetValue(key, out var route))
-        {
-            // A constant path written with another controller name still reaches a unique action.
-            var byAction = Routes.Where(r => r.Key.EndsWith("/" + action, StringComparison.OrdinalIgnoreCase)).ToList();
-            if (byAction.Count != 1) return Results.NotFound();
-            route = byAction[0].Value;
-        }
+        if (!Routes.TryGetValue(key, out var route)) return Results.NotFound();
         var body = J.Body(await new StreamReader(req.Body, Encoding.UTF8).ReadToEndAsync());
         lock (store.Sync)
         {
