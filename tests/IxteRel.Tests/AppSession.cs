@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using AndroidHost;
@@ -58,6 +60,24 @@ namespace IxteRel.Tests
             Device.Type("etSetpasscode", pin);
             Device.Type("etConfirmPasscode", pin);
             return Device.Tap("btnSetPasscode");
+        }
+
+        /// <summary>Signs in, sets the PIN and opens My Profile from the drawer.</summary>
+        public AppSession SignInToProfile(string user, string password)
+        {
+            SignInToLanding(user, password);
+            Device.Menu("home");
+            Device.Item("leftDrawer", 1);
+            Assert.Equal("MyProfileActivity", Top);
+            return this;
+        }
+
+        /// <summary>The text of the PDF the document viewer on this screen was given, as the service serves it.</summary>
+        public string Document(string screen)
+        {
+            Assert.Equal("DocumentViewerActivity", Top);
+            string id = Regex.Match(screen, @"web: \S+url=http://127\.0\.0\.1:\d+/docs/(\w+)\.pdf").Groups[1].Value;
+            lock (Store.Sync) return Encoding.Latin1.GetString(Store.Document(id));
         }
 
         public ISharedPreferences Prefs => Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);

@@ -9,15 +9,7 @@ namespace IxteRel.Tests
     public class AutomaticPaymentTests
     {
         // Sign in, set the PIN, and open My Profile from the drawer.
-        static AppSession Profile(string user, string password)
-        {
-            var app = new AppSession();
-            app.SignInToLanding(user, password);
-            app.Device.Menu("home");
-            app.Device.Item("leftDrawer", 1);
-            Assert.Equal("MyProfileActivity", app.Top);
-            return app;
-        }
+        static AppSession Profile(string user, string password) => new AppSession().SignInToProfile(user, password);
 
         static string Read(AppSession app, string user, string key)
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using SimplicityApi;
@@ -22,14 +21,6 @@ namespace IxteRel.Tests
         /// <summary>The texts shown in every view with this id, top to bottom.</summary>
         static string[] Texts(string screen, string id) =>
             Regex.Matches(screen, Regex.Escape(id) + @": \w+ ""([^""]*)""").Select(m => m.Groups[1].Value).ToArray();
-
-        /// <summary>The text of the document the viewer on the screen was given, as the service serves it.</summary>
-        static string Document(AppSession app, string screen)
-        {
-            Assert.Equal("DocumentViewerActivity", app.Top);
-            string id = Regex.Match(screen, @"/docs/(\w+)\.pdf").Groups[1].Value;
-            lock (app.Store.Sync) return Encoding.Latin1.GetString(app.Store.Document(id));
-        }
 
         static JsonObject Claim(AppSession app, string number) =>
             J.Arr(app.Store.FindByUsername("jdoe"), "Claims").Select(c => c.AsObject()).Single(c => J.S(c, "ClaimNumber") == number);
@@ -92,7 +83,7 @@ namespace IxteRel.Tests
         {
             using var app = OnTab(1);
             app.Device.Item("lvClaimHistory", 1);
-            string doc = Document(app, app.Device.Tap("btnViewEOB"));
+            string doc = app.Document(app.Device.Tap("btnViewEOB"));
             Assert.Contains("SIMPLICITY Explanation of Benefits", doc);
             Assert.Contains("Claim number: CLM-261102", doc);
 
@@ -191,7 +182,7 @@ namespace IxteRel.Tests
             app.Device.Tap("tvPaymentHistorySearch");
             app.Device.Tap("etPaymentHistoryPaymentMethod");
             app.Device.Press("Check Payment");
-            string doc = Document(app, app.Device.Tap("buttonViewPDF"));
+            string doc = app.Document(app.Device.Tap("buttonViewPDF"));
             Assert.Contains("SIMPLICITY Payment History", doc);
             Assert.Contains("BP26111801", doc);
             Assert.Contains("BP26120901", doc);

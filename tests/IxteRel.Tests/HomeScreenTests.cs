@@ -1,4 +1,3 @@
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using SimplicityApi;
@@ -11,14 +10,6 @@ namespace IxteRel.Tests
     {
         /// <summary>The text of the first view with that id on the screen.</summary>
         static string Text(string screen, string id) => Regex.Match(screen, "(?m)" + id + @": \w+ ""([^""]*)""").Groups[1].Value;
-
-        /// <summary>The text of the PDF the document viewer was given, as the service serves it.</summary>
-        static string Document(AppSession app, string screen)
-        {
-            Assert.Equal("DocumentViewerActivity", app.Top);
-            string id = Regex.Match(screen, @"web: \S+url=http://127\.0\.0\.1:\d+/docs/(\w+)\.pdf").Groups[1].Value;
-            lock (app.Store.Sync) return Encoding.ASCII.GetString(app.Store.Document(id));
-        }
 
         static JsonObject Jdoe(AppSession app) => app.Store.FindByUsername("jdoe");
 
@@ -54,7 +45,7 @@ namespace IxteRel.Tests
         {
             using var app = new AppSession();
             app.SignInToLanding("jdoe", "Passw0rd!");
-            string pdf = Document(app, app.Device.Tap("btnViewStatements"));
+            string pdf = app.Document(app.Device.Tap("btnViewStatements"));
             Assert.Contains("Statement: 5003", pdf);
             Assert.Contains("Statement period: 11/01/2026 - 11/30/2026", pdf);
             app.Device.Tap("ivAPBack");
@@ -121,7 +112,7 @@ namespace IxteRel.Tests
             app.SignInToLanding("jdoe", "Passw0rd!");
             app.Device.Item("tabs", 3);
             app.Device.Item("statements_listView", 1);
-            string pdf = Document(app, app.Device.Tap("btnStatementHistoryDataViewStatement"));
+            string pdf = app.Document(app.Device.Tap("btnStatementHistoryDataViewStatement"));
             Assert.Contains("Statement: 5002", pdf);
             Assert.Contains("Amount due: $120.00", pdf);
             app.Device.Tap("ivAPBack");

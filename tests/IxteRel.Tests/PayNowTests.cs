@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Text;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using Android.App;
 using SimplicityApi;
 using Xunit;
@@ -242,11 +240,7 @@ namespace IxteRel.Tests
             Choose(app, "Check Payment", "XXXX6789-Checking");
             app.Device.Tap("payNowButton");
             app.Device.Tap("btn_confirm_payment");
-            string screen = app.Device.Press("View PDF");
-            Assert.Equal("DocumentViewerActivity", app.Top);
-
-            string id = Regex.Match(screen, @"/docs/(\w+)\.pdf").Groups[1].Value;
-            string pdf = Encoding.Latin1.GetString(app.Store.Document(id));
+            string pdf = app.Document(app.Device.Press("View PDF"));
             Assert.Contains("Confirmation number: " + J.S(LastPayment(app, "jdoe"), "PaymentConfirmationNumber"), pdf);
             Assert.Contains("Amount: $81.40", pdf);
             Assert.Contains("Check Payment ending in 6789", pdf);

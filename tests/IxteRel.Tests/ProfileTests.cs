@@ -5,15 +5,7 @@ namespace IxteRel.Tests
     /// <summary>My Profile: refresh, user information, password, contact details, statement delivery, drawer.</summary>
     public class ProfileTests
     {
-        static AppSession ToProfile(string user = "jdoe", string pw = "Passw0rd!")
-        {
-            var app = new AppSession();
-            app.SignInToLanding(user, pw);
-            app.Device.Menu("home");
-            app.Device.Item("leftDrawer", 1);
-            Assert.Equal("MyProfileActivity", app.Top);
-            return app;
-        }
+        static AppSession ToProfile(string user = "jdoe", string pw = "Passw0rd!") => new AppSession().SignInToProfile(user, pw);
 
         static void OnService(AppSession app, string user, string key, string value)
         {

@@ -11,10 +11,7 @@ namespace IxteRel.Tests
         /// <summary>Signs in, sets the PIN and opens My Profile → Saved Payment Information.</summary>
         static AppSession OpenSavedPayments(string user = "jdoe", string password = "Passw0rd!")
         {
-            var app = new AppSession();
-            app.SignInToLanding(user, password);
-            app.Device.Menu("home");
-            app.Device.Item("leftDrawer", 1);
+            var app = new AppSession().SignInToProfile(user, password);
             app.Device.Tap("txtSavedPayment");
             Assert.Equal("PaymentInfoActivity", app.Top);
             return app;
