@@ -20,16 +20,18 @@ namespace IxteRel
         protected override void OnPause()
         {
             base.OnPause();
-            if (!s_mainactivityvisible && s_activitycounter < 1)
-            {
-                m_isAppWentToBg = true;
-            }
+            CheckWentToBackground();
         }
 
         /// <summary>The same check for subclasses whose OnStop calls base.OnStop().</summary>
         protected override void OnStop()
         {
             base.OnStop();
+            CheckWentToBackground();
+        }
+
+        static void CheckWentToBackground()
+        {
             if (!s_mainactivityvisible && s_activitycounter < 1)
             {
                 m_isAppWentToBg = true;
