@@ -140,15 +140,14 @@ namespace Android.App
         void HostPaused();
     }
 
-    public class Fragment : Java.Lang.Object, IHostedFragment
+    // The fragment lifecycle both fragment kinds share: Android.App.Fragment and the support
+    // library's Fragment differ only in the activity that hosts them.
+    public abstract class HostedFragment<THost> : Java.Lang.Object, IHostedFragment where THost : Activity
     {
         bool resumed, added;
         internal View RootView;
 
-        public Fragment() { }
-
-        public Activity Activity { get; private set; }
-        public FragmentManager FragmentManager => Activity?.FragmentManager;
+        public THost Activity { get; private set; }
         public bool IsVisible => added && RootView != null && RootView.Visibility == ViewStates.Visible;
 
         public void StartActivity(Intent intent) =>
@@ -160,7 +159,7 @@ namespace Android.App
         public virtual void OnResume() { }
         public virtual void OnPause() { }
 
-        internal void Attach(Activity host, ViewGroup container, Action beforeView = null)
+        internal void Attach(THost host, ViewGroup container, Action beforeView = null)
         {
             Activity = host;
             added = true;
@@ -181,6 +180,13 @@ namespace Android.App
 
         void IHostedFragment.HostResumed() { if (!resumed && added) { resumed = true; OnResume(); } }
         void IHostedFragment.HostPaused() { if (resumed) { resumed = false; OnPause(); } }
+    }
+
+    public class Fragment : HostedFragment<Activity>
+    {
+        public Fragment() { }
+
+        public FragmentManager FragmentManager => Activity?.FragmentManager;
     }
 
     public class DialogFragment : Fragment

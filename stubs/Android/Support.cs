@@ -31,50 +31,14 @@ namespace Android.Support.V4.App
         internal FragmentTransaction(FragmentActivity activity) { Activity = activity; }
     }
 
-    public class Fragment : Java.Lang.Object, global::Android.App.IHostedFragment
+    public class Fragment : global::Android.App.HostedFragment<FragmentActivity>
     {
-        bool resumed, added;
-        internal View RootView;
-
         public Fragment() { }
 
-        public FragmentActivity Activity { get; private set; }
         public FragmentManager FragmentManager => Activity?.SupportFragmentManager;
-        public bool IsVisible => added && RootView != null && RootView.Visibility == ViewStates.Visible;
         public Fragment TargetFragment { get; private set; }
 
         public void SetTargetFragment(Fragment fragment, int requestCode) => TargetFragment = fragment;
-
-        public void StartActivity(Intent intent) =>
-            (Activity ?? throw new InvalidOperationException("Fragment not attached to an activity")).StartActivity(intent);
-
-        public virtual void OnCreate(Bundle savedInstanceState) { }
-        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
-        public virtual void OnResume() { }
-        public virtual void OnPause() { }
-
-        internal void Attach(FragmentActivity host, ViewGroup container, Action beforeView = null)
-        {
-            Activity = host;
-            added = true;
-            if (!host.Fragments.Contains(this)) host.Fragments.Add(this);
-            OnCreate(null);
-            beforeView?.Invoke();
-            RootView = OnCreateView(host.LayoutInflater, container, null);
-            OnActivityCreated(null);
-            if (host.Resumed) ((global::Android.App.IHostedFragment)this).HostResumed();
-        }
-
-        internal void Detach()
-        {
-            ((global::Android.App.IHostedFragment)this).HostPaused();
-            added = false;
-            Activity?.Fragments.Remove(this);
-        }
-
-        void global::Android.App.IHostedFragment.HostResumed() { if (!resumed && added) { resumed = true; OnResume(); } }
-        void global::Android.App.IHostedFragment.HostPaused() { if (resumed) { resumed = false; OnPause(); } }
     }
 
     public class DialogFragment : Fragment
