@@ -199,6 +199,7 @@ namespace IxteRel
                 }
                 else if(httpResponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
+                    StopProgress(progressDialog);
                     NavigateToLoginScreen();
                 }
             }
@@ -250,6 +251,7 @@ namespace IxteRel
                 }
                 else if(httpResponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
+                    StopProgress(progressDialog);
                     NavigateToLoginScreen();
                 }
             }
@@ -368,6 +370,7 @@ namespace IxteRel
 
         public void NavigateToLoginScreen()
         {
+            ((CardListActivity)Context).NavigateToLoginScreen();
         }
     }
 }

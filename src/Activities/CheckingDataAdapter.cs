@@ -211,6 +211,7 @@ namespace IxteRel.Activities
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
             }
         }
@@ -264,6 +265,7 @@ namespace IxteRel.Activities
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
             }
         }
@@ -368,6 +370,7 @@ namespace IxteRel.Activities
 
         public void NavigateToLoginScreen()
         {
+            ((CheckListActivity)Context).NavigateToLoginScreen();
         }
 
     }

@@ -206,8 +206,8 @@ namespace IxteRel.Adapter
                     parameters.Add("CertificateID", dataModel.CertificateNumber);
                     parameters.Add("PClaimNumber", dataModel.PClaimNumber);
 
-                    // The progress dialog is closed only on the 200 path. On any other status it
-                    // stays open.
+                    // The progress dialog is closed only on the 200 and 401 paths. On any other
+                    // status it stays open.
                     ProgressDialog progressDialog = ProgressDialog.Show(Context, "Please wait...", "Fetching Data", true);
 
                     HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(parameters, "https://portal.example/simplicityapi/api/Document/EdocumentforApps");
@@ -236,6 +236,7 @@ namespace IxteRel.Adapter
                     }
                     else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
                     }
                 }
@@ -366,6 +367,16 @@ namespace IxteRel.Adapter
 
         public void NavigateToLoginScreen()
         {
+            Context.StartActivity(new Intent(Context, typeof(HomeActivity)));
+            Context.Finish();
+            ISharedPreferencesEditor editor = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private).Edit();
+            editor.PutString("IsAppInBackground", "False");
+            editor.PutString("MemberDetails", string.Empty);
+            editor.PutString("Username", string.Empty);
+            editor.PutString("Password", string.Empty);
+            editor.PutString("IsLogout", "True");
+            editor.PutString("AuthToken", string.Empty);
+            editor.Apply();
         }
     }
 

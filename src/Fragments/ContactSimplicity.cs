@@ -141,12 +141,13 @@ namespace IxteRel.Fragments
         }
 
         /// <summary>
-        /// The session has expired: back to sign-in with the stored session cleared.
+        /// The session has expired: back to sign-in, the host screen closed and the stored session cleared.
         /// </summary>
         private static void NavigateToLoginScreen(Activity host)
         {
             ISharedPreferences prefs = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             host.StartActivity(new Intent(host, typeof(HomeActivity)));
+            host.Finish();
             ISharedPreferencesEditor editor = prefs.Edit();
             editor.PutString("IsAppInBackground", "False");
             editor.PutString("MemberDetails", string.Empty);

@@ -1,3 +1,5 @@
+using System;
+using AndroidHost;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using SimplicityApi;
@@ -250,6 +252,30 @@ namespace IxteRel.Tests
             Assert.Equal("", app.Prefs.GetString("MemberDetails", null));
             Assert.Equal("True", app.Prefs.GetString("IsLogout", null));
             Assert.Empty(app.Store.Outbox);
+        }
+
+        [Fact]
+        public void UnknownTokenOnAClaimRowTheContactDialogOrASavedMethodSignsOutAndClosesThatScreen()
+        {
+            void SignsOut(bool profile, Action<Device> open, string button, string below)
+            {
+                using var app = new AppSession();
+                if (profile) app.SignInToProfile("jdoe", "Passw0rd!").Device.Tap("txtSavedPayment"); else app.SignInToLanding("jdoe", "Passw0rd!");
+                SavedPaymentMethodsTests.SeedCopy(app, 7003, 7060, "Payroll", "False");
+                open(app.Device);
+                app.Prefs.Edit().PutString("AuthToken", "unknown-token").Apply();
+                Assert.DoesNotContain("Fetching Data", app.Device.Tap(button));
+                Assert.Equal("HomeActivity", app.Top);
+                Assert.Equal(("", "", "True"), (app.Prefs.GetString("MemberDetails", null), app.Prefs.GetString("AuthToken", null), app.Prefs.GetString("IsLogout", null)));
+                Assert.StartsWith(below, app.Device.Back());
+            }
+
+            SignsOut(false, d => { d.Item("tabs", 1); d.Item("lvClaimHistory", 1); }, "btnViewEOB", "[no activity]");
+            SignsOut(false, d => { d.Item("tabs", 1); d.Item("lvClaimHistory", 3); d.Tap("btnContactSimplicity"); d.Type("txtContactMsg", "Why?"); }, "SubmitButton", "[no activity]");
+            SignsOut(true, d => { d.Tap("txtCardInfo"); d.Item("cardExpListView", 1); }, "btnMark", "[PaymentInfoActivity]");
+            SignsOut(true, d => { d.Tap("txtCardInfo"); d.Item("cardExpListView", 1); }, "btnDelete", "[PaymentInfoActivity]");
+            SignsOut(true, d => { d.Tap("txtCheckInfo"); d.Item("expandCheckingListView", 1); }, "setDefault", "[PaymentInfoActivity]");
+            SignsOut(true, d => { d.Tap("txtCheckInfo"); d.Item("expandCheckingListView", 1); }, "Delete", "[PaymentInfoActivity]");
         }
     }
 }

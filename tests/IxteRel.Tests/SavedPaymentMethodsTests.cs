@@ -23,7 +23,7 @@ namespace IxteRel.Tests
             Settings(app).Select(s => s.AsObject()).FirstOrDefault(s => J.L(s, "InsuredPaymentSettingRID") == rid);
 
         /// <summary>Adds a copy of a seeded setting under a new id and description, with the given automatic-payment flag.</summary>
-        static void SeedCopy(AppSession app, long fromRid, long rid, string description, string automate)
+        internal static void SeedCopy(AppSession app, long fromRid, long rid, string description, string automate)
         {
             var copy = Setting(app, fromRid).DeepClone().AsObject();
             copy["InsuredPaymentSettingRID"] = rid;
