@@ -127,9 +127,10 @@ public sealed class MemberStore
         decimal amountDue = Math.Max(0, balance);
         bool onPlan = J.S(m, "PayFull") == "False";
         decimal planMin = J.D(m, "PlanMonthly");
-        // On a plan, the minimum is the monthly instalment less what was paid since the statement (and since the plan last changed).
+        // On a plan, the minimum is the monthly instalment less what was paid since the statement and after the plan last changed.
         var planFrom = ParseDate(J.S(m, "PlanModifiedDate")) ?? DateTime.MinValue;
-        decimal paidToMin = since.Where(p => ParseDate(J.S(p, "TransactionDate")) >= planFrom).Sum(p => J.D(p, "Amount"));
+        var beforePlan = J.Arr(m, "Payments").Take((int)J.L(m, "PlanPaymentsBefore")).ToList();
+        decimal paidToMin = since.Where(p => ParseDate(J.S(p, "TransactionDate")) >= planFrom && !beforePlan.Contains(p)).Sum(p => J.D(p, "Amount"));
         decimal newMin = onPlan ? Math.Min(amountDue, Math.Max(0, planMin - paidToMin)) : amountDue;
         var auto = J.Arr(m, "PaymentSettings").Select(x => x.AsObject()).FirstOrDefault(x => J.S(x, "Automate") == "True");
         var list = new JsonArray();

@@ -444,6 +444,7 @@ public static class PaymentHandlers
         m["PayFull"] = "False";
         m["PlanModifiedDate"] = today;
         m["PlanMonthly"] = monthly;
+        m["PlanPaymentsBefore"] = J.Arr(m, "Payments").Count();
         return $"You are enrolled in the SIMPLICITY payment plan: 12 interest-free monthly payments of {HomeHandlers.Money(monthly)}.";
     }
 
