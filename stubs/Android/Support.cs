@@ -197,7 +197,6 @@ namespace Android.Support.V4.Widget
     {
         IDrawerListener listener;
         readonly HashSet<View> open = new HashSet<View>();
-        readonly HashSet<View> closing = new HashSet<View>();
 
         public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context) { }
@@ -233,8 +232,7 @@ namespace Android.Support.V4.Widget
         // As on a device, a closing drawer still counts as open until its slide ends, after the current handler.
         void Close(View drawer)
         {
-            if (open.Contains(drawer) && closing.Add(drawer))
-                AndroidHost.Session.Current.Post(() => { closing.Remove(drawer); if (open.Remove(drawer)) listener?.OnDrawerClosed(drawer); });
+            if (open.Contains(drawer)) AndroidHost.Session.Current.Post(() => { if (open.Remove(drawer)) listener?.OnDrawerClosed(drawer); });
         }
 
         internal override IEnumerable<View> ShownChildren => base.ShownChildren.Where(c => !IsDrawer(c) || open.Contains(c));

@@ -1,7 +1,7 @@
 using System;
-using AndroidHost;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using AndroidHost;
 using SimplicityApi;
 using Xunit;
 
