@@ -389,9 +389,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                // If showing the dialog throws, this calls ShowAlert again and would fail the same
-                // way, recursing.
-                this.ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -436,8 +434,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             --s_activitycounter;
-            // Calls base.OnPause from OnStop, not base.OnStop.
-            base.OnPause();
+            base.OnStop();
         }
         protected override void OnStart()
         {

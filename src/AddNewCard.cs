@@ -439,7 +439,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -522,7 +522,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             CustomBaseActivity.s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

@@ -116,7 +116,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             CustomBaseActivity.s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

@@ -215,7 +215,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -254,7 +254,7 @@ namespace IxteRel
             // The counter is lowered on every stop and raised on every start, so it tracks how
             // many of these screens are currently visible.
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
 
         }
 

@@ -302,9 +302,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                // A failure while showing the alert calls this method again, so a dialog that
-                // keeps failing recurses until the stack overflows.
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
 
         }
@@ -322,7 +320,7 @@ namespace IxteRel
             // The counter goes down on stop and up on start, so it is above zero only while some
             // screen of the app is visible.
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

@@ -265,7 +265,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -388,7 +388,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
 
         }
 

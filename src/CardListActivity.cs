@@ -148,7 +148,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

@@ -328,9 +328,7 @@ namespace IxteRel
                 customAlertDialog.Show();
             } catch (Exception)
             {
-                // Retries with a fixed message; if Show keeps throwing, this recurses without
-                // limit.
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
 
         }

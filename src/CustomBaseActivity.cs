@@ -13,25 +13,10 @@ namespace IxteRel
         public static bool m_isAppWentToBg = false;
         public static bool s_mainactivityvisible = false;
 
-        /// <summary>
-        /// Subclasses call base.OnPause() from their OnStop after the decrement, so the check runs
-        /// there too.
-        /// </summary>
-        protected override void OnPause()
-        {
-            base.OnPause();
-            CheckWentToBackground();
-        }
-
-        /// <summary>The same check for subclasses whose OnStop calls base.OnStop().</summary>
+        /// <summary>Subclasses call base.OnStop() after their decrement, so the check runs here.</summary>
         protected override void OnStop()
         {
             base.OnStop();
-            CheckWentToBackground();
-        }
-
-        static void CheckWentToBackground()
-        {
             if (!s_mainactivityvisible && s_activitycounter < 1)
             {
                 m_isAppWentToBg = true;

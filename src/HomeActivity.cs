@@ -448,7 +448,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_mainactivityvisible = false;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnResume()

@@ -277,7 +277,7 @@ namespace IxteRel
             }
             catch (Exception ex)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -293,7 +293,7 @@ namespace IxteRel
                 CustomBaseActivity.m_isAppWentToBg = true;
             }
 
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

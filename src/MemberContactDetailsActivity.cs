@@ -249,7 +249,7 @@ namespace IxteRel
                 dialog.Show();
             }catch(Exception ex)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
 
         }
@@ -360,7 +360,7 @@ namespace IxteRel
             // Must balance the increment in OnStart so background detection in other screens stays
             // correct.
             CustomBaseActivity.s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

@@ -156,7 +156,7 @@ namespace IxteRel
             }
             catch (Exception Ex)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
         void ShowSuccessAlert(string title, string alertMsg)
@@ -223,7 +223,7 @@ namespace IxteRel
         {
             s_activitycounter--;
 
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

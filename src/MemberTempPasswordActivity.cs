@@ -149,7 +149,7 @@ namespace IxteRel
             }
             catch (Exception Ex)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
         private void AssignValuetoControl()
@@ -176,7 +176,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

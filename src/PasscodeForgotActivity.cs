@@ -113,7 +113,7 @@ namespace IxteRel
             }
             catch (System.Exception)
             {
-                this.ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -146,7 +146,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             CustomBaseActivity.s_activitycounter = CustomBaseActivity.s_activitycounter - 1;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

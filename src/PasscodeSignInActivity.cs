@@ -76,7 +76,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -90,7 +90,7 @@ namespace IxteRel
         {
 
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

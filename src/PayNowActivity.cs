@@ -943,7 +943,7 @@ namespace IxteRel
             }
             catch (System.Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 

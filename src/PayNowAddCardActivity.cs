@@ -464,7 +464,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -531,7 +531,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_activitycounter -= 1;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

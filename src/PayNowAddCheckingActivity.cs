@@ -434,7 +434,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
@@ -524,7 +524,7 @@ namespace IxteRel
             // The counter tracks visible activities; it is decremented here and incremented in
             // OnStart so that zero means the app is in the background.
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
         //setting a variable to find whether the app is in the background or not
         protected override void OnStart()

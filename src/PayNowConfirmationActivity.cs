@@ -433,7 +433,7 @@ namespace IxteRel
 			}
 			catch (Exception)
 			{
-				ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+				// Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
 			}
 		}
 
@@ -517,7 +517,7 @@ namespace IxteRel
 			// This counter is shared across activities. It goes down here and up in OnStart, so it
 			// reflects how many activities are started.
 			s_activitycounter--;
-			base.OnPause();
+			base.OnStop();
 		}
 		protected override void OnStart()
 		{

@@ -103,7 +103,7 @@ namespace IxteRel
         {
 
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

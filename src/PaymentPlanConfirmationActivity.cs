@@ -76,7 +76,7 @@ namespace IxteRel
         {
 
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

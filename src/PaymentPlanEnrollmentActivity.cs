@@ -262,7 +262,7 @@ namespace IxteRel
             }
             catch (Exception)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
         #region back button disable
@@ -281,7 +281,7 @@ namespace IxteRel
             // to tell whether any screen of the app is still visible.
             s_activitycounter--;
 
-            this.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

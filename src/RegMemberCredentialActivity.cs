@@ -363,9 +363,7 @@ namespace IxteRel
             }
             catch (Exception e)
             {
-                // Showing an alert can fail when the activity is no longer in a valid window; this
-                // retry goes through the same code.
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
 
         }
@@ -383,7 +381,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             CustomBaseActivity.s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

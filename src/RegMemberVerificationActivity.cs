@@ -243,7 +243,7 @@ namespace IxteRel
             }
             catch (Exception) 
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 

@@ -149,7 +149,7 @@ namespace IxteRel
             }
             catch (Exception e)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
 
         }

@@ -185,7 +185,7 @@ namespace IxteRel
             }
             catch (Exception e)
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
 
         }
@@ -267,7 +267,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             CustomBaseActivity.s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

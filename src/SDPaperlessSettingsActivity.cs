@@ -252,7 +252,7 @@ namespace IxteRel
             }
             catch
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
         /// <summary>
@@ -401,7 +401,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

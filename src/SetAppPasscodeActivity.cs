@@ -127,7 +127,7 @@ namespace IxteRel
             }
             catch
             {
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
         /// <summary>
@@ -140,7 +140,7 @@ namespace IxteRel
         protected override void OnStop()
         {
             s_activitycounter--;
-            base.OnPause();
+            base.OnStop();
         }
 
         protected override void OnStart()

@@ -299,9 +299,7 @@ namespace IxteRel.Activities
             }
             catch (Exception)
             {
-                // If showing the alert throws, the method calls itself again, and this recurses as
-                // long as the failure continues.
-                ShowAlert("Error!", MessageConstants.EXCEPTIONMSG, false);
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 

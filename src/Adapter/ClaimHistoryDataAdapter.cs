@@ -329,9 +329,7 @@ namespace IxteRel.Adapter
             }
             catch (Exception)
             {
-                // If showing the alert throws, the method calls itself with an error message. If
-                // that call also throws, it recurses again.
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 

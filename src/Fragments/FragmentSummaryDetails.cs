@@ -293,7 +293,7 @@ namespace IxteRel.Fragments
             catch (System.Exception ex)
             {
                 Console.WriteLine(ex.Data);
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 

@@ -329,8 +329,7 @@ namespace IxteRel.Fragments
             }
             catch (Exception)
             {
-                // Retries with a generic message; if that Show also throws, this recurses again.
-                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
         }
 
