@@ -25,6 +25,7 @@ namespace IxteRel.Tests
     {
         readonly WebApplication api;
         readonly string folder;
+        (string Route, int Status) failing;
 
         public Device Device { get; }
         public MemberStore Store { get; }
@@ -37,6 +38,13 @@ namespace IxteRel.Tests
             Outbox = Path.Combine(folder, "outbox");
             Environment.SetEnvironmentVariable("DOTNET_hostBuilder__reloadConfigOnChange", "false");
             api = ApiServer.Create(new[] { "--urls", "http://127.0.0.1:0" }, Path.Combine(AppContext.BaseDirectory, "data.json"), Outbox);
+            api.Use(async (ctx, next) =>
+            {
+                var (route, status) = failing;
+                if (route == null || !ctx.Request.Path.Value.EndsWith("/" + route, StringComparison.OrdinalIgnoreCase)) await next();
+                else if (status == 0) ctx.Abort();
+                else ctx.Response.StatusCode = status;
+            });
             api.StartAsync().GetAwaiter().GetResult();
             Store = api.Services.GetRequiredService<MemberStore>();
             string url = api.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
@@ -44,6 +52,12 @@ namespace IxteRel.Tests
             Environment.SetEnvironmentVariable("ANDROID_DATA", Path.Combine(folder, "android"));
             Device = Device.Launch(typeof(HomeActivity).Assembly);
         }
+
+        /// <summary>
+        /// From now on the service answers calls to this route ("Controller/Action" or "token")
+        /// with the status, and with status 0 drops the connection; null ends it.
+        /// </summary>
+        public void Fail(string route, int status = 500) => failing = (route, status);
 
         /// <summary>Types the credentials on the sign-in screen and taps Sign In.</summary>
         public string SignIn(string user, string password)
