@@ -257,12 +257,16 @@ namespace Android.Widget
             }
         }
 
+        // Rows of the last pass go back to the adapter as convertView, in order, as Android's recycler hands them on.
         internal override void BuildRows()
         {
+            var spare = new Queue<View>(children);
             ClearRows();
             if (adapter == null) return;
-            for (int i = 0; i < adapter.Count; i++) AddRow(i.ToString(), adapter.GetView(i, null, this));
+            for (int i = 0; i < adapter.Count; i++) AddRow(i.ToString(), adapter.GetView(i, Next(spare), this));
         }
+
+        internal static View Next(Queue<View> spare) => spare.Count > 0 ? spare.Dequeue() : null;
 
         internal virtual int ItemCount => adapter?.Count ?? 0;
         internal virtual void ClickItem(int position) => ClickRow(position, adapter.GetItemId(position));
@@ -310,14 +314,18 @@ namespace Android.Widget
         internal override void BuildRows()
         {
             if (expandable == null) { base.BuildRows(); return; }
+            // Group rows and child rows are recycled apart, as Android keeps a scrap heap per view type.
+            var groups = new Queue<View>();
+            var kids = new Queue<View>();
+            for (int i = 0; i < children.Count; i++) (RowLabels[i].Contains('.') ? kids : groups).Enqueue(children[i]);
             ClearRows();
             for (int g = 0; g < expandable.GroupCount; g++)
             {
                 bool open = expanded.Contains(g);
-                AddRow(g.ToString(), expandable.GetGroupView(g, open, null, this));
+                AddRow(g.ToString(), expandable.GetGroupView(g, open, Next(groups), this));
                 if (!open) continue;
                 int n = expandable.GetChildrenCount(g);
-                for (int c = 0; c < n; c++) AddRow(g + "." + c, expandable.GetChildView(g, c, c == n - 1, null, this));
+                for (int c = 0; c < n; c++) AddRow(g + "." + c, expandable.GetChildView(g, c, c == n - 1, Next(kids), this));
             }
         }
 
