@@ -99,9 +99,17 @@ namespace IxteRel
 
 
 
-                // If the call returns neither 200 nor 401, the progress dialog stays open and no
-                // message is shown.
-                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(apicall, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
+                HttpResponseMessage response;
+                try
+                {
+                    response = await ServicePostDetails.ServiceSecurePostAPIData(apicall, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
+                }
+                catch (Exception)
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Alert!", "Network Error, Please try again in a few moments.");
+                    return;
+                }
                 var r_Json = string.Empty;
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
@@ -131,7 +139,13 @@ namespace IxteRel
                 {
                     // 401 means the session is no longer valid, so stored login state is cleared
                     // and the user is sent to the home screen.
+                    StopProgress(progressDialog);
                     NavigateToLoginScreen();
+                }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Alert!", "Network Error, Please try again in a few moments.");
                 }
 
             };
@@ -171,7 +185,17 @@ namespace IxteRel
                     // Field values are copied in only after every check passes, so the dictionary
                     // never holds rejected input.
                     AssignValuesToDictionary();
-                    HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(registrationStepTwoDetails, "https://view.raldanor.com/simplicityapi/api/MemberDefault/IOSSubmitRegistrationDetails");
+                    HttpResponseMessage response;
+                    try
+                    {
+                        response = await ServicePostDetails.ServiceSecurePostAPIData(registrationStepTwoDetails, "https://view.raldanor.com/simplicityapi/api/MemberDefault/IOSSubmitRegistrationDetails");
+                    }
+                    catch (Exception)
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Alert!", "Network Error, Please try again in a few moments.");
+                        return;
+                    }
                     var r_Json = string.Empty;
 
 
@@ -216,7 +240,13 @@ namespace IxteRel
                     }
                     else if (response.StatusCode == (HttpStatusCode)401)
                     {
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Alert!", "Network Error, Please try again in a few moments.");
                     }
 
                 }

@@ -72,7 +72,17 @@ namespace IxteRel
                     ProgressDialog progress = ProgressDialog.Show(this, "Please wait...", "Verifing passcode ..", true);
                     verifyPasscode["UserName"] = registrationVerificationDetails["userName"].ToString();
                     verifyPasscode["UserPassword"] = etPasscode.Text;
-                    var response = await ServicePostDetails.ServiceSecurePostAPIData(verifyPasscode, "https://api.simplicity.example/simplicityapi/api/MemberAccountSettings/ConfirmMobileUser");
+                    HttpResponseMessage response;
+                    try
+                    {
+                        response = await ServicePostDetails.ServiceSecurePostAPIData(verifyPasscode, "https://api.simplicity.example/simplicityapi/api/MemberAccountSettings/ConfirmMobileUser");
+                    }
+                    catch (Exception)
+                    {
+                        StopProgress(progress);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
+                        return;
+                    }
                     var resp = string.Empty;
                     if ((int)response.StatusCode == 200)
                     {
@@ -96,7 +106,13 @@ namespace IxteRel
                     }
                     else if ((int)response.StatusCode == 401)
                     {
+                        StopProgress(progress);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progress);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
                     }
                 }
                 else 
@@ -118,7 +134,17 @@ namespace IxteRel
                         ce["FirstName"] = registrationVerificationDetails["FirstName"].ToString();
                         ce["LastName"] = registrationVerificationDetails["LastName"].ToString();
                         ce["RequestFrom"] = registrationVerificationDetails["RegisteredFrom"].ToString();
-                        var response = await ServicePostDetails.ServiceSecurePostAPIData(ce, "https://api.simplicity.example/simplicityapi/api/MemberDefault/UpdateUserEmail");
+                        HttpResponseMessage response;
+                        try
+                        {
+                            response = await ServicePostDetails.ServiceSecurePostAPIData(ce, "https://api.simplicity.example/simplicityapi/api/MemberDefault/UpdateUserEmail");
+                        }
+                        catch (Exception)
+                        {
+                            StopProgress(progressDialog);
+                            ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
+                            return;
+                        }
                         var result = string.Empty;
                         if ((int)response.StatusCode == 200)
                         {
@@ -150,7 +176,13 @@ namespace IxteRel
                         }
                         else if ((int)response.StatusCode == 401) 
                         {
+                            StopProgress(progressDialog);
                             NavigateToLoginScreen();
+                        }
+                        else
+                        {
+                            StopProgress(progressDialog);
+                            ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
                         }
                     }
                     else
@@ -177,7 +209,17 @@ namespace IxteRel
                 jsonDetails["LastName"] = registrationVerificationDetails["LastName"].ToString();
                 jsonDetails["RequestFrom"] = registrationVerificationDetails["RegisteredFrom"].ToString();
 
-                var response = await ServicePostDetails.ServiceSecurePostAPIData(jsonDetails, "https://api.simplicity.example/simplicityapi/api/MemberDefault/IOSResendConfirmation");
+                HttpResponseMessage response;
+                try
+                {
+                    response = await ServicePostDetails.ServiceSecurePostAPIData(jsonDetails, "https://api.simplicity.example/simplicityapi/api/MemberDefault/IOSResendConfirmation");
+                }
+                catch (Exception)
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
+                    return;
+                }
                 var result = string.Empty;
 
                 if ((int)response.StatusCode == 200)
@@ -209,7 +251,13 @@ namespace IxteRel
                 }
                 else if ((int)response.StatusCode == 401) 
                 {
+                    StopProgress(progressDialog);
                     NavigateToLoginScreen();
+                }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
                 }
             };
         }

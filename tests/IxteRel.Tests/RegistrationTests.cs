@@ -264,6 +264,40 @@ namespace IxteRel.Tests
             Assert.Equal(app.Store.FindByUsername("eturner")["Passcode"].ToString(), Passcode(mail["Body"].ToString()));
         }
 
+        // A server error (500) or a dropped connection (0) on each request of the credential and activation screens.
+        [Fact]
+        public void AFailedRegistrationRequestClosesTheProgressAndShowsTheNetworkError()
+        {
+            using var app = new AppSession();
+            void Failing(string route, string id)
+            {
+                foreach (int status in new[] { 500, 0 })
+                {
+                    app.Fail(route, status);
+                    string screen = app.Device.Tap(id);
+                    app.Fail(null);
+                    Assert.DoesNotContain("progress:", screen);
+                    Assert.DoesNotContain("CRASH", screen);
+                    Assert.Contains("\"Network Error, Please try again in a few moments.\" [OK]", screen);
+                    app.Device.Press("OK");
+                }
+            }
+            ToCredentials(app);
+            Failing("MemberAccountSettings/PaperlessTerms", "tNCErrorTextView");
+            app.Device.Tap("tNCErrorTextView");
+            app.Device.Tap("backBtn");
+            Fill(app, "eturner");
+            Failing("MemberDefault/IOSSubmitRegistrationDetails", "regProceed");
+            Assert.Equal("RegMemberCredentialActivity", app.Top);
+            app.Device.Tap("regProceed");
+
+            app.Device.Type("etPasscode", "000000");
+            Failing("MemberAccountSettings/ConfirmMobileUser", "btnVerifyPasscode");
+            Failing("MemberDefault/UpdateUserEmail", "btnUpdEmail");
+            Failing("MemberDefault/IOSResendConfirmation", "btnResend");
+            Assert.Equal("RegMemberVerificationActivity", app.Top);
+        }
+
         [Fact]
         public void SigningInBeforeActivationOpensTheActivationScreen()
         {
