@@ -302,7 +302,7 @@ namespace IxteRel
             ISharedPreferencesEditor editor = pref.Edit();
             editor.PutString("MemberDetails", JsonConvert.SerializeObject(registrationDetails));
             editor.PutString("Username", registrationDetails["userName"].Trim());
-            editor.PutString("Password", registrationDetails["Password"].Trim());
+            editor.PutString("Password", string.Empty);
             editor.PutString("IsLogout", "False");
             editor.PutString("IsAppInBackground", string.Empty);
             editor.Apply();

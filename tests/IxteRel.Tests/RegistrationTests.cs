@@ -222,6 +222,7 @@ namespace IxteRel.Tests
             Assert.Equal("True", app.Store.FindByUsername("eturner")["IsActive"].ToString());
             app.Device.Press("OK");
             Assert.Equal("SetAppPasscodeActivity", app.Top);
+            Assert.Empty(app.Prefs.GetString("Password", ""));
 
             // The cached registration carries no token, so the first signed-in call sends the member to sign in.
             app.Device.Type("etSetpasscode", "2468");
