@@ -76,9 +76,9 @@ namespace IxteRel
             _documentWebViewer = FindViewById<WebView>(Resource.Id.webView1);
             _documentWebViewer.SetWebViewClient(new MyWebViewClient());
             
-            // The PDF is shown through the Google Docs viewer, which needs JavaScript, so the
-            // document address is passed to it as a query value without encoding.
-            string pdfurlfinal = "http://docs.google.com/gview?embedded=true&url=" + pdfUrl;
+            // The PDF is shown through the Google Docs viewer, which needs JavaScript; the
+            // document address is passed to it as an escaped query value.
+            string pdfurlfinal = "https://docs.google.com/gview?embedded=true&url=" + Uri.EscapeDataString(pdfUrl);
 
             _documentWebViewer.Settings.JavaScriptEnabled = true;
             _documentWebViewer.Settings.SetSupportZoom(true);

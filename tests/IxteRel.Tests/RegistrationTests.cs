@@ -115,7 +115,7 @@ namespace IxteRel.Tests
 
             string viewer = app.Device.Tap("tNCErrorTextView");
             Assert.Equal("RegDocumentViewer", app.Top);
-            Assert.Contains("/docs/terms/Registration.pdf", viewer);
+            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http%3A%2F%2F127\.0\.0\.1%3A\d+%2Fdocs%2Fterms%2FRegistration\.pdf", viewer);
             app.Device.Tap("backBtn");
 
             app.Device.Type("usernameTextView", "jdoe");
