@@ -180,28 +180,28 @@ namespace IxteRel
 
 
 
-            // A null stored value throws here, since Equals is called on it.
-            if (!registrationStepOneDetails["Addressline1"].Equals(etStreetAddress1.Text))
+            // A null stored value counts as empty, as its field shows it.
+            if (!(registrationStepOneDetails["Addressline1"] ?? string.Empty).Equals(etStreetAddress1.Text))
             {
                 IsAddressChanged = true;
                 registrationStepOneDetails["Addressline1"] = etStreetAddress1.Text;
             }
-            if (!registrationStepOneDetails["Addressline2"].Equals(etStreetAddress2.Text))
+            if (!(registrationStepOneDetails["Addressline2"] ?? string.Empty).Equals(etStreetAddress2.Text))
             {
                 IsAddressChanged = true;
                 registrationStepOneDetails["Addressline2"] = etStreetAddress2.Text;
             }
-            if (!registrationStepOneDetails["City"].Equals(etCity.Text))
+            if (!(registrationStepOneDetails["City"] ?? string.Empty).Equals(etCity.Text))
             {
                 IsAddressChanged = true;
                 registrationStepOneDetails["City"] = etCity.Text;
             }
-            if (!registrationStepOneDetails["State"].Equals(etState.Text))
+            if (!(registrationStepOneDetails["State"] ?? string.Empty).Equals(etState.Text))
             {
                 IsAddressChanged = true;
                 registrationStepOneDetails["State"] = etState.Text;
             }
-            if (!registrationStepOneDetails["Zip"].Equals(etPostalCode.Text))
+            if (!(registrationStepOneDetails["Zip"] ?? string.Empty).Equals(etPostalCode.Text))
             {
                 IsAddressChanged = true;
                 registrationStepOneDetails["Zip"] = etPostalCode.Text;
