@@ -115,7 +115,7 @@ namespace IxteRel.Tests
 
             string viewer = app.Device.Tap("tNCErrorTextView");
             Assert.Equal("RegDocumentViewer", app.Top);
-            Assert.Contains("/docs/terms/Registration.pdf", viewer);
+            Assert.Matches(@"web: https://docs\.google\.com/gview\?embedded=true&url=http%3A%2F%2F127\.0\.0\.1%3A\d+%2Fdocs%2Fterms%2FRegistration\.pdf", viewer);
             app.Device.Tap("backBtn");
 
             app.Device.Type("usernameTextView", "jdoe");
@@ -222,6 +222,7 @@ namespace IxteRel.Tests
             Assert.Equal("True", app.Store.FindByUsername("eturner")["IsActive"].ToString());
             app.Device.Press("OK");
             Assert.Equal("SetAppPasscodeActivity", app.Top);
+            Assert.Empty(app.Prefs.GetString("Password", ""));
 
             // The cached registration carries no token, so the first signed-in call sends the member to sign in.
             app.Device.Type("etSetpasscode", "2468");
@@ -262,6 +263,40 @@ namespace IxteRel.Tests
             var mail = app.Store.Outbox.Last();
             Assert.Equal("eturner@mail.example", mail["To"].ToString());
             Assert.Equal(app.Store.FindByUsername("eturner")["Passcode"].ToString(), Passcode(mail["Body"].ToString()));
+        }
+
+        // A server error (500) or a dropped connection (0) on each request of the credential and activation screens.
+        [Fact]
+        public void AFailedRegistrationRequestClosesTheProgressAndShowsTheNetworkError()
+        {
+            using var app = new AppSession();
+            void Failing(string route, string id)
+            {
+                foreach (int status in new[] { 500, 0 })
+                {
+                    app.Fail(route, status);
+                    string screen = app.Device.Tap(id);
+                    app.Fail(null);
+                    Assert.DoesNotContain("progress:", screen);
+                    Assert.DoesNotContain("CRASH", screen);
+                    Assert.Contains("\"Network Error, Please try again in a few moments.\" [OK]", screen);
+                    app.Device.Press("OK");
+                }
+            }
+            ToCredentials(app);
+            Failing("MemberAccountSettings/PaperlessTerms", "tNCErrorTextView");
+            app.Device.Tap("tNCErrorTextView");
+            app.Device.Tap("backBtn");
+            Fill(app, "eturner");
+            Failing("MemberDefault/IOSSubmitRegistrationDetails", "regProceed");
+            Assert.Equal("RegMemberCredentialActivity", app.Top);
+            app.Device.Tap("regProceed");
+
+            app.Device.Type("etPasscode", "000000");
+            Failing("MemberAccountSettings/ConfirmMobileUser", "btnVerifyPasscode");
+            Failing("MemberDefault/UpdateUserEmail", "btnUpdEmail");
+            Failing("MemberDefault/IOSResendConfirmation", "btnResend");
+            Assert.Equal("RegMemberVerificationActivity", app.Top);
         }
 
         [Fact]
