@@ -124,10 +124,13 @@ namespace IxteRel.Adapter
             // Checks whether claim is paid or not using claimpaid flag
             if (!DataList[groupPosition].CompletePay)
             {
-                // Only unpaid claims change the button's state here, and a recycled row keeps
-                // whatever state it had before.
                 contactSimplicity.Enabled = false;
                 contactSimplicity.SetBackgroundResource(Resource.Drawable.Greybutton);
+            }
+            else
+            {
+                // A recycled row may come from an unpaid claim.
+                contactSimplicity.Enabled = true;
             }
 
             // The handler is added every time the row is bound, so recycled views build up several
@@ -206,8 +209,8 @@ namespace IxteRel.Adapter
                     parameters.Add("CertificateID", dataModel.CertificateNumber);
                     parameters.Add("PClaimNumber", dataModel.PClaimNumber);
 
-                    // The progress dialog is closed only on the 200 and 401 paths. On any other
-                    // status it stays open.
+                    // Every status closes the progress dialog; one other than 200 or 401 shows the
+                    // network error.
                     ProgressDialog progressDialog = ProgressDialog.Show(Context, "Please wait...", "Fetching Data", true);
 
                     HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(parameters, "https://portal.example/simplicityapi/api/Document/EdocumentforApps");
@@ -238,6 +241,11 @@ namespace IxteRel.Adapter
                     {
                         StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 }
             };

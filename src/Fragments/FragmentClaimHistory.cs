@@ -214,6 +214,7 @@ namespace IxteRel.Fragments
 
         private async void btnClaimHistorySearch_Click(object sender, EventArgs e)
         {
+            ProgressDialog progressDialog = null;
             try
             {
                 Dictionary<string, string> payload = new Dictionary<string, string>();
@@ -228,12 +229,12 @@ namespace IxteRel.Fragments
                 payload.Add("fromStartServiceDate", etClaimHistoryDOSFrom.Text.Equals(string.Empty) ? null : etClaimHistoryDOSFrom.Text);
                 payload.Add("tostartservice", etClaimHistoryDOSTo.Text.Equals(string.Empty) ? null : etClaimHistoryDOSTo.Text);
                 // This throws KeyNotFoundException if the stored member details have no InsuredRid
-                // entry. The catch below passes it on.
+                // entry. The catch below shows the error alert instead.
                 payload.Add("insuredRid", memberDetails["InsuredRid"]);
                 payload.Add("isError", null);
                 payload.Add("errorBrief", null);
 
-                var progressDialog = ProgressDialog.Show(this.view.Context, "Please wait...", "Fetching Data", true);
+                progressDialog = ProgressDialog.Show(this.view.Context, "Please wait...", "Fetching Data", true);
                 m_lstClaimHistory = await claim.GetFilterData("https://view.payments.example/simplicityapi/api/MemberProfile/FilteredclaimHistory", payload);
                 // Null means the request failed or the session was rejected, so the stored login
                 // is wiped and the member goes back to home. An empty list is a valid answer and
@@ -253,7 +254,7 @@ namespace IxteRel.Fragments
                     }
                     else
                     {
-                        ShowAlert();
+                        ShowAlert("Alert!", "No records found.");
                     }
                 }
 
@@ -266,7 +267,8 @@ namespace IxteRel.Fragments
             }
             catch (Exception ex)
             {
-                throw ex;
+                progressDialog?.Dismiss();
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
 
         }
@@ -316,11 +318,11 @@ namespace IxteRel.Fragments
         /// <summary>
         /// The single OK button has an empty handler, so tapping it only closes the dialog.
         /// </summary>
-        private void ShowAlert()
+        private void ShowAlert(string title, string message)
         {
             Android.App.AlertDialog alert = new Android.App.AlertDialog.Builder(Activity).Create();
-            alert.SetTitle("Alert!");
-            alert.SetMessage("No records found.");
+            alert.SetTitle(title);
+            alert.SetMessage(message);
             alert.SetButton("OK", (s, ev) =>
             {
             });

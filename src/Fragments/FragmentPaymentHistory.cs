@@ -223,6 +223,7 @@ namespace IxteRel.Fragments
         /// </summary>
         private async void ButtonViewPDF_Click(object sender, EventArgs e)
         {
+            ProgressDialog progressDialog = null;
             try
             {
                 Dictionary<string, string> values = new Dictionary<string, string>();
@@ -241,11 +242,10 @@ namespace IxteRel.Fragments
                 values.Add("isError", null);
                 values.Add("errorBrief", null);
 
-                ProgressDialog progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
+                progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
                 HttpResponseMessage responseMessage = await ServicePostDetails.ServiceSecurePostAPIData(values, "https://view.payments.example/simplicityapi/api/MemberProfile/ViewPaymentPDF");
 
-                // The progress dialog is closed only inside this branch, and the alert also
-                // appears only when the status is OK.
+                // Any status other than OK closes the progress dialog and shows the network error.
                 if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     // If the key "SuccessPaymentPDFUrl" is absent, the indexer throws. Only a
@@ -270,10 +270,16 @@ namespace IxteRel.Fragments
                         }
                     }
                 }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                }
             }
             catch (Exception E)
             {
-                throw E;
+                progressDialog?.Dismiss();
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 
@@ -283,6 +289,7 @@ namespace IxteRel.Fragments
         /// </summary>
         private async void BtnPaymentHistorySearch_Click(object sender, EventArgs e)
         {
+            ProgressDialog progressDialog = null;
             try
             {
                 Dictionary<string, string> Jsoncontent = new Dictionary<string, string>();
@@ -301,7 +308,7 @@ namespace IxteRel.Fragments
                 Jsoncontent.Add("isError", null);
                 Jsoncontent.Add("errorBrief", null);
 
-                var progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
+                progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
                 var result = await paymentHistoryModel.GetFilterData("https://view.payments.example/simplicityapi/api/MemberProfile/FilteredPaymentHistory", Jsoncontent);
                 m_lstPaymentHistory = result;
 
@@ -330,7 +337,8 @@ namespace IxteRel.Fragments
             }
             catch (Exception exception)
             {
-                throw exception;
+                progressDialog?.Dismiss();
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 

@@ -125,11 +125,35 @@ namespace IxteRel.Tests
         }
 
         [Fact]
-        public void UnpaidClaimCannotBeContactedAbout()
+        public void UnpaidClaimCannotBeContactedAboutButAPaidOneOpenedAfterItCan()
         {
             using var app = OnTab(1);
             Assert.Contains("btnContactSimplicity: Button \"Contact Simplicity\" (disabled)", app.Device.Item("lvClaimHistory", 0));
             Assert.Contains("btnContactSimplicity is disabled", app.Device.Tap("btnContactSimplicity"));
+
+            Assert.DoesNotContain("(disabled)", app.Device.Item("lvClaimHistory", 1));  // its detail row is the unpaid claim's, recycled
+            Assert.Contains("tvClaimNumberValue: TextView \"CLM-261102\"", app.Device.Tap("btnContactSimplicity"));
+        }
+
+        [Fact]
+        public void ClaimAndPaymentRequestsTheServiceFailsOrDropsSayNetworkError()
+        {
+            void Fails(int tab, Action<AndroidHost.Device> open, string route, int status, string button)
+            {
+                using var app = OnTab(tab);
+                open(app.Device);
+                app.Fail(route, status);
+                string s = app.Device.Tap(button);
+                Assert.DoesNotContain("progress:", s);
+                Assert.DoesNotContain("CRASH", s);
+                Assert.Contains("\"Error!\" \"Network Error, Please try again in a few moments.\"", s);
+            }
+
+            Fails(1, d => d.Item("lvClaimHistory", 1), "Document/EdocumentforApps", 500, "btnViewEOB");
+            Fails(1, d => d.Tap("tvClaimHistorySearch"), "MemberProfile/FilteredclaimHistory", 0, "btnClaimHistorySearch");
+            Fails(2, d => d.Tap("tvPaymentHistorySearch"), "MemberProfile/FilteredPaymentHistory", 0, "btnPaymentHistorySearch");
+            Fails(2, d => d.Tap("tvPaymentHistorySearch"), "MemberProfile/ViewPaymentPDF", 500, "buttonViewPDF");
+            Fails(2, d => d.Tap("tvPaymentHistorySearch"), "MemberProfile/ViewPaymentPDF", 0, "buttonViewPDF");
         }
 
         [Fact]
