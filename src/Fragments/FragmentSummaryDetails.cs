@@ -126,7 +126,13 @@ namespace IxteRel.Fragments
                     }
                     else if (webresponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 };
 
@@ -303,13 +309,13 @@ namespace IxteRel.Fragments
         public override async void OnResume()
         {
             base.OnResume();
-            m_AccountSummary = new AccountSummary();
+            AccountSummary accountSummary = new AccountSummary();
 
             if (!CustomBaseActivity.m_isAppWentToBg)
             {
                 ProgressDialog progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
 
-                m_AccountSummary = await m_AccountSummary.GetData("https://view.example/simplicityapi/api/MemberProfile/InsuredSummary", prefs.GetString("MemberDetails", string.Empty));
+                m_AccountSummary = await accountSummary.GetData("https://view.example/simplicityapi/api/MemberProfile/InsuredSummary", prefs.GetString("MemberDetails", string.Empty));
 
                 // A null summary is treated as an expired session and sends the user to log in.
                 if (m_AccountSummary == null)

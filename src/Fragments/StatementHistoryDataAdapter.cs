@@ -215,8 +215,8 @@ namespace IxteRel.Fragments
             HttpResponseMessage webresponse = await ServicePostDetails.ServiceSecurePostAPIData(postValues, "https://view.example/simplicityapi/api/MemberProfile/ViewStatementHistory");
 
             string responseString = "";
-            // The progress dialog is only dismissed, and the tap flag only cleared, inside this
-            // branch, so any non-OK status leaves both as they are.
+            // Every reply closes the progress dialog and clears the tap flag; a non-OK status shows
+            // the network error.
             if (webresponse.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 responseString = webresponse.Content.ReadAsStringAsync().Result;
@@ -243,6 +243,18 @@ namespace IxteRel.Fragments
                         isViewStatementTapped = false;
                     }
                 }
+                else
+                {
+                    ShowAlert("Error!", "Unable to load Data");
+
+                    isViewStatementTapped = false;
+                }
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                isViewStatementTapped = false;
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 
@@ -296,10 +308,22 @@ namespace IxteRel.Fragments
                         ShowAlert("Error !", "Unable to send Statement, Please try Later");
                     }
                 }
+                else
+                {
+                    isSendStatementTapped = false;
+                    ShowAlert("Error !", "Unable to send Statement, Please try Later");
+                }
             }
             else if (webresponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                isSendStatementTapped = false;
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 

@@ -108,6 +108,32 @@ namespace IxteRel.Tests
         }
 
         [Fact]
+        public void StatementRequestsTheServiceFailsSaySoAndTheButtonWorksAgain()
+        {
+            const string network = "\"Error!\" \"Network Error, Please try again in a few moments.\"";
+            void Fails(bool past, string route, int status, string button, string alert, string after)
+            {
+                using var app = new AppSession();
+                app.SignInToLanding("jdoe", "Passw0rd!");
+                if (past) { app.Device.Item("tabs", 3); app.Device.Item("statements_listView", 0); }
+                app.Fail(route, status);
+                string s = app.Device.Tap(button);
+                Assert.DoesNotContain("progress:", s);
+                Assert.DoesNotContain("CRASH", s);
+                Assert.Contains(alert, s);
+                app.Device.Press("OK");
+                app.Fail(null);
+                Assert.Contains(after, app.Device.Tap(button));
+            }
+
+            Fails(false, "MemberProfile/ViewStatement", 500, "btnViewStatements", network, "[DocumentViewerActivity]");
+            Fails(true, "MemberProfile/ViewStatementHistory", 500, "btnStatementHistoryDataViewStatement", network, "[DocumentViewerActivity]");
+            Fails(true, "MemberProfile/ViewStatementHistory", 200, "btnStatementHistoryDataViewStatement", "\"Error!\" \"Unable to load Data\"", "[DocumentViewerActivity]");
+            Fails(true, "MemberProfile/SendStatement", 500, "btnStatementHistoryDataSendStatement", network, "\"Success !\"");
+            Fails(true, "MemberProfile/SendStatement", 200, "btnStatementHistoryDataSendStatement", "\"Error !\" \"Unable to send Statement, Please try Later\"", "\"Success !\"");
+        }
+
+        [Fact]
         public void ViewAPastStatementAndSendOneByMail()
         {
             using var app = new AppSession();
