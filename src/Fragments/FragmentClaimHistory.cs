@@ -340,9 +340,9 @@ namespace IxteRel.Fragments
             // was tapped last. Any value other than "From", including the empty starting value,
             // fills the "to" field.
             if (btnClicked.Equals("From"))
-                etClaimHistoryDOSFrom.Text = selectedDate.ToString("MM/dd/yyyy");
+                etClaimHistoryDOSFrom.Text = selectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             else
-                etClaimHistoryDOSTo.Text = selectedDate.ToString("MM/dd/yyyy");
+                etClaimHistoryDOSTo.Text = selectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -428,11 +428,11 @@ namespace IxteRel.Fragments
             {
                 // The MM/dd/yyyy text is sent to the service as it stands, so changing this format
                 // changes the request. For example, 5 March 2024 becomes "03/05/2024".
-                etPaymentHistoryDateFrom.Text = selectedDate.ToString("MM/dd/yyyy");
+                etPaymentHistoryDateFrom.Text = selectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {
-                etPaymentHistorDateTo.Text = selectedDate.ToString("MM/dd/yyyy");
+                etPaymentHistorDateTo.Text = selectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }            
         }
 

@@ -292,11 +292,11 @@ namespace IxteRel.Fragments
             {
                 // This text is sent unchanged as fromPaymentDate, so the format must match what
                 // the service parses.
-                etStatementHistoryDateFrom.Text = selectedDate.ToString("MM/dd/yyyy");
+                etStatementHistoryDateFrom.Text = selectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {
-                etStatementHistorDateTo.Text = selectedDate.ToString("MM/dd/yyyy");
+                etStatementHistorDateTo.Text = selectedDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

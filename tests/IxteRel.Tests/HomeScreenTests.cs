@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using AndroidHost;
@@ -105,6 +106,35 @@ namespace IxteRel.Tests
             app.Device.Date("02/01/2025");
             s = app.Device.Tap("btnStatementHistorySearch");
             Assert.Contains("\"Alert!\" \"No records found.\"", s);
+        }
+
+        [Fact]
+        public void DatesPickedUnderACultureWithAnotherSeparatorAreWrittenWithSlashes()
+        {
+            var culture = (CultureInfo)CultureInfo.GetCultureInfo("en-US").Clone();
+            culture.DateTimeFormat.DateSeparator = ".";
+            var previous = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            try
+            {
+                using var app = new AppSession();
+                app.SignInToLanding("jdoe", "Passw0rd!");
+                foreach (var (tab, search, from, to) in new[] { (3, "tvStatementHistorySearch", "etStatementHistoryDateFrom", "etStatementHistorDateTo"),
+                    (2, "tvPaymentHistorySearch", "etPaymentHistoryDateFrom", "etPaymentHistorDateTo"), (1, "tvClaimHistorySearch", "etClaimHistoryDOSFrom", "etClaimHistoryDOSTo") })
+                {
+                    app.Device.Item("tabs", tab);
+                    app.Device.Tap(search);
+                    app.Device.Tap(from);
+                    app.Device.Date("10/01/2026");
+                    app.Device.Tap(to);
+                    string s = app.Device.Date("10/31/2026");
+                    Assert.Equal(("10/01/2026", "10/31/2026"), (Text(s, from), Text(s, to)));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = previous;
+            }
         }
 
         [Fact]
