@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using AndroidHost;
@@ -105,6 +106,61 @@ namespace IxteRel.Tests
             app.Device.Date("02/01/2025");
             s = app.Device.Tap("btnStatementHistorySearch");
             Assert.Contains("\"Alert!\" \"No records found.\"", s);
+        }
+
+        [Fact]
+        public void DatesPickedUnderACultureWithAnotherSeparatorAreWrittenWithSlashes()
+        {
+            var culture = (CultureInfo)CultureInfo.GetCultureInfo("en-US").Clone();
+            culture.DateTimeFormat.DateSeparator = ".";
+            var previous = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = culture;
+            try
+            {
+                using var app = new AppSession();
+                app.SignInToLanding("jdoe", "Passw0rd!");
+                foreach (var (tab, search, from, to) in new[] { (3, "tvStatementHistorySearch", "etStatementHistoryDateFrom", "etStatementHistorDateTo"),
+                    (2, "tvPaymentHistorySearch", "etPaymentHistoryDateFrom", "etPaymentHistorDateTo"), (1, "tvClaimHistorySearch", "etClaimHistoryDOSFrom", "etClaimHistoryDOSTo") })
+                {
+                    app.Device.Item("tabs", tab);
+                    app.Device.Tap(search);
+                    app.Device.Tap(from);
+                    app.Device.Date("10/01/2026");
+                    app.Device.Tap(to);
+                    string s = app.Device.Date("10/31/2026");
+                    Assert.Equal(("10/01/2026", "10/31/2026"), (Text(s, from), Text(s, to)));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = previous;
+            }
+        }
+
+        [Fact]
+        public void StatementRequestsTheServiceFailsSaySoAndTheButtonWorksAgain()
+        {
+            const string network = "\"Error!\" \"Network Error, Please try again in a few moments.\"";
+            void Fails(bool past, string route, int status, string button, string alert, string after)
+            {
+                using var app = new AppSession();
+                app.SignInToLanding("jdoe", "Passw0rd!");
+                if (past) { app.Device.Item("tabs", 3); app.Device.Item("statements_listView", 0); }
+                app.Fail(route, status);
+                string s = app.Device.Tap(button);
+                Assert.DoesNotContain("progress:", s);
+                Assert.DoesNotContain("CRASH", s);
+                Assert.Contains(alert, s);
+                app.Device.Press("OK");
+                app.Fail(null);
+                Assert.Contains(after, app.Device.Tap(button));
+            }
+
+            Fails(false, "MemberProfile/ViewStatement", 500, "btnViewStatements", network, "[DocumentViewerActivity]");
+            Fails(true, "MemberProfile/ViewStatementHistory", 500, "btnStatementHistoryDataViewStatement", network, "[DocumentViewerActivity]");
+            Fails(true, "MemberProfile/ViewStatementHistory", 200, "btnStatementHistoryDataViewStatement", "\"Error!\" \"Unable to load Data\"", "[DocumentViewerActivity]");
+            Fails(true, "MemberProfile/SendStatement", 500, "btnStatementHistoryDataSendStatement", network, "\"Success !\"");
+            Fails(true, "MemberProfile/SendStatement", 200, "btnStatementHistoryDataSendStatement", "\"Error !\" \"Unable to send Statement, Please try Later\"", "\"Success !\"");
         }
 
         [Fact]
