@@ -131,6 +131,7 @@ namespace IxteRel.Adapter
             {
                 // A recycled row may come from an unpaid claim.
                 contactSimplicity.Enabled = true;
+                contactSimplicity.SetBackgroundResource(Android.Resource.Drawable.ButtonDefault);
             }
 
             // The handler is added every time the row is bound, so recycled views build up several

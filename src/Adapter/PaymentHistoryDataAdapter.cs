@@ -36,9 +36,9 @@ namespace IxteRel.Adapter
             }
 
             tvPaymentHistoryRowTitle = (TextView)row.FindViewById<TextView>(Resource.Id.tvPaymentHistoryRowTitle);
-            // Convert.ToDateTime parses the date using the current culture and throws on text it
-            // cannot parse. The result is shown as month/day/year, for example "05/01/2017".
-            tvPaymentHistoryRowTitle.Text = Convert.ToDateTime(paymentHistoryDataList[groupPosition].TransactionDate).ToString("MM/dd/yyyy");
+            // The service's date is read and shown as month/day/year, for example "05/01/2017",
+            // whatever the device's culture.
+            tvPaymentHistoryRowTitle.Text = Convert.ToDateTime(paymentHistoryDataList[groupPosition].TransactionDate, System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
 
             // Toggle indicators for item expanded/hidden                

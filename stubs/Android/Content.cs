@@ -204,6 +204,12 @@ namespace Android
             Layout() { }
             public const int SimpleListItem1 = 17367043;
         }
+
+        public sealed class Drawable
+        {
+            Drawable() { }
+            public const int ButtonDefault = 17301508;
+        }
     }
 
     public sealed class Manifest

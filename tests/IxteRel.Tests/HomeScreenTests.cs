@@ -119,6 +119,7 @@ namespace IxteRel.Tests
             {
                 using var app = new AppSession();
                 app.SignInToLanding("jdoe", "Passw0rd!");
+                Assert.Equal("12/09/2026", Text(app.Device.Item("tabs", 2), "tvPaymentHistoryRowTitle"));
                 foreach (var (tab, search, from, to) in new[] { (3, "tvStatementHistorySearch", "etStatementHistoryDateFrom", "etStatementHistorDateTo"),
                     (2, "tvPaymentHistorySearch", "etPaymentHistoryDateFrom", "etPaymentHistorDateTo"), (1, "tvClaimHistorySearch", "etClaimHistoryDOSFrom", "etClaimHistoryDOSTo") })
                 {
