@@ -152,6 +152,7 @@ namespace IxteRel
                                     }
                                     if (registrationDetails["IsActive"].Equals("False", StringComparison.OrdinalIgnoreCase))
                                     {
+                                        StopProgress(progressDialog);
                                         ShowVerificationPageAlert("Success!", "Account has already been created and awaiting for verification.");
                                         return;
                                     }
@@ -194,6 +195,11 @@ namespace IxteRel
                                     return;
                                 }
                             }
+                            else
+                            {
+                                StopProgress(progressDialog);
+                                ShowAlert("Error!", "Network Error. Please try again in a few moments.");
+                            }
                         }
                         else
                         {
@@ -213,6 +219,7 @@ namespace IxteRel
                 {
                     StopProgress(progressDialog);
                     ExceptionLogger.SendMail("noreply@mail.example", "support@mail.example","Error", "Message:" + ex.Message + ex.Data + "Method Name: BtnSign.Click Params: Login ParamsStack Trace :" + ex.StackTrace, false);
+                    ShowAlert("Error!", "Network Error. Please try again in a few moments.");
                 }
             };
 
@@ -276,10 +283,21 @@ namespace IxteRel
                                 return;
                             }
                         }
+                        else
+                        {
+                            StopProgress(progressDialog);
+                            ShowAlert("Error!", "Network Error. Please try again in a few moments.");
+                        }
                     }
                     else if (httpresponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error. Please try again in a few moments.");
                     }
                 }
                 catch (Exception ex)
@@ -288,6 +306,7 @@ namespace IxteRel
 
                     ExceptionLogger.SendMail("noreply@mail.example", "support@mail.example", "Error", "Message:" + ex.Message + ex.Data + "Method Name: btnRegister.Click Params: Register Json ParamsStack Trace :"
                                                                                   + ex.StackTrace, false);
+                    ShowAlert("Error!", "Network Error. Please try again in a few moments.");
 
                 }
             };
@@ -316,12 +335,13 @@ namespace IxteRel
 
         public async void updateUIWithVersionNumber()
         {
+            ProgressDialog progressDialog = null;
             try
             {
                 if (isAppConnectedToNetwork == "YES")
                 {
                     
-                    ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Loading Data", true);
+                    progressDialog = ProgressDialog.Show(this, "Please wait...", "Loading Data", true);
 
                     var versionRequest = new Dictionary<string, string>();
                     versionRequest.Add("Application", "Android App");
@@ -338,13 +358,24 @@ namespace IxteRel
                     }
                     else if (httpresponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error. Please try again in a few moments.");
                     }
                 }
             }
             catch(Exception ex)
             {
                 string message = ex.Message;
+                if (progressDialog != null)
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error. Please try again in a few moments.");
+                }
             }
         }
         void StorePreferenceData(Dictionary<string, string> registrationDetails,string TokenResponse)

@@ -68,5 +68,45 @@ namespace IxteRel.Tests
             Assert.Equal("2468", app.Prefs.GetString("Passcode", ""));
             Assert.Equal("LandingActivity", app.Top);
         }
+
+        [Fact]
+        public void FailedSignInRegisterOrVersionCallClosesTheSpinnerAndSaysNetworkError()
+        {
+            using var app = new AppSession();
+            const string error = "\"Network Error. Please try again in a few moments.\"";
+            void Check(string screen)
+            {
+                app.Fail(null);
+                Assert.DoesNotContain("progress:", screen);
+                Assert.DoesNotContain("CRASH", screen);
+                Assert.Contains(error, screen);
+                app.Device.Press("OK");
+                Assert.Equal("HomeActivity", app.Top);
+            }
+            foreach (int status in new[] { 0, 200 })
+            {
+                app.Fail("MemberDefault/MemberLoginDetails", status);
+                Check(app.SignIn("jdoe", "Passw0rd!"));
+            }
+            Assert.DoesNotContain("progress:", app.SignIn("msmith", "Welc0me#2026"));
+            app.Device.Press("OK");
+            Assert.Equal("RegMemberVerificationActivity", app.Top);
+            app.Device.Tap("tvCancel");
+
+            foreach (int status in new[] { 500, 0, 200 })
+            {
+                app.Device.Tap("btnRegisterPageLayout");
+                app.Device.Type("editGrpNumber", "SIM100");
+                app.Device.Type("editMemberId", "M100577-01");
+                app.Fail("MemberDefault/PostEligibility", status);
+                Check(app.Device.Tap("btnRegister"));
+            }
+            foreach (int status in new[] { 500, 0 })
+            {
+                app.Fail("MemberDefault/GetApplicationVersion", status);
+                app.Device.Home();
+                Check(app.Device.Open());
+            }
+        }
     }
 }
