@@ -59,6 +59,7 @@ namespace IxteRel
 
             btnSubmit.Click += async delegate
             {
+                ProgressDialog progressDialog = null;
                 try
                 {
                     if (string.IsNullOrEmpty(etMemberId.Text.Trim()))
@@ -77,7 +78,7 @@ namespace IxteRel
                     requestObj.Add("GroupNumber", etGrpNumber.Text);
                     requestObj.Add("isUserNamechecked", tvForgotType.Text == "Forgot Username" ? "Username" : string.Empty);
                     requestObj.Add("isPasswordchecked", tvForgotType.Text == "Forgot Password" ? "Password" : string.Empty);
-                    ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Processing request..", true);
+                    progressDialog = ProgressDialog.Show(this, "Please wait...", "Processing request..", true);
 
                     HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(requestObj, "https://view.payer.example/simplicityapi/api/MemberDefault/ForgotUserDetails");
                     if ((int)response.StatusCode == 200)
@@ -110,12 +111,20 @@ namespace IxteRel
                     }
                     else if ((int)response.StatusCode == 401)
                     {
+                        progressDialog.Dismiss();
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        progressDialog.Dismiss();
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 }
                 catch (System.Exception ex)
                 {
+                    progressDialog?.Dismiss();
                     ExceptionLogger.SendMail("noreply@payer.example", "support@vendor.example", "Error", "Message:" + ex.Message + ex.Data + "Method Name: Forgot Credentials Submit" + "Stack Trace :" + ex.StackTrace, false);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
             };
         }

@@ -50,46 +50,65 @@ namespace IxteRel
                   string string_iv = AESEcryptor.GenerateRandomIV(16);
                   string hashString = AESEcryptor.getHashSha256("YOUR_ENCRYPTION_KEY", 31);
                   Android.App.ProgressDialog progressDialog = Android.App.ProgressDialog.Show(this, "Please wait...", "Updating password.", true);
-                  changePassword = new Dictionary<string, string>();
-                  changePassword.Add("CurrentPassword", etTempPassword.Text);
-                 
-                  changePassword.Add("NewPassword", objectAESDemo.encrypt(etNewPassword.Text, hashString, string_iv));
-                  changePassword.Add("userName", memberDetails["userName"]);
-                  changePassword.Add("emailaddress", memberDetails["emailaddress"]);
-                  changePassword.Add("FirstName", memberDetails["FirstName"]);
-                  changePassword.Add("LastName", memberDetails["LastName"]);
-                  var response = await ServicePostDetails.ServiceSecurePostAPIData(changePassword, "https://view.example/simplicityapi/api/MemberAccountSettings/ChangePasswordAction");
-                  string strCardDetails = string.Empty;
-                  if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                  try
                   {
-                    strCardDetails = response.Content.ReadAsStringAsync().Result;
                     changePassword = new Dictionary<string, string>();
-                    changePassword = JsonConvert.DeserializeObject<Dictionary<string, string>>(strCardDetails);
-
-                    if (changePassword != null)
+                    changePassword.Add("CurrentPassword", etTempPassword.Text);
+                 
+                    changePassword.Add("NewPassword", objectAESDemo.encrypt(etNewPassword.Text, hashString, string_iv));
+                    changePassword.Add("userName", memberDetails["userName"]);
+                    changePassword.Add("emailaddress", memberDetails["emailaddress"]);
+                    changePassword.Add("FirstName", memberDetails["FirstName"]);
+                    changePassword.Add("LastName", memberDetails["LastName"]);
+                    var response = await ServicePostDetails.ServiceSecurePostAPIData(changePassword, "https://view.example/simplicityapi/api/MemberAccountSettings/ChangePasswordAction");
+                    string strCardDetails = string.Empty;
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                      if (changePassword["Success"].Equals("True", System.StringComparison.OrdinalIgnoreCase))
+                      strCardDetails = response.Content.ReadAsStringAsync().Result;
+                      changePassword = new Dictionary<string, string>();
+                      changePassword = JsonConvert.DeserializeObject<Dictionary<string, string>>(strCardDetails);
+
+                      if (changePassword != null)
                       {
-                        StopProgress(progressDialog);
-                        memberDetails["Password"] = etNewPassword.Text;
-                        var editor = pref.Edit();
-                        editor.PutString("Password", etNewPassword.Text.Trim());
-                        editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-                        editor.Apply();
-                        Intent intent = new Intent(this, typeof(LandingActivity));
-                        this.StartActivity(intent);
-                        Finish();
+                        if (changePassword["Success"].Equals("True", System.StringComparison.OrdinalIgnoreCase))
+                        {
+                          StopProgress(progressDialog);
+                          memberDetails["Password"] = etNewPassword.Text;
+                          var editor = pref.Edit();
+                          editor.PutString("Password", etNewPassword.Text.Trim());
+                          editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+                          editor.Apply();
+                          Intent intent = new Intent(this, typeof(LandingActivity));
+                          this.StartActivity(intent);
+                          Finish();
+                        }
+                        else
+                        {
+                          StopProgress(progressDialog);
+                          ShowAlert("Failed!", "Provided temporary password not correct.");
+                        }
                       }
                       else
                       {
                         StopProgress(progressDialog);
-                        ShowAlert("Failed!", "Provided temporary password not correct.");
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                       }
                     }
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                      StopProgress(progressDialog);
+                      NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                      StopProgress(progressDialog);
+                      ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                    }
                   }
-                  else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                  catch (Exception)
                   {
-                    NavigateToLoginScreen();
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                   }
                 }
             };

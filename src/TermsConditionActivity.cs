@@ -109,51 +109,63 @@ namespace IxteRel
             submitDetails.IPAddress = Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId); ;
             submitDetails.TermsAndConditions = "SimplicityComplete";
             ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Processing the request.", true);
-            var responseObj = await ServicePostDetails.ServiceSecurePostAPIData(submitDetails, "https://view.paymentapi.example/simplicityapi/api/MemberDefault/SelectOptionEnrollment");
-
-            var jsonContent = string.Empty;
-
-            if (responseObj.StatusCode == System.Net.HttpStatusCode.OK)
+            try
             {
-                jsonContent = responseObj.Content.ReadAsStringAsync().Result;
-                responseDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonContent);
+                var responseObj = await ServicePostDetails.ServiceSecurePostAPIData(submitDetails, "https://view.paymentapi.example/simplicityapi/api/MemberDefault/SelectOptionEnrollment");
 
-                if (responseDetails != null)
+                var jsonContent = string.Empty;
+
+                if (responseObj.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    var prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-                    ISharedPreferencesEditor editor = prefs.Edit();
+                    jsonContent = responseObj.Content.ReadAsStringAsync().Result;
+                    responseDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonContent);
 
-                    // A reply without a "Success" key throws here, and any value but "True" stores
-                    // the terms as not accepted, yet the result is still OK so the caller stays
-                    // open.
-                    if (responseDetails["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
+                    if (responseDetails != null)
                     {
-                        editor.PutBoolean("TermsConditionsAccepted", true);
+                        var prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+                        ISharedPreferencesEditor editor = prefs.Edit();
+
+                        // A reply without a "Success" key throws here, and any value but "True" stores
+                        // the terms as not accepted, yet the result is still OK so the caller stays
+                        // open.
+                        if (responseDetails["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
+                        {
+                            editor.PutBoolean("TermsConditionsAccepted", true);
+                        }
+                        else
+                        {
+                            editor.PutBoolean("TermsConditionsAccepted", false);
+                        }
+                        editor.Apply();
+                        progressDialog.Hide();
+                        progressDialog.Dismiss();
+                        var intent = new Intent();
+                        SetResult(Result.Ok, intent);
+                        Finish();
                     }
                     else
                     {
-                        editor.PutBoolean("TermsConditionsAccepted", false);
+                        progressDialog.Dismiss();
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
-                    editor.Apply();
-                    progressDialog.Hide();
+                }
+                else if (responseObj.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                {
                     progressDialog.Dismiss();
-                    var intent = new Intent();
-                    SetResult(Result.Ok, intent);
-                    Finish();
+                    NavigateToLoginScreen();
+
+                }
+                else
+                {
+                    // On other errors the dialog closes and the screen stays open, so the member can
+                    // submit again.
+                    progressDialog.Dismiss();
                 }
             }
-            else if (responseObj.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+            catch (Exception)
             {
-                // The progress dialog is not dismissed on this path before moving on to the home
-                // screen.
-                NavigateToLoginScreen();
-
-            }
-            else
-            {
-                // On other errors the dialog closes and the screen stays open, so the member can
-                // submit again.
                 progressDialog.Dismiss();
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
 
            

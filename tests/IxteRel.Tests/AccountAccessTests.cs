@@ -111,6 +111,47 @@ namespace IxteRel.Tests
             Assert.Equal("LandingActivity", app.Top);
         }
 
+        const string NetworkError = "\"Network Error, Please try again in a few moments.\"";
+
+        // After a failing call: the spinner is gone, nothing crashed, and the screen stays with the network error.
+        static void AssertNetworkError(AppSession app, string screen, string top)
+        {
+            app.Fail(null);
+            Assert.DoesNotContain("progress:", screen);
+            Assert.DoesNotContain("CRASH", screen);
+            Assert.Contains(NetworkError, screen);
+            app.Device.Press("OK");
+            Assert.Equal(top, app.Top);
+        }
+
+        [Fact]
+        public void FailedForgotRequestClosesTheSpinnerAndSaysNetworkError()
+        {
+            using var app = new AppSession();
+            foreach (int status in new[] { 500, 0 })
+            {
+                app.Fail("MemberDefault/ForgotUserDetails", status);
+                AssertNetworkError(app, Forgot(app, "txtForgotPassword", "M100234-01", "SIM100"), "ForgotCredentialActivity");
+                app.Device.Back();
+            }
+            Assert.Empty(app.Store.Outbox);
+        }
+
+        [Fact]
+        public void FailedTemporaryPasswordChangeClosesTheSpinnerAndSaysNetworkError()
+        {
+            using var app = new AppSession();
+            string temp = ToTempPasswordScreen(app);
+            foreach (int status in new[] { 500, 0, 200 })
+            {
+                app.Device.Type("edtNewPassword", "N3w!Secret");
+                app.Device.Type("edtConfirmpwd", "N3w!Secret");
+                app.Fail("MemberAccountSettings/ChangePasswordAction", status);
+                AssertNetworkError(app, app.Device.Tap("btnSubmit"), "MemberTempPasswordActivity");
+            }
+            Assert.Equal(temp, app.Store.FindByUsername("jdoe")["Password"].ToString());
+        }
+
         [Fact]
         public void TemporaryPasswordScreenChecksEachFieldAndAsksBeforeExit()
         {
@@ -218,19 +259,38 @@ namespace IxteRel.Tests
             Assert.Contains("\"CPTermsAgreed\":\"True\"", app.Prefs.GetString("MemberDetails", ""));
         }
 
-        [Fact]
-        public void UntickingDisablesSubmitAgainAndCloseEndsTheApp()
+        // Signs in a member who has not accepted the terms, reads them to the end and ticks both boxes.
+        static void ToReadAndTickedTerms(AppSession app)
         {
-            using var app = new AppSession();
             lock (app.Store.Sync) app.Store.FindByUsername("jdoe")["CPTermsAgreed"] = "False";
             app.SignInToLanding("jdoe", "Passw0rd!");
             app.Device.Scroll("SCROLLER_ID");
             app.Device.Check("chk_communnication");
             app.Device.Check("chk_TiLa");
+        }
+
+        [Fact]
+        public void UntickingDisablesSubmitAgainAndCloseEndsTheApp()
+        {
+            using var app = new AppSession();
+            ToReadAndTickedTerms(app);
             app.Device.Check("chk_TiLa");
             Assert.Contains("btn_Submit: Button \"Submit\" (disabled)", app.Device.Screen());
 
             Assert.Contains("[no activity] (app closed)", app.Device.Tap("btn_Close"));
+            Assert.Equal("False", app.Store.FindByUsername("jdoe")["CPTermsAgreed"].ToString());
+        }
+
+        [Fact]
+        public void FailedTermsSubmitClosesTheSpinnerAndLeavesTheTermsUnaccepted()
+        {
+            using var app = new AppSession();
+            ToReadAndTickedTerms(app);
+            foreach (int status in new[] { 0, 200 })
+            {
+                app.Fail("MemberDefault/SelectOptionEnrollment", status);
+                AssertNetworkError(app, app.Device.Tap("btn_Submit"), "TermsConditionActivity");
+            }
             Assert.Equal("False", app.Store.FindByUsername("jdoe")["CPTermsAgreed"].ToString());
         }
 
