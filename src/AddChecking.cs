@@ -224,10 +224,10 @@ namespace IxteRel
                 return false;
             }
 
-            // Account number must be 4 to 30 characters and parse as a positive Int64.
-            // Convert.ToInt64 throws on non-digit text and on values past Int64.MaxValue (19
-            // digits), so the upper bound of 30 is reached only by text that cannot parse.
-            if (AddCheckingBankAccountNumber.Text.Length >= 4 && AddCheckingBankAccountNumber.Text.Length <= 30 && Convert.ToInt64(AddCheckingBankAccountNumber.Text)>0)
+            // Account number must be 4 to 30 characters and parse as a positive Int64. Non-digit
+            // text and values past Int64.MaxValue (19 digits) do not parse, so the upper bound of
+            // 30 is reached only by text that is refused anyway.
+            if (AddCheckingBankAccountNumber.Text.Length >= 4 && AddCheckingBankAccountNumber.Text.Length <= 30 && long.TryParse(AddCheckingBankAccountNumber.Text, out long accountNumber) && accountNumber > 0)
             {
                 valid = true;
             }
@@ -239,9 +239,8 @@ namespace IxteRel
 
 
             // Matching ignores case, so "Savings" and "savings" count as the same description.
-            // Requires myCheckDetails to be set, which happens only when the intent carried a
-            // non-empty "CheckDetails" extra.
-            if (myCheckDetails.Where(n => n.Description.ToLower() == AddCheckingDescription.Text.ToLower()).ToList().Count > 0)
+            // Without a "CheckDetails" extra there is no list to match against.
+            if (myCheckDetails?.Where(n => n.Description.ToLower() == AddCheckingDescription.Text.ToLower()).ToList().Count > 0)
             {
                 this.ShowAlert("Error!", "Account Description already exists.");
                 return false;
@@ -290,8 +289,8 @@ namespace IxteRel
 
 
             HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://portal.payments.example/simplicityapi/api/MemberAccountSettings/MemberNewCard");
-            // Only 200 and 401 are handled; for any other status the progress dialog is never
-            // dismissed and no message is shown.
+            // Any status other than 200 and 401 closes the progress dialog and shows the network
+            // error.
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // Blocking on .Result is done after the await has already returned the response.
@@ -317,7 +316,13 @@ namespace IxteRel
             {
                 // A 401 means the session expired: stored credentials are cleared and the user is
                 // sent back to sign in.
+                StopProgress(progressDialog);
                 this.NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                this.ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 
@@ -354,7 +359,13 @@ namespace IxteRel
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 this.NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                this.ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 

@@ -409,7 +409,7 @@ namespace IxteRel
                 return false;
             }
 
-            if (myCardDetails.Where(n => n.Description.ToLower() == etDescription.Text.ToLower() && !(n.InsuredPaymentSettingRID == editCardRID)).ToList().Count > 0)
+            if (myCardDetails?.Where(n => n.Description.ToLower() == etDescription.Text.ToLower() && !(n.InsuredPaymentSettingRID == editCardRID)).ToList().Count > 0)
             {
                 ShowAlert("Error!", "Card description already exists.");
                 return false;

@@ -42,6 +42,21 @@ namespace IxteRel.Tests
             return screen;
         }
 
+        const string NetworkError = "\"Error!\" \"Network Error, Please try again in a few moments.\"";
+
+        /// <summary>Taps each button while the service answers its route with 500: the progress dialog closes and the network error shows.</summary>
+        static void FailEach(AppSession app, params (string Route, string Button)[] actions)
+        {
+            foreach (var (route, button) in actions)
+            {
+                app.Fail(route);
+                string screen = TapAndAck(app, button);
+                Assert.DoesNotContain("progress:", screen);
+                Assert.Contains(NetworkError, screen);
+            }
+            app.Fail(null);
+        }
+
         [Fact]
         public void CardListShowsEachCardsDetailsAndTheNoRecordLabelWhenThereAreNone()
         {
@@ -199,6 +214,26 @@ namespace IxteRel.Tests
             Assert.Contains("\"Data Updated !\"", TapAndAck(app, "Delete"));
             Assert.Null(Setting(app, 7003));
             Assert.DoesNotContain("\"Checking\"", app.Device.Tap("txtCheckInfo"));
+        }
+
+        [Fact]
+        public void AddCheckingRefusesAnAccountNumberThatIsNotANumberAndReportsAFailedStatus()
+        {
+            using var app = OpenSavedPayments();
+            app.Device.Tap("txtCheckInfo");
+            app.Device.Tap("txtAddCheck");
+            app.Device.Type("AddCheckingBankAccountNumber", "12AB5678");
+            app.Device.Type("AddCheckingBankName", "First Bank");
+            app.Device.Type("AddCheckingNameOnAccount", "John Doe");
+            app.Device.Type("AddCheckingDescription", "Payroll");
+            app.Device.Type("AddCheckingBankRoutingNumber", "021000021");
+            string screen = TapAndAck(app, "AddCheckingSaveButton");
+            Assert.Contains("\"Error!\" \"Invalid Account Number!\"", screen);
+            Assert.DoesNotContain("CRASH", screen);
+
+            app.Device.Type("AddCheckingBankAccountNumber", "12345678");
+            FailEach(app, ("Payment/ValidateRoutingNumber", "AddCheckingSaveButton"), ("MemberAccountSettings/MemberNewCard", "AddCheckingSaveButton"));
+            Assert.Equal(("AddChecking", 3), (app.Top, Settings(app).Count));
         }
 
         [Fact]
