@@ -131,8 +131,7 @@ namespace IxteRel
                     cardInformation = JsonConvert.DeserializeObject<CardInformation>(stringContent);
                     myCards = cardInformation.echeck;
                     StopProgress(progressDialog);
-                    // With zero accounts, the no-record label is shown and the empty adapter from
-                    // OnCreate stays in place.
+                    // With zero accounts, the no-record label is shown over an empty adapter.
                     if (myCards.Count > 0)
                     {
                         tvCheckNoRecord.Visibility = ViewStates.Gone;
@@ -141,6 +140,7 @@ namespace IxteRel
                     else
                     {
                         tvCheckNoRecord.Visibility = ViewStates.Visible;
+                        listView.SetAdapter(new CheckingDataAdapter(this, null, null));
                     }
                 }
             }
