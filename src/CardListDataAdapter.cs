@@ -77,9 +77,8 @@ namespace IxteRel
             return view;
         }
         /// <summary>
-        /// A recycled child view gets a new handler added on every bind, so one tap can raise
-        /// several handlers; the CurrentGroupPosition check keeps only those bound to the expanded
-        /// card from acting.
+        /// The button handlers are added only to a newly inflated child view, so a recycled one
+        /// keeps one each; they act on the expanded card, the only one whose row is shown.
         /// </summary>
         public override Android.Views.View GetChildView(int groupPosition, int childPosition, bool isLastChild, Android.Views.View convertView, ViewGroup parent)
         {
@@ -93,28 +92,25 @@ namespace IxteRel
             view.FindViewById<TextView>(Resource.Id.expDate).Text = DataList[groupPosition].ExpirationDate;
             view.FindViewById<TextView>(Resource.Id.nameOnAcc).Text = DataList[groupPosition].Name;
             view.FindViewById<TextView>(Resource.Id.addr1).Text = DataList[groupPosition].Address1;
-            view.FindViewById<Button>(Resource.Id.btnMark).Click += (sender , e) =>{
-                if(CurrentGroupPosition == groupPosition)
-                    SaveDefaultCard(CurrentGroupPosition);
-            };
-            view.FindViewById<Button>(Resource.Id.btnDelete).Click += (sender, e) =>{
-                if(CurrentGroupPosition == groupPosition)
-                    DeleteCard(CurrentGroupPosition);
-            };
-            view.FindViewById<Button>(Resource.Id.btnEdit).Click += (sender, e) =>
+            if (convertView == null)
             {
-                if(CurrentGroupPosition == groupPosition)
+                view.FindViewById<Button>(Resource.Id.btnMark).Click += (sender , e) =>{
+                    SaveDefaultCard(CurrentGroupPosition);
+                };
+                view.FindViewById<Button>(Resource.Id.btnDelete).Click += (sender, e) =>{
+                    DeleteCard(CurrentGroupPosition);
+                };
+                view.FindViewById<Button>(Resource.Id.btnEdit).Click += (sender, e) =>
                 {
                     var editIntentinstance = new Intent(Context, typeof(AddNewCard));
                     // The edit screen receives the whole card list as JSON plus the selected
                     // card's InsuredPaymentSettingRID as a separate extra.
                     editIntentinstance.PutExtra("CardDetails",JsonConvert.SerializeObject(DataList));
-                    editIntentinstance.PutExtra("EditCardRID",JsonConvert.SerializeObject(DataList[groupPosition].InsuredPaymentSettingRID));
+                    editIntentinstance.PutExtra("EditCardRID",JsonConvert.SerializeObject(DataList[CurrentGroupPosition].InsuredPaymentSettingRID));
 
                     Context.StartActivity(editIntentinstance);
-                }
-
-            };
+                };
+            }
             return view;
         }
         /// <summary>
@@ -174,8 +170,8 @@ namespace IxteRel
 
 
                 string jsonString = string.Empty;
-                // Only OK and Unauthorized are handled; any other status leaves the progress
-                // dialog on screen.
+                // Any status other than OK and Unauthorized closes the progress dialog and shows
+                // the network error.
                 if (httpResponse.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     jsonString = httpResponse.Content.ReadAsStringAsync().Result;
@@ -201,6 +197,11 @@ namespace IxteRel
                 {
                     StopProgress(progressDialog);
                     NavigateToLoginScreen();
+                }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
                 }
             }
         }
@@ -253,6 +254,11 @@ namespace IxteRel
                 {
                     StopProgress(progressDialog);
                     NavigateToLoginScreen();
+                }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
                 }
             }
         }

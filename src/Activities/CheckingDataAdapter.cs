@@ -94,24 +94,21 @@ namespace IxteRel.Activities
             Button setDefault = (Button)row.FindViewById<Button>(Resource.Id.setDefault);
             Button delete = (Button)row.FindViewById<Button>(Resource.Id.Delete);
 
-            // Handlers are added on every bind, and the position check restricts actions to the
-            // expanded group.
-            setDefault.Click += (sender, e) =>
+            // Handlers are added only to a newly inflated row, so a recycled row keeps one each;
+            // they act on the expanded group, the only one whose row is shown.
+            if (convertView == null)
             {
-                if (CurrentGroupPosition == groupPosition)
+                setDefault.Click += (sender, e) =>
                 {
                     SaveDefaultCard(CurrentGroupPosition);
-                }
-            };
+                };
 
 
-            delete.Click += (sender, e) =>
-            {
-                if (CurrentGroupPosition == groupPosition)
+                delete.Click += (sender, e) =>
                 {
                     DeleteCard(CurrentGroupPosition);
-                }
-            };
+                };
+            }
             return row;
         }
 
@@ -214,6 +211,11 @@ namespace IxteRel.Activities
                 StopProgress(progressDialog);
                 NavigateToLoginScreen();
             }
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
+            }
         }
         public async void SaveDefaultCard(int groupPosition)
         {
@@ -267,6 +269,11 @@ namespace IxteRel.Activities
             {
                 StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.", false);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using SimplicityApi;
@@ -43,6 +44,14 @@ namespace IxteRel.Tests
         }
 
         const string NetworkError = "\"Error!\" \"Network Error, Please try again in a few moments.\"";
+
+        /// <summary>Opens the group, another, then the group again, so its detail row is a recycled row bound a third time.</summary>
+        static void Rebind(AppSession app, string list, int group, int other)
+        {
+            app.Device.Item(list, group);
+            app.Device.Item(list, other);
+            app.Device.Item(list, group);
+        }
 
         /// <summary>Taps each button while the service answers its route with 500: the progress dialog closes and the network error shows.</summary>
         static void FailEach(AppSession app, params (string Route, string Button)[] actions)
@@ -191,6 +200,27 @@ namespace IxteRel.Tests
         }
 
         [Fact]
+        public void CardRowButtonsActOnceAfterRebindsAndReportAFailedStatus()
+        {
+            using var app = OpenSavedPayments();
+            app.Device.Tap("txtCardInfo");
+            Rebind(app, "cardExpListView", 1, 0);
+            Assert.Contains("etCardDescription: EditText \"OldMC\"", app.Device.Tap("btnEdit"));
+            app.Device.Type("etCardNumber", "5555555555554444");
+            app.Device.Type("etAddCardCVC", "321");
+            app.Device.Tap("etExpirationDate");
+            // A past month picked is shown and sent as this month.
+            Assert.Contains("etExpirationDate: EditText \"" + DateTime.Today.Month + "/" + DateTime.Today.Year + "\"", app.Device.Date("01/01/2020"));
+            Assert.Contains("\"Card information is successfully updated.\"", TapAndAck(app, "btnSave"));
+            Assert.Equal(("CardListActivity", DateTime.Today.ToString("MM'/'yy")), (app.Top, J.S(Setting(app, 7002), "ExpirationDate")));
+
+            Rebind(app, "cardExpListView", 1, 0);
+            FailEach(app, ("MemberAccountSettings/UpdateDefaultCard", "btnMark"), ("MemberAccountSettings/MemberDeleteCard", "btnDelete"));
+            Assert.Contains("\"Success !\" \"Data Updated !\"", TapAndAck(app, "btnDelete"));
+            Assert.Null(Setting(app, 7002));
+        }
+
+        [Fact]
         public void CheckingListShowsAccountsAndSetsDefaultAndDeletesWithTheAdaptersMessages()
         {
             using var app = OpenSavedPayments();
@@ -214,6 +244,26 @@ namespace IxteRel.Tests
             Assert.Contains("\"Data Updated !\"", TapAndAck(app, "Delete"));
             Assert.Null(Setting(app, 7003));
             Assert.DoesNotContain("\"Checking\"", app.Device.Tap("txtCheckInfo"));
+        }
+
+        [Fact]
+        public void CheckingRowButtonsActOnceAfterRebindsAndTheListEmptiedWhileAwayShowsNoRows()
+        {
+            using var app = OpenSavedPayments();
+            SeedCopy(app, 7003, 7060, "Payroll", "False");
+            app.Device.Tap("txtCheckInfo");
+            Rebind(app, "expandCheckingListView", 1, 0);
+            FailEach(app, ("MemberAccountSettings/UpdateDefaultCard", "setDefault"), ("MemberAccountSettings/MemberDeleteCard", "Delete"));
+            Assert.Contains("\"Success !\" \"Data Updated !\"", TapAndAck(app, "Delete"));
+            Assert.Null(Setting(app, 7060));
+
+            // The last account is removed elsewhere while the add screen is open.
+            app.Device.Tap("txtCheckInfo");
+            app.Device.Tap("txtAddCheck");
+            Settings(app).Remove(Setting(app, 7003));
+            string list = app.Device.Tap("txtCheckCancel");
+            Assert.Contains("tvCheckNoRecord: TextView \"No checking accounts saved.\"", list);
+            Assert.DoesNotContain("\"Checking\"", list);
         }
 
         [Fact]
