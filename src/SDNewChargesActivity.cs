@@ -135,7 +135,13 @@ namespace IxteRel
                 }
                 else if (response.StatusCode == (HttpStatusCode)401)
                 {
+                    StopProgress(progressDialog);
                     NavigateToLoginScreen();
+                }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
             };
 

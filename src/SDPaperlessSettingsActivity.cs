@@ -209,11 +209,13 @@ namespace IxteRel
                 else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
                     // A 401 response ends the local session and returns to the home screen.
+                    StopProgress(progressDialog);
                     this.NavigateToLoginScreen();
                 }
                 else
                 {
                     StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
             }
             catch (Exception ex)
@@ -372,11 +374,13 @@ namespace IxteRel
                 }
                 else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
+                    StopProgress(progressDialog);
                     this.NavigateToLoginScreen();
                 }
                 else
                 {
                     StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
             }
             catch (Exception ex)

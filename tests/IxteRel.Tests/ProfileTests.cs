@@ -22,6 +22,24 @@ namespace IxteRel.Tests
             return screen;
         }
 
+        /// <summary>
+        /// Taps the button while the service answers the route with each status: the progress dialog
+        /// closes, the network error shows, nothing crashes.
+        /// </summary>
+        static void SaveFails(AppSession app, string route, string button, params int[] statuses)
+        {
+            foreach (int status in statuses)
+            {
+                app.Fail(route, status);
+                string screen = app.Device.Tap(button);
+                app.Fail(null);
+                Assert.DoesNotContain("progress:", screen);
+                Assert.Contains("\"Error!\" \"Network Error, Please try again in a few moments.\"", screen);
+                Assert.DoesNotContain("CRASH", screen);
+                app.Device.Press("OK");
+            }
+        }
+
         [Fact]
         public void RefreshAndResumeReplaceTheStoredDetailsWithTheServiceAnswer()
         {
@@ -67,6 +85,7 @@ namespace IxteRel.Tests
             Assert.Contains("\"The password entered does not match.\"", app.Device.Tap("btnSubmitProfile"));
             app.Device.Press("OK");
             app.Device.Type("edtConfirmpwd", "Harb0r#Light");
+            SaveFails(app, "MemberAccountSettings/ChangePasswordAction", "btnSubmitProfile", 500);
             Assert.Contains("\"Success!\" \"Your password has been updated.\"", app.Device.Tap("btnSubmitProfile"));
             app.Device.Press("OK");
             Assert.Equal("MyInfoActivity", app.Top);
@@ -127,6 +146,7 @@ namespace IxteRel.Tests
             app.Device.Type("etMobile", "");
             app.Device.Type("etNewEmail", "john.doe@new.example");
             app.Device.Type("etConfirmEmail", "john.doe@new.example");
+            SaveFails(app, "MemberAccountSettings/ProfileDetails", "btnSaveContactInfo", 500);
             Assert.Contains("\"Your contact information has been updated.\"", app.Device.Tap("btnSaveContactInfo"));
             app.Device.Press("OK");
 
@@ -185,7 +205,9 @@ namespace IxteRel.Tests
             Assert.Contains("onlineMailcheck: CheckBox \"\" [x]", s);
             Assert.DoesNotContain("txtTermsConditions", s);
 
+            SaveFails(app, "MemberAccountSettings/NotifcationUpdate", "save", 500);
             Assert.Contains("txtTermsConditions: TextView", app.Device.Check("onlinecheck"));
+            SaveFails(app, "MemberAccountSettings/PaperlessTerms", "txtTermsConditions", 500);
             Assert.Contains("/docs/terms/PaperlessTermsAndConditions.pdf", app.Device.Tap("txtTermsConditions"));
             Assert.Equal("DocumentViewerActivity", app.Top);
             app.Device.Tap("ivAPBack");
@@ -209,6 +231,7 @@ namespace IxteRel.Tests
             app.Device.Tap("txtStatementPreference");
             Assert.Contains("txtYesEmailMeCheckBox: CheckBox \"\" [x]", app.Device.Tap("txtNewCharges"));
             app.Device.Check("txtDoNOtModifyCheckBox");
+            SaveFails(app, "MemberAccountSettings/NotifcationUpdate", "txtSave", 500);
             Assert.Contains("\"Alert!\" \"Your preferences have been updated.\"", app.Device.Tap("txtSave"));
             app.Device.Press("OK");
             var m = app.Store.FindByUsername("jdoe");
