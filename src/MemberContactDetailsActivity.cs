@@ -142,40 +142,48 @@ namespace IxteRel
                     }
 
                     ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Updating contact details..", true);
-                    // Copies the form into memberDetails before posting, so the request carries
-                    // the whole dictionary including stored keys like "InsuredRid".
-                    AssignValuesToDictionary();
-
-                    HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(memberDetails, "https://view.example/simplicityapi/api/MemberAccountSettings/ProfileDetails");
-
-                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                    try
                     {
-                        var accountDetailsDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
-                        StopProgress(progressDialog);
+                        // Copies the form into memberDetails before posting, so the request carries
+                        // the whole dictionary including stored keys like "InsuredRid".
+                        AssignValuesToDictionary();
 
-                        if (accountDetailsDictionary != null)
+                        HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(memberDetails, "https://view.example/simplicityapi/api/MemberAccountSettings/ProfileDetails");
+
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
-                            // Server replies HTTP 200 with a "Success" field of "True" (any case);
-                            // anything else is reported as a system error.
-                            if (accountDetailsDictionary["Success"].Equals("True", System.StringComparison.OrdinalIgnoreCase))
-                            {
-                                updateMemberDetails();
-                                ShowSuccessAlert("Success!", "Your contact information has been updated.");
+                            var accountDetailsDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
+                            StopProgress(progressDialog);
 
-                            }
-                            else
+                            if (accountDetailsDictionary != null)
                             {
-                                ShowAlert("Failed!", "System Error, please contact our customer care team.");
+                                // Server replies HTTP 200 with a "Success" field of "True" (any case);
+                                // anything else is reported as a system error.
+                                if (accountDetailsDictionary["Success"].Equals("True", System.StringComparison.OrdinalIgnoreCase))
+                                {
+                                    updateMemberDetails();
+                                    ShowSuccessAlert("Success!", "Your contact information has been updated.");
+
+                                }
+                                else
+                                {
+                                    ShowAlert("Failed!", "System Error, please contact our customer care team.");
+                                }
                             }
                         }
-                    }
 
-                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-                    {
-                        StopProgress(progressDialog);
-                        NavigateToLoginScreen();
+                        else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                        {
+                            StopProgress(progressDialog);
+                            NavigateToLoginScreen();
+                        }
+                        else
+                        {
+                            StopProgress(progressDialog);
+                            ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                        }
                     }
-                    else
+                    catch (Exception)
                     {
                         StopProgress(progressDialog);
                         ShowAlert("Error!", "Network Error, Please try again in a few moments.");

@@ -88,35 +88,43 @@ namespace IxteRel
                     return;
                 }
                 Android.App.ProgressDialog progressDialog = Android.App.ProgressDialog.Show(this, "Please wait...", "Updating profile..", true);
-                //Send details to service
-
-                AssignValuesToDictionary();
-                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(_mProfileInformation, "https://view.example/simplicityapi/api/MemberAccountSettings/ChangePasswordAction");
-                string strofferdetails = string.Empty;
-                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                try
                 {
-                    Dictionary<string, string> dictDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
-                    StopProgress(progressDialog);
-                    if (dictDetails != null)
-                    {
-                        if (dictDetails["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
-                        {
-                            updateMemberDetails();
-                            ShowSuccessAlert("Success!", "Your password has been updated.");
-                        }
-                        else
-                        {
-                            ShowAlert("Failed!", "System Error, please contact our customer care team.");
+                    //Send details to service
 
+                    AssignValuesToDictionary();
+                    HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(_mProfileInformation, "https://view.example/simplicityapi/api/MemberAccountSettings/ChangePasswordAction");
+                    string strofferdetails = string.Empty;
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                    {
+                        Dictionary<string, string> dictDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
+                        StopProgress(progressDialog);
+                        if (dictDetails != null)
+                        {
+                            if (dictDetails["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
+                            {
+                                updateMemberDetails();
+                                ShowSuccessAlert("Success!", "Your password has been updated.");
+                            }
+                            else
+                            {
+                                ShowAlert("Failed!", "System Error, please contact our customer care team.");
+
+                            }
                         }
                     }
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        StopProgress(progressDialog);
+                        NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                    }
                 }
-                else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-                {
-                    StopProgress(progressDialog);
-                    NavigateToLoginScreen();
-                }
-                else
+                catch (Exception)
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Error!", "Network Error, Please try again in a few moments.");

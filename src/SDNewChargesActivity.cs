@@ -99,46 +99,54 @@ namespace IxteRel
                 apicall.Add("FirstName", memberDetails["FirstName"]);
                 var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
-                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(apicall, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/NotifcationUpdate");
-                var r_Json = string.Empty;
-
-                if (response.StatusCode == HttpStatusCode.OK)
+                try
                 {
-                    r_Json = response.Content.ReadAsStringAsync().Result;
-                    apiResponse = JsonConvert.DeserializeObject<Dictionary<String, String>>(r_Json);
-                    StopProgress(progressDialog);
-                    if (apiResponse != null)
+                    HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(apicall, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/NotifcationUpdate");
+                    var r_Json = string.Empty;
+
+                    if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        if (apiResponse["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
+                        r_Json = response.Content.ReadAsStringAsync().Result;
+                        apiResponse = JsonConvert.DeserializeObject<Dictionary<String, String>>(r_Json);
+                        StopProgress(progressDialog);
+                        if (apiResponse != null)
                         {
-                            // The local copy is updated only after the server confirms, so the
-                            // saved preference never runs ahead of the server.
-                            memberDetails["NotificationFrequency"] = selectedValue;
+                            if (apiResponse["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
+                            {
+                                // The local copy is updated only after the server confirms, so the
+                                // saved preference never runs ahead of the server.
+                                memberDetails["NotificationFrequency"] = selectedValue;
 
-                            StopProgress(progressDialog);
-                            ShowAlert("Alert!", "Your preferences have been updated.");
+                                StopProgress(progressDialog);
+                                ShowAlert("Alert!", "Your preferences have been updated.");
 
-                            ISharedPreferences contactListLocal = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-                            ISharedPreferencesEditor editor = contactListLocal.Edit();
-                            // Written back so later screens and reopening this one show the new
-                            // choice.
-                            editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-                            editor.Apply();
+                                ISharedPreferences contactListLocal = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+                                ISharedPreferencesEditor editor = contactListLocal.Edit();
+                                // Written back so later screens and reopening this one show the new
+                                // choice.
+                                editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+                                editor.Apply();
+                            }
+                            else
+                            {
+                                StopProgress(progressDialog);
+                                ShowAlert("Alert!", "Unable to save your settings");
+                            }
                         }
-                        else
-                        {
-                            StopProgress(progressDialog);
-                            ShowAlert("Alert!", "Unable to save your settings");
-                        }
+
                     }
-
+                    else if (response.StatusCode == (HttpStatusCode)401)
+                    {
+                        StopProgress(progressDialog);
+                        NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                    }
                 }
-                else if (response.StatusCode == (HttpStatusCode)401)
-                {
-                    StopProgress(progressDialog);
-                    NavigateToLoginScreen();
-                }
-                else
+                catch (Exception)
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Error!", "Network Error, Please try again in a few moments.");

@@ -23,8 +23,8 @@ namespace IxteRel.Tests
         }
 
         /// <summary>
-        /// Taps the button while the service answers the route with each status: the progress dialog
-        /// closes, the network error shows, nothing crashes.
+        /// Taps the button while the service answers the route with each status (0 drops the connection):
+        /// the progress dialog closes, the network error shows, nothing crashes.
         /// </summary>
         static void SaveFails(AppSession app, string route, string button, params int[] statuses)
         {
@@ -85,7 +85,7 @@ namespace IxteRel.Tests
             Assert.Contains("\"The password entered does not match.\"", app.Device.Tap("btnSubmitProfile"));
             app.Device.Press("OK");
             app.Device.Type("edtConfirmpwd", "Harb0r#Light");
-            SaveFails(app, "MemberAccountSettings/ChangePasswordAction", "btnSubmitProfile", 500);
+            SaveFails(app, "MemberAccountSettings/ChangePasswordAction", "btnSubmitProfile", 500, 0);
             Assert.Contains("\"Success!\" \"Your password has been updated.\"", app.Device.Tap("btnSubmitProfile"));
             app.Device.Press("OK");
             Assert.Equal("MyInfoActivity", app.Top);
@@ -146,7 +146,7 @@ namespace IxteRel.Tests
             app.Device.Type("etMobile", "");
             app.Device.Type("etNewEmail", "john.doe@new.example");
             app.Device.Type("etConfirmEmail", "john.doe@new.example");
-            SaveFails(app, "MemberAccountSettings/ProfileDetails", "btnSaveContactInfo", 500);
+            SaveFails(app, "MemberAccountSettings/ProfileDetails", "btnSaveContactInfo", 500, 0);
             Assert.Contains("\"Your contact information has been updated.\"", app.Device.Tap("btnSaveContactInfo"));
             app.Device.Press("OK");
 
@@ -231,7 +231,7 @@ namespace IxteRel.Tests
             app.Device.Tap("txtStatementPreference");
             Assert.Contains("txtYesEmailMeCheckBox: CheckBox \"\" [x]", app.Device.Tap("txtNewCharges"));
             app.Device.Check("txtDoNOtModifyCheckBox");
-            SaveFails(app, "MemberAccountSettings/NotifcationUpdate", "txtSave", 500);
+            SaveFails(app, "MemberAccountSettings/NotifcationUpdate", "txtSave", 500, 0);
             Assert.Contains("\"Alert!\" \"Your preferences have been updated.\"", app.Device.Tap("txtSave"));
             app.Device.Press("OK");
             var m = app.Store.FindByUsername("jdoe");
