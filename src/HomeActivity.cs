@@ -394,7 +394,7 @@ namespace IxteRel
             }
 
             prefEditor.PutString("Username", editTxtUserName.Text.Trim());
-            prefEditor.PutString("Password", editTxtPassword.Text.Trim());
+            prefEditor.PutString("Password", string.Empty);
             prefEditor.PutString("IsLogout", "False");
             prefEditor.PutString("IsAppInBackground", string.Empty);
             prefEditor.PutString("AuthToken", TokenResponse);

@@ -41,6 +41,7 @@ namespace IxteRel.Tests
 
             Assert.Equal("SetAppPasscodeActivity", app.Top);
             Assert.Contains("\"M100234-01\"", app.Prefs.GetString("MemberDetails", ""));
+            Assert.Equal("", app.Prefs.GetString("Password", null));
             Assert.Equal("jdoe", app.Store.MemberForToken(app.Prefs.GetString("AuthToken", ""))["userName"].ToString());
         }
 
