@@ -33,7 +33,8 @@ namespace IxteRel
 
         Dictionary<string, string> memberDetails;
 
-        PayNowAllResponse myCards;
+        // Empty until the fetch in OnResume answers, so a failed fetch leaves nothing to pick.
+        PayNowAllResponse myCards = new PayNowAllResponse { creditCard = new List<CreditCard>(), echeck = new List<Echeck>() };
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -84,11 +85,10 @@ namespace IxteRel
                 }
 
 
-                // The picked entry is built as number, a hyphen, then description, so splitting on
-                // '-' gives the number at index 0 and the description at index 1; a description
-                // that itself contains a hyphen yields more parts and only the text before it is
-                // matched.
-                string[] seperateString = useCardAccountEndingIn.Text.Split('-');
+                // The picked entry is built as number, a hyphen, then description, so splitting at
+                // the first '-' gives the number at index 0 and the whole description, hyphens and
+                // all, at index 1.
+                string[] seperateString = useCardAccountEndingIn.Text.Split(new[] { '-' }, 2);
 
                 Dictionary<string, string> dictParameters = new Dictionary<string, string>();
                 Dictionary<string, string> reviewDetails;
@@ -363,11 +363,11 @@ namespace IxteRel
                 // Blocking on Result here waits on the UI thread for the body, which the await
                 // above has already received.
                 jsonContent = responseObj.Content.ReadAsStringAsync().Result;
-                // An empty body leaves myCards null, and the Next button and the card list both
-                // read it without a check.
+                // An empty body leaves myCards as it was and says so.
                 if (jsonContent == "")
                 {
                     StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     return;
                 }
                 else
@@ -380,13 +380,14 @@ namespace IxteRel
             }
             else if (responseObj.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
-                // On Unauthorized the progress dialog is not stopped here; this activity finishes
-                // on the way to the home screen.
+                // This activity finishes on the way to the home screen.
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
             }
             else
             {
                 StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 

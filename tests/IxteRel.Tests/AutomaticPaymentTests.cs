@@ -16,11 +16,33 @@ namespace IxteRel.Tests
             lock (app.Store.Sync) return J.S(app.Store.FindByUsername(user), key);
         }
 
+        // Call under app.Store.Sync.
+        static JsonObject Setting(AppSession app, string user, long settingRid) =>
+            J.Arr(app.Store.FindByUsername(user), "PaymentSettings").Select(s => s.AsObject())
+                .First(s => J.L(s, "InsuredPaymentSettingRID") == settingRid);
+
         static string Automate(AppSession app, string user, long settingRid)
         {
-            lock (app.Store.Sync)
-                return J.S(J.Arr(app.Store.FindByUsername(user), "PaymentSettings").Select(s => s.AsObject())
-                    .First(s => J.L(s, "InsuredPaymentSettingRID") == settingRid), "Automate");
+            lock (app.Store.Sync) return J.S(Setting(app, user, settingRid), "Automate");
+        }
+
+        // From My Profile: start enrolling and pick the method and the saved entry.
+        static void Choose(AppSession app, string method, string entry)
+        {
+            app.Device.Tap("txtAutoPayment");
+            app.Device.Tap("buttonSelectPayment");
+            app.Device.Tap("SelectPaymentMethod");
+            app.Device.Press(method);
+            app.Device.Tap("useCardAccountEndingIn");
+            app.Device.Press(entry);
+        }
+
+        // The spinner is gone, the screen's network alert shows, and nothing crashed.
+        static void AssertNetworkError(string screen)
+        {
+            Assert.DoesNotContain("progress:", screen);
+            Assert.Contains("dialog: \"Error!\" \"Network Error, Please try again in a few moments.\"", screen);
+            Assert.DoesNotContain("CRASH", screen);
         }
 
         [Fact]
@@ -96,12 +118,7 @@ namespace IxteRel.Tests
         public void ARefusedMethodLeavesTheFailureAlertInSight()
         {
             using var app = Profile("jdoe", "Passw0rd!");
-            app.Device.Tap("txtAutoPayment");
-            app.Device.Tap("buttonSelectPayment");
-            app.Device.Tap("SelectPaymentMethod");
-            app.Device.Press("Card Payment");
-            app.Device.Tap("useCardAccountEndingIn");
-            app.Device.Press("XXXX4444-OldMC"); // expired 03/24
+            Choose(app, "Card Payment", "XXXX4444-OldMC"); // expired 03/24
             app.Device.Tap("APNextButton");
             app.Device.Tap("buttonAPReviewSubmit");
 
@@ -127,6 +144,39 @@ namespace IxteRel.Tests
 
             app.Device.Press("Continue");
             Assert.Contains("buttonSelectPayment: Button", app.Device.Tap("txtAutoPayment"));
+        }
+
+        [Fact]
+        public void AFailedListOfSavedMethodsSaysSoAndLeavesAnEmptyChoice()
+        {
+            foreach (int status in new[] { 500, 200 }) // 200 answers with an empty body
+            {
+                using var app = Profile("jdoe", "Passw0rd!");
+                app.Device.Tap("txtAutoPayment");
+                app.Fail("MemberAccountSettings/CardInformationList", status);
+                AssertNetworkError(app.Device.Tap("buttonSelectPayment"));
+                app.Device.Press("OK");
+                app.Device.Tap("SelectPaymentMethod");
+                app.Device.Press("Card Payment");
+                Assert.DoesNotContain("CRASH", app.Device.Tap("useCardAccountEndingIn"));
+                app.Device.Back();
+                Assert.Contains("\"Please select your Card details\"", app.Device.Tap("APNextButton"));
+                app.Device.Press("OK");
+                app.Device.Tap("EnterNewCardInfor");
+                Assert.Equal("AddNewCard", app.Top);
+            }
+        }
+
+        [Fact]
+        public void AnAccountWhoseDescriptionHasAHyphenCanBeChosen()
+        {
+            using var app = Profile("jdoe", "Passw0rd!");
+            lock (app.Store.Sync) Setting(app, "jdoe", 7003)["Description"] = "Checking-Joint";
+            Choose(app, "Check Payment", "XXXX6789-Checking-Joint");
+            Assert.Contains("using Check ending in XXXX6789\"", app.Device.Tap("APNextButton"));
+            app.Device.Tap("buttonAPReviewSubmit");
+            Assert.Contains("\"Congratulations John!\"", app.Device.Press("Yes"));
+            Assert.Equal("True", Automate(app, "jdoe", 7003));
         }
 
         [Fact]
