@@ -147,7 +147,13 @@ namespace IxteRel
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 
@@ -178,7 +184,13 @@ namespace IxteRel
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 

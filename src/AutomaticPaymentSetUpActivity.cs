@@ -151,8 +151,13 @@ namespace IxteRel
                     }
                     else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
-
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 };
 
@@ -198,8 +203,8 @@ namespace IxteRel
 
         #region GetSummaryData
         /// <summary>
-        /// The dialog is dismissed only on a 200; on 401 the user is sent to sign-in with it still
-        /// open, and other statuses leave it showing.
+        /// The dialog is dismissed on every answer; a 401 then goes to sign-in, and any other
+        /// status but 200 shows the network alert.
         /// </summary>
         async void getSummaryData()
         {
@@ -231,7 +236,13 @@ namespace IxteRel
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
 
         }
@@ -377,7 +388,13 @@ namespace IxteRel
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 

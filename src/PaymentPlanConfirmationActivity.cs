@@ -114,7 +114,13 @@ namespace IxteRel
             }
             else if ((int)response.StatusCode == 401)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
+            }
+            else
+            {
+                // The figures the screen was started with stay shown.
+                StopProgress(progressDialog);
             }
         }
         static void StopProgress(ProgressDialog progressDialog)

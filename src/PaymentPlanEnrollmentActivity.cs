@@ -125,7 +125,13 @@ namespace IxteRel
                     {
                         // A 401 means the session has expired, so stored credentials are cleared
                         // and the member is sent back to the home screen.
+                        StopProgress(progressDialog);
                         NavigateToLoginScreen();
+                    }
+                    else
+                    {
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 };
             }
@@ -153,6 +159,12 @@ namespace IxteRel
             enrollButton = FindViewById<Button>(Resource.Id.btn_enroll_payment);
             enrollButton.Click += (e, l) =>
             {
+                // Without a summary (its fetch failed) there is no minimum to carry on.
+                if (summaryResponse == null)
+                {
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                    return;
+                }
                 Intent yourIntent = new Intent(this, typeof(PaymentPlanAuthActivity));
                 // The plan authorization screen receives the minimum payment as a string and the
                 // due date as stored in the summary.
@@ -232,9 +244,14 @@ namespace IxteRel
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
+                StopProgress(progressDialog);
                 NavigateToLoginScreen();
             }
-            
+            else
+            {
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+            }
         }
 
 

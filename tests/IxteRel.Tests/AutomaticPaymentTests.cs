@@ -147,6 +147,23 @@ namespace IxteRel.Tests
         }
 
         [Fact]
+        public void AFailedSummaryTermsOrCancelOnTheSummaryClosesTheSpinnerAndSaysSo()
+        {
+            using var app = Profile("agarcia", "Sunfl0wer$");
+            app.Fail("MemberProfile/InsuredSummary");
+            AssertNetworkError(app.Device.Tap("txtAutoPayment"));
+            app.Device.Press("OK");
+            app.Fail("MemberAccountSettings/PaperlessTerms");
+            AssertNetworkError(app.Device.Tap("textViewAutoPayTNC"));
+            app.Device.Press("OK");
+            app.Fail("MemberAccountSettings/UpdateAutomaticPaymentSettings");
+            app.Device.Tap("buttonCancel");
+            AssertNetworkError(app.Device.Press("Yes"));
+            Assert.Equal("AutomaticPaymentSetUpActivity", app.Top);
+            Assert.Equal("True", Read(app, "agarcia", "IsAutomaticPay"));
+        }
+
+        [Fact]
         public void AFailedListOfSavedMethodsSaysSoAndLeavesAnEmptyChoice()
         {
             foreach (int status in new[] { 500, 200 }) // 200 answers with an empty body
@@ -177,6 +194,21 @@ namespace IxteRel.Tests
             app.Device.Tap("buttonAPReviewSubmit");
             Assert.Contains("\"Congratulations John!\"", app.Device.Press("Yes"));
             Assert.Equal("True", Automate(app, "jdoe", 7003));
+        }
+
+        [Fact]
+        public void AFailedTermsOrUpdateOnTheReviewClosesTheSpinnerAndSaysSo()
+        {
+            using var app = Profile("jdoe", "Passw0rd!");
+            Choose(app, "Card Payment", "XXXX4242-Visa");
+            app.Fail("MemberAccountSettings/AutomaticPaymentTermsConditions");
+            AssertNetworkError(app.Device.Tap("APNextButton"));
+            app.Device.Press("OK");
+            app.Fail("MemberAccountSettings/UpdateAutomaticPaymentSettings");
+            app.Device.Tap("buttonAPReviewSubmit");
+            AssertNetworkError(app.Device.Press("Yes"));
+            Assert.Equal("AutomaticPaymentReviewDetails", app.Top);
+            Assert.Equal("False", Automate(app, "jdoe", 7001));
         }
 
         [Fact]
@@ -219,6 +251,41 @@ namespace IxteRel.Tests
             app.Device.Menu("home");
             app.Device.Item("left_drawer", 0);
             Assert.Contains("tvPayMinimum: TextView \"$6.78\"", app.Device.Tap("btnPay"));
+        }
+
+        [Fact]
+        public void AFailedPlanSummaryOrTermsClosesTheSpinnerAndSaysSo()
+        {
+            using (var app = Profile("agarcia", "Sunfl0wer$"))
+            {
+                app.Fail("MemberProfile/InsuredSummary");
+                AssertNetworkError(app.Device.Tap("tvPaymentPlanEnrollment"));
+                app.Device.Press("OK");
+                app.Fail("MemberAccountSettings/PaperlessTerms");
+                AssertNetworkError(app.Device.Tap("tv_Terms_Conditions_summary_payment"));
+            }
+            using (var app = Profile("jdoe", "Passw0rd!"))
+            {
+                app.Fail("MemberProfile/InsuredSummary");
+                AssertNetworkError(app.Device.Tap("tvPaymentPlanEnrollment"));
+                app.Device.Press("OK");
+                AssertNetworkError(app.Device.Tap("btn_enroll_payment"));
+                Assert.Equal("PaymentPlanEnrollmentActivity", app.Top);
+            }
+        }
+
+        [Fact]
+        public void AFailedSummaryOnThePlanConfirmationClosesTheSpinner()
+        {
+            using var app = Profile("jdoe", "Passw0rd!");
+            app.Device.Tap("tvPaymentPlanEnrollment");
+            app.Device.Tap("btn_enroll_payment");
+            app.Fail("MemberProfile/InsuredSummary");
+            var screen = app.Device.Tap("ApproveButton");
+            Assert.Equal("PaymentPlanConfirmationActivity", app.Top);
+            Assert.DoesNotContain("progress:", screen);
+            app.Device.Tap("tvClose");
+            Assert.Equal("MyProfileActivity", app.Top);
         }
     }
 }
