@@ -43,9 +43,8 @@ namespace IxteRel
             _documentWebViewer.SetWebViewClient(new MyWebViewClient());
 
             // The document is shown through the Google Docs viewer and not by the WebView itself;
-            // the path is appended without URL encoding, so a '&' or '#' in it cuts off the
-            // parameter.
-            string finalURL = "https://docs.google.com/gview?embedded=true&url=" + pdfUrl;
+            // its address is passed as an escaped query value.
+            string finalURL = "https://docs.google.com/gview?embedded=true&url=" + Uri.EscapeDataString(pdfUrl);
 
             _documentWebViewer.Settings.JavaScriptEnabled = true;
             _documentWebViewer.Settings.SetSupportZoom(true);

@@ -90,7 +90,7 @@ namespace IxteRel.Tests
         public string Document(string screen)
         {
             Assert.Equal("DocumentViewerActivity", Top);
-            string id = Regex.Match(screen, @"web: \S+url=http://127\.0\.0\.1:\d+/docs/(\w+)\.pdf").Groups[1].Value;
+            string id = Regex.Match(screen, @"web: \S+url=http%3A%2F%2F127\.0\.0\.1%3A\d+%2Fdocs%2F(\w+)\.pdf").Groups[1].Value;
             lock (Store.Sync) return Encoding.Latin1.GetString(Store.Document(id));
         }
 

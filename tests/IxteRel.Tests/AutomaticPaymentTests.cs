@@ -58,7 +58,7 @@ namespace IxteRel.Tests
             Assert.Contains("intent: android.intent.action.DIAL tel:1-800-555-0100", app.Device.Tap("textViewPhoneNumber"));
             screen = app.Device.Tap("textViewAutoPayTNC");
             Assert.Equal("DocumentViewerActivity", app.Top);
-            Assert.Contains("/docs/terms/AutomaticPayment.pdf", screen);
+            Assert.Contains("%2Fdocs%2Fterms%2FAutomaticPayment.pdf", screen);
         }
 
         [Fact]
@@ -223,7 +223,7 @@ namespace IxteRel.Tests
             Assert.Contains("tv_nextPaymentDue_payment: TextView \"12/20/2026\"", screen);
             Assert.Contains("tv_planEnrollment_payment: TextView \"08/14/2026\"", screen);
 
-            Assert.Contains("/docs/terms/PaymentPlan.pdf", app.Device.Tap("tv_Terms_Conditions_summary_payment"));
+            Assert.Contains("%2Fdocs%2Fterms%2FPaymentPlan.pdf", app.Device.Tap("tv_Terms_Conditions_summary_payment"));
         }
 
         [Fact]
@@ -234,7 +234,7 @@ namespace IxteRel.Tests
             var screen = app.Device.Tap("btn_enroll_payment");
             Assert.Equal("PaymentPlanAuthActivity", app.Top);
             Assert.Contains("Your current Minimum Payment Amount is $81.40, due by 12/25/2026.", screen);
-            Assert.Contains("/docs/terms/PaymentPlan.pdf", app.Device.Tap("txtPaymentPlanAuthTNC"));
+            Assert.Contains("%2Fdocs%2Fterms%2FPaymentPlan.pdf", app.Device.Tap("txtPaymentPlanAuthTNC"));
             app.Device.Tap("ivAPBack");
 
             screen = app.Device.Tap("ApproveButton");

@@ -208,7 +208,7 @@ namespace IxteRel.Tests
             SaveFails(app, "MemberAccountSettings/NotifcationUpdate", "save", 500);
             Assert.Contains("txtTermsConditions: TextView", app.Device.Check("onlinecheck"));
             SaveFails(app, "MemberAccountSettings/PaperlessTerms", "txtTermsConditions", 500);
-            Assert.Contains("/docs/terms/PaperlessTermsAndConditions.pdf", app.Device.Tap("txtTermsConditions"));
+            Assert.Contains("%2Fdocs%2Fterms%2FPaperlessTermsAndConditions.pdf", app.Device.Tap("txtTermsConditions"));
             Assert.Equal("DocumentViewerActivity", app.Top);
             app.Device.Tap("ivAPBack");
 
