@@ -122,11 +122,12 @@ namespace IxteRel
 			ApproveButton = FindViewById<Button>(Resource.Id.btn_confirm_payment);
             ApproveButton.Click += async (e, l) =>
             {
+                ProgressDialog progressDialog = null;
                 try
                 {
 
-					// The card path calls an async void method that is not awaited, so exceptions
-					// thrown after its first await are not caught by this try block.
+					// The card path calls an async void method that is not awaited; it closes its own
+					// dialog and shows the error itself, so only the check path reaches this catch.
 					if (confirmationDictionary["isCardOrAccount"] == "Card Payment")
 					{
 						makeStripePaymentAPICall();
@@ -134,7 +135,7 @@ namespace IxteRel
 					else
 					{
 
-						ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
+						progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 						HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://view.healthportal.example/brightpayapi/api/Payment/MakePayment");
 						string responseData = string.Empty;
 						if (response.StatusCode == System.Net.HttpStatusCode.OK)
@@ -188,16 +189,28 @@ namespace IxteRel
 								string alertMsg1 = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
 								ShowAlert("Error", alertMsg1);
 							}
+							else
+							{
+								StopProgress(progressDialog);
+								ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+							}
 						}
 						else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 						{
+							StopProgress(progressDialog);
 							NavigateToLoginScreen();
+						}
+						else
+						{
+							StopProgress(progressDialog);
+							ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 						}
 					}
 				}
-				catch (Exception ex)
+				catch (Exception)
                 {
-                    string exception = ex.Message;
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
 			};
 		}
@@ -212,131 +225,173 @@ namespace IxteRel
 		{
 			Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
 			ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-			// A new card (isNewCard "True", any case) goes through StripePayment and then
-			// MakeOnetimePayment. A saved card goes through MakePaymentThruStripe and then
-			// makeSimplicityPaymentAPICall.
-			if (confirmationDictionary["isNewCard"].Equals("True", StringComparison.OrdinalIgnoreCase))
+			try
 			{
-				HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://brightpay.example/paymentgateway/api/Payment/StripePayment");
-
-
-				string responseData = string.Empty;
-				if (response.StatusCode == System.Net.HttpStatusCode.OK)
+				// A new card (isNewCard "True", any case) goes through StripePayment and then
+				// MakeOnetimePayment. A saved card goes through MakePaymentThruStripe and then
+				// makeSimplicityPaymentAPICall.
+				if (confirmationDictionary["isNewCard"].Equals("True", StringComparison.OrdinalIgnoreCase))
 				{
-					dataDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
-					if (dataDictionary != null)
+					HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://brightpay.example/paymentgateway/api/Payment/StripePayment");
+
+
+					string responseData = string.Empty;
+					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
-						// The indexer adds the CVC key if it is absent, so the forwarded
-						// dictionary always carries CVC with a null value.
-						dataDictionary["CVC"] = null;
-						var status = dataDictionary["Status"] != null ? dataDictionary["Status"] : "";
-						// Any status text that contains "Declined" ends the flow here, and the
-						// full status text is shown to the user.
-						if (status.Contains("Declined"))
+						dataDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
+						if (dataDictionary != null)
 						{
-							ShowAlert("Error!", status);
-
-							return;
-						}
-						else
-						{
-							HttpResponseMessage makePaymentResponse = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/MakeOnetimePayment");
-
-							string apiResponseData = string.Empty;
-							if (makePaymentResponse.StatusCode == System.Net.HttpStatusCode.OK)
+							// The indexer adds the CVC key if it is absent, so the forwarded
+							// dictionary always carries CVC with a null value.
+							dataDictionary["CVC"] = null;
+							var status = dataDictionary["Status"] != null ? dataDictionary["Status"] : "";
+							// Any status text that contains "Declined" ends the flow here, and the
+							// full status text is shown to the user.
+							if (status.Contains("Declined"))
 							{
-								apiResponseData = makePaymentResponse.Content.ReadAsStringAsync().Result;
-								apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(apiResponseData);
-								if (apiResponse != null)
+								StopProgress(progressDialog);
+								ShowAlert("Error!", status);
+
+								return;
+							}
+							else
+							{
+								HttpResponseMessage makePaymentResponse = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/MakeOnetimePayment");
+
+								string apiResponseData = string.Empty;
+								if (makePaymentResponse.StatusCode == System.Net.HttpStatusCode.OK)
 								{
-									// The card number is preferred, and the account number is used
-									// only when the card number is null or empty.
-									string accountNumber = string.IsNullOrEmpty(apiResponse["CardNumber"]) ? apiResponse["AccountNumber"] : apiResponse["CardNumber"];
-
-									accountNumber = String.Format("{0}", accountNumber);
-
-									if (apiResponse["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
+									apiResponseData = makePaymentResponse.Content.ReadAsStringAsync().Result;
+									apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(apiResponseData);
+									if (apiResponse != null)
 									{
-										StopProgress(progressDialog);
-										var dt1 = DateTime.Now;
-										var date = dt1.Date.ToString("MM/dd/yyyy");
-										date = date.Replace('-', '/');
+										// The card number is preferred, and the account number is used
+										// only when the card number is null or empty.
+										string accountNumber = string.IsNullOrEmpty(apiResponse["CardNumber"]) ? apiResponse["AccountNumber"] : apiResponse["CardNumber"];
 
-										string fromAccount = confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " : "Check ending in ";
-										var amount = Convert.ToDouble(apiResponse["Amount"]);
-										var amount1 = String.Format("${0:n}", amount);
-										string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
-										ShowSuccessAlert("Thank you for your Payment", alertMsgs);
-									}
-									else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
-									{
-										StopProgress(progressDialog);
-										ShowAlert("Payment Status", "Your Payment is pending");
-									}
-									else if (apiResponse["Status"].Equals("Failed", StringComparison.OrdinalIgnoreCase))
-									{
-										StopProgress(progressDialog);
-										ShowAlert("Error", "Your payment has been declined");
+										accountNumber = String.Format("{0}", accountNumber);
+
+										if (apiResponse["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
+										{
+											StopProgress(progressDialog);
+											var dt1 = DateTime.Now;
+											var date = dt1.Date.ToString("MM/dd/yyyy");
+											date = date.Replace('-', '/');
+
+											string fromAccount = confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " : "Check ending in ";
+											var amount = Convert.ToDouble(apiResponse["Amount"]);
+											var amount1 = String.Format("${0:n}", amount);
+											string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
+											ShowSuccessAlert("Thank you for your Payment", alertMsgs);
+										}
+										else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
+										{
+											StopProgress(progressDialog);
+											ShowAlert("Payment Status", "Your Payment is pending");
+										}
+										else if (apiResponse["Status"].Equals("Failed", StringComparison.OrdinalIgnoreCase))
+										{
+											StopProgress(progressDialog);
+											ShowAlert("Error", "Your payment has been declined");
+										}
+										else
+										{
+											StopProgress(progressDialog);
+											string alertMsg = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
+											ShowAlert("Error", alertMsg);
+										}
 									}
 									else
 									{
 										StopProgress(progressDialog);
-										string alertMsg = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
-										ShowAlert("Error", alertMsg);
+										ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 									}
 								}
-							}
-							else if (makePaymentResponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-							{
-								NavigateToLoginScreen();
-							}
+								else if (makePaymentResponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+								{
+									StopProgress(progressDialog);
+									NavigateToLoginScreen();
+								}
+								else
+								{
+									StopProgress(progressDialog);
+									ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+								}
 
-						}
-					}
-				}
-				else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-				{
-					NavigateToLoginScreen();
-				}
-			}
-			else
-			{
-				HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://brightpay.example/paymentgateway/api/Payment/MakePaymentThruStripe");
-				string responseData = string.Empty;
-				if (response.StatusCode == System.Net.HttpStatusCode.OK)
-				{
-					dataDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
-					if (dataDictionary != null)
-					{
-						if (dataDictionary["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
-						{
-							// This dialog is dismissed before makeSimplicityPaymentAPICall shows
-							// its own, so two spinners are never up at once.
-							StopProgress(progressDialog);
-							makeSimplicityPaymentAPICall(dataDictionary);
-						}
-						else if (dataDictionary["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
-						{
-							StopProgress(progressDialog);
-							ShowAlert("Payment Status", "Your Payment is pending");
-						}
-						else if (dataDictionary["Status"].Equals("Failed", StringComparison.OrdinalIgnoreCase))
-						{
-							StopProgress(progressDialog);
-							ShowAlert("Error", "Your payment has been declined");
+							}
 						}
 						else
 						{
 							StopProgress(progressDialog);
-							string alertMsg = string.Format("Your payment was rejected,{0}", dataDictionary["Status"]);
-							ShowAlert("Error", alertMsg);
+							ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 						}
 					}
+					else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+					{
+						StopProgress(progressDialog);
+						NavigateToLoginScreen();
+					}
+					else
+					{
+						StopProgress(progressDialog);
+						ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+					}
 				}
-				else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+				else
 				{
-					NavigateToLoginScreen();
+					HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://brightpay.example/paymentgateway/api/Payment/MakePaymentThruStripe");
+					string responseData = string.Empty;
+					if (response.StatusCode == System.Net.HttpStatusCode.OK)
+					{
+						dataDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
+						if (dataDictionary != null)
+						{
+							if (dataDictionary["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
+							{
+								// This dialog is dismissed before makeSimplicityPaymentAPICall shows
+								// its own, so two spinners are never up at once.
+								StopProgress(progressDialog);
+								makeSimplicityPaymentAPICall(dataDictionary);
+							}
+							else if (dataDictionary["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
+							{
+								StopProgress(progressDialog);
+								ShowAlert("Payment Status", "Your Payment is pending");
+							}
+							else if (dataDictionary["Status"].Equals("Failed", StringComparison.OrdinalIgnoreCase))
+							{
+								StopProgress(progressDialog);
+								ShowAlert("Error", "Your payment has been declined");
+							}
+							else
+							{
+								StopProgress(progressDialog);
+								string alertMsg = string.Format("Your payment was rejected,{0}", dataDictionary["Status"]);
+								ShowAlert("Error", alertMsg);
+							}
+						}
+						else
+						{
+							StopProgress(progressDialog);
+							ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+						}
+					}
+					else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+					{
+						StopProgress(progressDialog);
+						NavigateToLoginScreen();
+					}
+					else
+					{
+						StopProgress(progressDialog);
+						ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+					}
 				}
+			}
+			catch (Exception)
+			{
+				StopProgress(progressDialog);
+				ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 			}
 		}
 
@@ -348,53 +403,71 @@ namespace IxteRel
 		private async void makeSimplicityPaymentAPICall(Dictionary<string, string> dataDictionary)
 		{
 			ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-			HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/MakePayment");
-			string responseData = string.Empty;
-			if (response.StatusCode == System.Net.HttpStatusCode.OK)
+			try
 			{
-				responseData = response.Content.ReadAsStringAsync().Result;
-				apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseData);
-				if (apiResponse != null)
+				HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/MakePayment");
+				string responseData = string.Empty;
+				if (response.StatusCode == System.Net.HttpStatusCode.OK)
 				{
-					string accountNumber = string.IsNullOrEmpty(apiResponse["CardNumber"]) ? apiResponse["AccountNumber"] : apiResponse["CardNumber"];
+					responseData = response.Content.ReadAsStringAsync().Result;
+					apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseData);
+					if (apiResponse != null)
+					{
+						string accountNumber = string.IsNullOrEmpty(apiResponse["CardNumber"]) ? apiResponse["AccountNumber"] : apiResponse["CardNumber"];
 
-					accountNumber = String.Format("{0}", accountNumber);
+						accountNumber = String.Format("{0}", accountNumber);
 
-					if (apiResponse["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
-					{
-						StopProgress(progressDialog);
-						var dt1 = DateTime.Now;
-						var date = dt1.Date.ToString("MM/dd/yyyy");
-						date = date.Replace('-', '/');
-						string fromAccount = confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " : "Check ending in ";
-						var amount = Convert.ToDouble(apiResponse["Amount"]);
-						var amount1 = String.Format("${0:n}", amount);
-						string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
-						ShowSuccessAlert("Thank you for your Payment", alertMsgs);
-					}
-					else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
-					{
-						StopProgress(progressDialog);
-						ShowAlert("Payment Status", "Your Payment is pending");
-					}
-					else if (apiResponse["Status"].Equals("Failed", StringComparison.OrdinalIgnoreCase))
-					{
-						StopProgress(progressDialog);
-						ShowAlert("Error", "Your payment has been declined");
+						if (apiResponse["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
+						{
+							StopProgress(progressDialog);
+							var dt1 = DateTime.Now;
+							var date = dt1.Date.ToString("MM/dd/yyyy");
+							date = date.Replace('-', '/');
+							string fromAccount = confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " : "Check ending in ";
+							var amount = Convert.ToDouble(apiResponse["Amount"]);
+							var amount1 = String.Format("${0:n}", amount);
+							string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
+							ShowSuccessAlert("Thank you for your Payment", alertMsgs);
+						}
+						else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
+						{
+							StopProgress(progressDialog);
+							ShowAlert("Payment Status", "Your Payment is pending");
+						}
+						else if (apiResponse["Status"].Equals("Failed", StringComparison.OrdinalIgnoreCase))
+						{
+							StopProgress(progressDialog);
+							ShowAlert("Error", "Your payment has been declined");
+						}
+						else
+						{
+							StopProgress(progressDialog);
+							string alertMsg = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
+							ShowAlert("Error", alertMsg);
+						}
 					}
 					else
 					{
 						StopProgress(progressDialog);
-						string alertMsg = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
-						ShowAlert("Error", alertMsg);
+						ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 					}
 				}
+				else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+				{
+					StopProgress(progressDialog);
+					NavigateToLoginScreen();
+				}
+				else
+				{
+					StopProgress(progressDialog);
+					ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+				}
 			}
-			else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+			catch (Exception)
 			{
-				NavigateToLoginScreen();
+				StopProgress(progressDialog);
+				ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 			}
-
 		}
 
 
@@ -463,31 +536,45 @@ namespace IxteRel
 					dataDictionary.Add("PaymentConfirmationNumber", apiResponse["PaymentConfirmationNumber"]);
 
 					ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-					HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/ViewPaymentDetailPDF");
-					string responseData = string.Empty;
-					if (response.StatusCode == System.Net.HttpStatusCode.OK)
+					try
 					{
-						Dictionary<string, string> apiResponses = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
-						StopProgress(progressDialog);
-						if (apiResponses != null)
+						HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/ViewPaymentDetailPDF");
+						string responseData = string.Empty;
+						if (response.StatusCode == System.Net.HttpStatusCode.OK)
 						{
-							// An empty or null PDF URL is treated as a load failure rather than
-							// being opened.
-							if (!String.IsNullOrEmpty(apiResponses["SuccessPaymentPDFUrl"]))
+							Dictionary<string, string> apiResponses = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
+							StopProgress(progressDialog);
+							if (apiResponses != null)
 							{
-								var intent = new Intent(this, typeof(DocumentViewerActivity));
-								intent.PutExtra("PDF_PATH", apiResponses["SuccessPaymentPDFUrl"]);
-								this.StartActivity(intent);
-							}
-							else
-							{
-								ShowAlert("Error!", "Unable to load Data");
+								// An empty or null PDF URL is treated as a load failure rather than
+								// being opened.
+								if (!String.IsNullOrEmpty(apiResponses["SuccessPaymentPDFUrl"]))
+								{
+									var intent = new Intent(this, typeof(DocumentViewerActivity));
+									intent.PutExtra("PDF_PATH", apiResponses["SuccessPaymentPDFUrl"]);
+									this.StartActivity(intent);
+								}
+								else
+								{
+									ShowAlert("Error!", "Unable to load Data");
+								}
 							}
 						}
+						else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+						{
+							StopProgress(progressDialog);
+							NavigateToLoginScreen();
+						}
+						else
+						{
+							StopProgress(progressDialog);
+							ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+						}
 					}
-					else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+					catch (Exception)
 					{
-						NavigateToLoginScreen();
+						StopProgress(progressDialog);
+						ShowAlert("Error!", "Network Error, Please try again in a few moments.");
 					}
 				});
 				// OK closes this screen. The dialog cannot be dismissed by tapping outside it, so
