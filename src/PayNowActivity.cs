@@ -232,8 +232,8 @@ namespace IxteRel
                     return;
                 }
 
-                //validate the value of amount not to be zero
-                double payAmount = Convert.ToDouble(selectedAmount.Length > 0 ? selectedAmount : "0");
+                //validate the value of amount not to be zero; an amount that does not parse counts as zero
+                double.TryParse(selectedAmount, out double payAmount);
                 if (selectedAmount.Length == 0 || payAmount <= 0)
                 {
                     ShowAlert("Error", "Amount cannot be less than or equal to Zero");
@@ -305,8 +305,8 @@ namespace IxteRel
                     return;
                 }
 
-                //validate the value of amount not to be zero
-                double payAmount = Convert.ToDouble(selectedAmount.Length > 0 ? selectedAmount : "0");
+                //validate the value of amount not to be zero; an amount that does not parse counts as zero
+                double.TryParse(selectedAmount, out double payAmount);
                 if (selectedAmount.Length == 0 || payAmount <= 0)
                 {
                     ShowAlert("Error", "Amount cannot be less than or equal to Zero");
@@ -338,8 +338,8 @@ namespace IxteRel
                 }
 
                 // The popup built each entry as number + "-" + Description, so element 0 is the
-                // card or account number and element 1 is matched against the description to find
-                // the saved entry again.
+                // card or account number; the saved entry is found again by building its text the
+                // same way, as a description may itself hold a '-'.
                 string[] cardAccountDetails = useCardAccountEndingIn.Text.Split('-');
                 var dataDictionary = new Dictionary<string, string>();
 
@@ -347,7 +347,7 @@ namespace IxteRel
                 {
                     // Both the number and the description must match. selectedCard[0] assumes at
                     // least one saved card matches the chosen text.
-                    var selectedCard = myCards.creditCard.Where(n => n.cardNumber == cardAccountDetails[0] && n.Description == cardAccountDetails[1]).ToList();
+                    var selectedCard = myCards.creditCard.Where(n => n.cardNumber + "-" + n.Description == useCardAccountEndingIn.Text).ToList();
 
                     dataDictionary.Add("BillingAddress1", selectedCard[0].Address1);
                     dataDictionary.Add("BillingAddress2", selectedCard[0].Address2);
@@ -379,7 +379,7 @@ namespace IxteRel
                 {
                     // Both the account number and the description must match. selectedAccount[0]
                     // assumes at least one saved account matches.
-                    var selectedAccount = myCards.echeck.Where(n => n.AccountNumber == cardAccountDetails[0] && n.Description == cardAccountDetails[1]).ToList();
+                    var selectedAccount = myCards.echeck.Where(n => n.AccountNumber + "-" + n.Description == useCardAccountEndingIn.Text).ToList();
 
                     dataDictionary.Add("AccountNumber", selectedAccount[0].AccountNumber);
                     dataDictionary.Add("BankName", selectedAccount[0].BankName);
@@ -473,37 +473,51 @@ namespace IxteRel
         private async void makeAPICallValidateRoutingNumber(Dictionary<string, string> dataDictionary)
         {
             ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-            HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.simplicity.example/simplicityapi/api/Payment/ValidateRoutingNumber");
-
-            string respuestaJson = string.Empty;
-
-            // Only a 200 response with "Success" equal to "True" (in any letter case) moves on to
-            // confirmation. A 401 logs the member out. Any other status clears nothing and shows
-            // nothing.
-            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            try
             {
-                respuestaJson = response.Content.ReadAsStringAsync().Result;
-                apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(respuestaJson);
+                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.simplicity.example/simplicityapi/api/Payment/ValidateRoutingNumber");
 
-                StopProgress(progressDialog);
+                string respuestaJson = string.Empty;
 
-                if (apiResponse != null)
+                // Only a 200 response with "Success" equal to "True" (in any letter case) moves on to
+                // confirmation. A 401 logs the member out. Any other status, or a call that throws,
+                // closes the dialog and shows the network error.
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    // This throws when the response has no "Success" key.
-                    if (apiResponse["Success"].Equals("True", System.StringComparison.OrdinalIgnoreCase))
+                    respuestaJson = response.Content.ReadAsStringAsync().Result;
+                    apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(respuestaJson);
+
+                    StopProgress(progressDialog);
+
+                    if (apiResponse != null)
                     {
-                        callPayNowConfirmationActivity();
-                    }
-                    else
-                    {
-                        ShowAlert("Error !", "Invalid routing number!");
+                        // This throws when the response has no "Success" key.
+                        if (apiResponse["Success"].Equals("True", System.StringComparison.OrdinalIgnoreCase))
+                        {
+                            callPayNowConfirmationActivity();
+                        }
+                        else
+                        {
+                            ShowAlert("Error !", "Invalid routing number!");
+                        }
                     }
                 }
-            }
 
-            else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                {
+                    StopProgress(progressDialog);
+                    NavigateToLoginScreen();
+                }
+                else
+                {
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                }
+            }
+            catch (System.Exception)
             {
-                NavigateToLoginScreen();
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 
@@ -785,55 +799,69 @@ namespace IxteRel
 
                 //make api call
                 var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-                System.Net.Http.HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.simplicity.example/simplicityapi/api/Payment/PaymentDetails");
-                string responsedata = string.Empty;
-
-                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                try
                 {
-                    responsedata = response.Content.ReadAsStringAsync().Result;
-                    // An empty body leaves myCards unchanged. On the first load it stays null, and
-                    // the pickers that read it would fail.
-                    if (responsedata == "")
+                    System.Net.Http.HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.simplicity.example/simplicityapi/api/Payment/PaymentDetails");
+                    string responsedata = string.Empty;
+
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                        StopProgress(progressDialog);
-                    }
-                    else
-                    {
-                        myCards = JsonConvert.DeserializeObject<PayNowAllResponse>(responsedata);
-                        StopProgress(progressDialog);
-                        if (myCards != null)
+                        responsedata = response.Content.ReadAsStringAsync().Result;
+                        // An empty body leaves myCards unchanged. On the first load it stays null, and
+                        // the pickers that read it would fail.
+                        if (responsedata == "")
                         {
-                            updateUI();
+                            StopProgress(progressDialog);
+                        }
+                        else
+                        {
+                            myCards = JsonConvert.DeserializeObject<PayNowAllResponse>(responsedata);
+                            StopProgress(progressDialog);
+                            if (myCards != null)
+                            {
+                                updateUI();
+                            }
+                        }
+
+                        // This runs after updateUI, which has already reset selectedAmount to the full
+                        // amount. The boxes are restored here, and an "Other" amount is picked up from
+                        // the edit text again when Pay Now is tapped.
+                        checkBoxOther.Checked = dataDict["OtherChecked"] == "True" ? true : false;
+                        checkBoxFull.Checked = !checkBoxOther.Checked;
+                        // The "Other" amount is restored only when that box was checked. Otherwise the
+                        // field stays empty so it does not trigger the underpayment warnings.
+                        edPayOtherEditText.Text = checkBoxOther.Checked ? dataDict["Amount"] : "";
+                        SelectPaymentMethod.Text = dataDict["isCardOrAccount"];
+                        if (SelectPaymentMethod.Text == "Card Payment")
+                        {
+                            titleUseCardEnding.Text = "Use Card Ending In:";
+                            EnterNewCardInfor.Text = "Enter New Card Information";
+
+                            useCardAccountEndingIn.Text = dataDict["useCardAccountEndingIn"];
+                        }
+                        else
+                        {
+                            titleUseCardEnding.Text = "Use Account Ending In:";
+                            EnterNewCardInfor.Text = "Enter New Account Information";
+
+                            useCardAccountEndingIn.Text = dataDict["useCardAccountEndingIn"];
                         }
                     }
-
-                    // This runs after updateUI, which has already reset selectedAmount to the full
-                    // amount. The boxes are restored here, and an "Other" amount is picked up from
-                    // the edit text again when Pay Now is tapped.
-                    checkBoxOther.Checked = dataDict["OtherChecked"] == "True" ? true : false;
-                    checkBoxFull.Checked = !checkBoxOther.Checked;
-                    // The "Other" amount is restored only when that box was checked. Otherwise the
-                    // field stays empty so it does not trigger the underpayment warnings.
-                    edPayOtherEditText.Text = checkBoxOther.Checked ? dataDict["Amount"] : "";
-                    SelectPaymentMethod.Text = dataDict["isCardOrAccount"];
-                    if (SelectPaymentMethod.Text == "Card Payment")
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
-                        titleUseCardEnding.Text = "Use Card Ending In:";
-                        EnterNewCardInfor.Text = "Enter New Card Information";
-
-                        useCardAccountEndingIn.Text = dataDict["useCardAccountEndingIn"];
+                        StopProgress(progressDialog);
+                        NavigateToLoginScreen();
                     }
                     else
                     {
-                        titleUseCardEnding.Text = "Use Account Ending In:";
-                        EnterNewCardInfor.Text = "Enter New Account Information";
-
-                        useCardAccountEndingIn.Text = dataDict["useCardAccountEndingIn"];
+                        StopProgress(progressDialog);
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 }
-                else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                catch (System.Exception)
                 {
-                    NavigateToLoginScreen();
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
             }
             else
@@ -849,31 +877,45 @@ namespace IxteRel
 
                 //make api call
                 var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-                System.Net.Http.HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.simplicity.example/simplicityapi/api/Payment/PaymentDetails");
-                string responsedata = string.Empty;
-
-                if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                try
                 {
-                    responsedata = response.Content.ReadAsStringAsync().Result;
-                    if (responsedata == "")
+                    System.Net.Http.HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.simplicity.example/simplicityapi/api/Payment/PaymentDetails");
+                    string responsedata = string.Empty;
+
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
+                    {
+                        responsedata = response.Content.ReadAsStringAsync().Result;
+                        if (responsedata == "")
+                        {
+                            StopProgress(progressDialog);
+                            return;
+                        }
+                        else
+                        {
+                            myCards = JsonConvert.DeserializeObject<PayNowAllResponse>(responsedata);
+                            StopProgress(progressDialog);
+                            if (myCards != null)
+                            {
+                                updateUI();
+                            }
+                        }
+                    }
+
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         StopProgress(progressDialog);
-                        return;
+                        NavigateToLoginScreen();
                     }
                     else
                     {
-                        myCards = JsonConvert.DeserializeObject<PayNowAllResponse>(responsedata);
                         StopProgress(progressDialog);
-                        if (myCards != null)
-                        {
-                            updateUI();
-                        }
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     }
                 }
-
-                else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                catch (System.Exception)
                 {
-                    NavigateToLoginScreen();
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                 }
             }
         }
