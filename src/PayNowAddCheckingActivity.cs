@@ -181,55 +181,71 @@ namespace IxteRel
             // show progress dialog
             var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
-            // call to Post Data API
-            var httpresponse = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.payments-api.example/simplicityapi/api/Payment/ValidateRoutingNumber");
-            string content = string.Empty;
-            if (httpresponse.StatusCode== System.Net.HttpStatusCode.OK)
+            try
             {
-                // if successfully recieved data then parse it to JSON Dictionary
-                content = httpresponse.Content.ReadAsStringAsync().Result;
-                apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
-
-                // hide progress dialog
-                StopProgress(progressDialog);
-
-                if (apiResponse != null)
+                // call to Post Data API
+                var httpresponse = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.payments-api.example/simplicityapi/api/Payment/ValidateRoutingNumber");
+                string content = string.Empty;
+                if (httpresponse.StatusCode== System.Net.HttpStatusCode.OK)
                 {
-                    // The server reports success as a string; "true" in any casing counts as
-                    // valid.
-                    if (apiResponse["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
-                    {
-                        //Payment Confirmation Page 
-                        var dataObject = new Dictionary<string, string>();
-                        dataObject.Add("DueDate", dueDate);
-                        dataObject.Add("isCardOrAccount", "Check Payment");
-                        int cardLength = AddCheckingBankAccountNumber.Text.Length;
-                        // Only the last four digits of the account number go to the confirmation
-                        // screen; validation guarantees at least four digits, so for "123456789"
-                        // this gives "6789".
-                        string enteredAccountDetails = AddCheckingBankAccountNumber.Text.Substring(cardLength - 4, 4);
-                        dataObject.Add("CardAccountDetails", enteredAccountDetails);
-                        dataObject.Add("Amount", selectedAmount);
-                        // The full request is passed along as JSON so the confirmation screen can
-                        // submit the same data for payment.
-                        dataObject.Add("JsonCall", JsonConvert.SerializeObject(dataDictionary));
+                    // if successfully recieved data then parse it to JSON Dictionary
+                    content = httpresponse.Content.ReadAsStringAsync().Result;
+                    apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
 
-                        var intent = new Intent(this, typeof(PayNowConfirmationActivity));
-                        intent.PutExtra("ConfirmationDictionary", JsonConvert.SerializeObject(dataObject));
-                        StartActivity(intent);
-                        // Finishing here keeps the member from returning to this form with the
-                        // back button after confirming.
-                        Finish();
-                    }
-                    else
+                    // hide progress dialog
+                    StopProgress(progressDialog);
+
+                    if (apiResponse != null)
                     {
-                        ShowAlert("Error !", "Invalid routing number!");
+                        // The server reports success as a string; "true" in any casing counts as
+                        // valid.
+                        if (apiResponse["Success"].Equals("True", StringComparison.OrdinalIgnoreCase))
+                        {
+                            //Payment Confirmation Page 
+                            var dataObject = new Dictionary<string, string>();
+                            dataObject.Add("DueDate", dueDate);
+                            dataObject.Add("isCardOrAccount", "Check Payment");
+                            int cardLength = AddCheckingBankAccountNumber.Text.Length;
+                            // Only the last four digits of the account number go to the confirmation
+                            // screen; validation guarantees at least four digits, so for "123456789"
+                            // this gives "6789".
+                            string enteredAccountDetails = AddCheckingBankAccountNumber.Text.Substring(cardLength - 4, 4);
+                            dataObject.Add("CardAccountDetails", enteredAccountDetails);
+                            dataObject.Add("Amount", selectedAmount);
+                            // The full request is passed along as JSON so the confirmation screen can
+                            // submit the same data for payment.
+                            dataObject.Add("JsonCall", JsonConvert.SerializeObject(dataDictionary));
+
+                            var intent = new Intent(this, typeof(PayNowConfirmationActivity));
+                            intent.PutExtra("ConfirmationDictionary", JsonConvert.SerializeObject(dataObject));
+                            StartActivity(intent);
+                            // Finishing here keeps the member from returning to this form with the
+                            // back button after confirming.
+                            Finish();
+                        }
+                        else
+                        {
+                            ShowAlert("Error !", "Invalid routing number!");
+                        }
                     }
                 }
+                else if (httpresponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                {
+                    StopProgress(progressDialog);
+                    NavigateToLoginScreen();
+                }
+                else
+                {
+                    // hide progress dialog
+                    StopProgress(progressDialog);
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                }
             }
-            else if (httpresponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+            catch (Exception)
             {
-                NavigateToLoginScreen();
+                // hide progress dialog
+                StopProgress(progressDialog);
+                ShowAlert("Error!", "Network Error, Please try again in a few moments.");
             }
         }
 
@@ -383,10 +399,10 @@ namespace IxteRel
                 ShowAlert("Error!", "Invalid Routing Number!");
                 return isDetailValidated;
             }
-            // Convert.ToInt64 throws on non-digit text or on values above long.MaxValue, so an
-            // account number of more than 19 digits fails here even though up to 30 characters
-            // pass the length check.
-            if ((AddCheckingBankAccountNumber.Text.Length >= 4) && (AddCheckingBankAccountNumber.Text.Length <= 30) && Convert.ToInt64(AddCheckingBankAccountNumber.Text) > 0)
+            // long.TryParse fails on non-digit text or on values above long.MaxValue, so an
+            // account number of more than 19 digits is invalid here even though up to 30
+            // characters pass the length check.
+            if ((AddCheckingBankAccountNumber.Text.Length >= 4) && (AddCheckingBankAccountNumber.Text.Length <= 30) && long.TryParse(AddCheckingBankAccountNumber.Text, out long accountNumber) && accountNumber > 0)
             {
                 isDetailValidated = true;
             }
