@@ -391,6 +391,13 @@ namespace IxteRel
         {
             bool isValidated = true;
 
+            // The confirmation shows the last four digits, so a shorter number cannot be used.
+            if (AddCardNumber.Text.Length < 4)
+            {
+                ShowAlert("Error!", "Invalid Card Number!");
+                return false;
+            }
+
             if (!Validator.IsValidZip(AddCardZip.Text))
             {
                 ShowAlert("Error!", "Invalid Zip!");
