@@ -42,6 +42,13 @@ namespace IxteRel.Tests
 
         static decimal AmountDue(AppSession app, string user) => J.D(app.Store.Summary(app.Store.FindByUsername(user)), "AmountDue");
 
+        static void ShowsNetworkError(AppSession app, string screen)
+        {
+            Assert.DoesNotContain("progress:", screen);
+            Assert.DoesNotContain("CRASH", screen);
+            Assert.Equal("Network Error, Please try again in a few moments.", Message(app));
+        }
+
         static void FillCard(AppSession app, string number, string description, string zip = "97201")
         {
             app.Device.Type("etAddCardNumber", number);
@@ -292,6 +299,147 @@ namespace IxteRel.Tests
             Assert.Equal("Declined", J.S(LastPayment(app, "jdoe"), "PaymentStatus"));
             Assert.Equal(81.40m, AmountDue(app, "jdoe"));
             app.Device.Press("OK");
+            Assert.Equal("LandingActivity", app.Top);
+        }
+
+        [Fact]
+        public void AmountThatDoesNotParseIsRefusedAndSavedDescriptionsWithAHyphenOrNoneAreFound()
+        {
+            using var app = PayNow("jdoe", "Passw0rd!");
+            Other(app, "4x");
+            Choose(app, "Card Payment", "XXXX4242-Visa");
+            foreach (string button in new[] { "payNowButton", "EnterNewCardInfor" })
+            {
+                Assert.DoesNotContain("CRASH", app.Device.Tap(button));
+                Assert.Equal("Amount cannot be less than or equal to Zero", Message(app));
+                app.Device.Press("OK");
+            }
+
+            app.Device.Tap("backButton");
+            lock (app.Store.Sync)
+                foreach (var s in J.Arr(app.Store.FindByUsername("jdoe"), "PaymentSettings").Select(n => n.AsObject()))
+                    s["Description"] = J.S(s, "Description") == "Visa" ? "Visa-Gold" : null;
+            app.Device.Tap("btnPay");
+            Choose(app, "Card Payment", "XXXX4242-Visa-Gold");
+            Assert.Contains("tv_pay_confirm_from: TextView \"Card ending in XXXX4242\"", app.Device.Tap("payNowButton"));
+            app.Device.Tap("ivback");
+            Choose(app, "Check Payment", "XXXX6789-");
+            Assert.Contains("tv_pay_confirm_from: TextView \"Check ending in XXXX6789\"", app.Device.Tap("payNowButton"));
+        }
+
+        [Fact]
+        public void PayNowLoadOrRoutingCheckThatFailsClosesTheDialogAndShowsTheNetworkError()
+        {
+            foreach (int status in new[] { 500, 0 })
+            {
+                using var app = new AppSession();
+                app.SignInToLanding("jdoe", "Passw0rd!");
+                app.Fail("Payment/PaymentDetails", status);
+                ShowsNetworkError(app, app.Device.Tap("btnPay"));
+                app.Fail(null);
+                app.Device.Press("OK");
+                app.Device.Tap("backButton");
+                app.Device.Tap("btnPay");
+                Choose(app, "Check Payment", "XXXX6789-Checking");
+                app.Fail("Payment/ValidateRoutingNumber", status);
+                ShowsNetworkError(app, app.Device.Tap("payNowButton"));
+                app.Fail(null);
+                app.Device.Press("OK");
+                app.Device.Tap("payNowButton");
+                app.Fail("Payment/PaymentDetails", status);
+                ShowsNetworkError(app, app.Device.Tap("ivback"));
+                Assert.Equal("PayNowActivity", app.Top);
+            }
+        }
+
+        [Fact]
+        public void NewCardOrAccountNumberThatCannotBeUsedShowsTheFieldAlertAndFailuresTheNetworkError()
+        {
+            using var app = PayNow("jdoe", "Passw0rd!");
+            Choose(app, "Check Payment");
+            app.Device.Tap("EnterNewCardInfor");
+            app.Device.Type("add_email_address", "First Bank");
+            app.Device.Type("AddCheckingNameOnAccount", "John Doe");
+            app.Device.Type("add_email_type", "Spare");
+            app.Device.Type("AddCheckingBankRoutingNumber", "021000021");
+            foreach (string number in new[] { "12345678901234567890", "1234-5678" })
+            {
+                app.Device.Type("confirmsAddCheckingBankAccountNumber", number);
+                Assert.DoesNotContain("CRASH", app.Device.Tap("email_NextButton"));
+                Assert.Equal("Invalid Account Number!", Message(app));
+                app.Device.Press("OK");
+            }
+            app.Device.Type("confirmsAddCheckingBankAccountNumber", "12345678");
+            foreach (int status in new[] { 500, 0 })
+            {
+                app.Fail("Payment/ValidateRoutingNumber", status);
+                ShowsNetworkError(app, app.Device.Tap("email_NextButton"));
+                app.Device.Press("OK");
+            }
+            app.Fail(null);
+            Assert.Contains("tv_pay_confirm_from: TextView \"Check ending in 5678\"", app.Device.Tap("email_NextButton"));
+
+            app.Device.Tap("ivback");
+            Choose(app, "Card Payment");
+            app.Device.Tap("EnterNewCardInfor");
+            FillCard(app, "123", "Travel");
+            Assert.DoesNotContain("CRASH", app.Device.Tap("btnPayNow"));
+            Assert.Equal("Invalid Card Number!", Message(app));
+            app.Device.Press("OK");
+            app.Device.Type("etAddCardNumber", "4111111111111112");
+            app.Device.Tap("btnPayNow");
+            Assert.DoesNotContain("progress:", app.Device.Tap("btn_confirm_payment"));
+            Assert.StartsWith("Card Declined", Message(app));
+        }
+
+        [Fact]
+        public void ConfirmationOrReceiptCallThatFailsClosesTheDialogAndShowsTheNetworkError()
+        {
+            using var app = new AppSession();
+            app.SignInToLanding("jdoe", "Passw0rd!");
+            void Saved(string method, string entry)
+            {
+                app.Device.Tap("btnPay");
+                Other(app, "10");
+                Choose(app, method, entry);
+                app.Device.Tap("payNowButton");
+                app.Device.Press("Continue");
+            }
+            void NewCard()
+            {
+                app.Device.Tap("btnPay");
+                app.Device.Tap("EnterNewCardInfor");
+                FillCard(app, "4111111111111111", "Travel");
+                app.Device.Tap("btnPayNow");
+            }
+            var routes = new (Action Open, string Route)[]
+            {
+                (() => Saved("Check Payment", "XXXX6789-Checking"), "Payment/MakePayment"),
+                (() => Saved("Card Payment", "XXXX4242-Visa"), "Payment/MakePaymentThruStripe"),
+                (() => Saved("Card Payment", "XXXX4242-Visa"), "Payment/MakePayment"),
+                (NewCard, "Payment/StripePayment"),
+                (NewCard, "Payment/MakeOnetimePayment"),
+            };
+            foreach (var (open, route) in routes)
+                foreach (int status in new[] { 500, 0, 200 })
+                {
+                    open();
+                    app.Fail(route, status);
+                    ShowsNetworkError(app, app.Device.Tap("btn_confirm_payment"));
+                    app.Fail(null);
+                    app.Device.Press("OK");
+                }
+            Assert.Equal(81.40m, AmountDue(app, "jdoe"));
+
+            foreach (int status in new[] { 500, 0 })
+            {
+                Saved("Check Payment", "XXXX6789-Checking");
+                app.Device.Tap("btn_confirm_payment");
+                app.Fail("Payment/ViewPaymentDetailPDF", status);
+                ShowsNetworkError(app, app.Device.Press("View PDF"));
+                app.Fail(null);
+                app.Device.Press("OK");
+            }
             Assert.Equal("LandingActivity", app.Top);
         }
     }
