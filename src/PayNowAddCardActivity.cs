@@ -404,7 +404,7 @@ namespace IxteRel
                 return false;
             }
 
-            List<CreditCard> cardDescription = myCardDetails.Where(n => n.Description.ToLower() == AddCardDescription.Text.ToLower()).ToList();
+            List<CreditCard> cardDescription = myCardDetails.Where(n => n.Description?.ToLower() == AddCardDescription.Text.ToLower()).ToList();
             int cardCount = cardDescription.Count;
 
             if (cardCount > 0)

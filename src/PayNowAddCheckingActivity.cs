@@ -414,7 +414,7 @@ namespace IxteRel
 
             // Descriptions must be unique among the member's saved checking accounts, compared
             // without regard to case, so "Savings" clashes with "savings".
-            var AccountDescription = myCheckDetails.Where(n => n.Description.ToLower() == AddCheckingDescription.Text.ToLower()).ToList();
+            var AccountDescription = myCheckDetails.Where(n => n.Description?.ToLower() == AddCheckingDescription.Text.ToLower()).ToList();
             if (AccountDescription.Count > 0)
             {
                 ShowAlert("Error!", "Account Description already exists.");
