@@ -325,6 +325,19 @@ namespace IxteRel.Tests
             app.Device.Tap("ivback");
             Choose(app, "Check Payment", "XXXX6789-");
             Assert.Contains("tv_pay_confirm_from: TextView \"Check ending in XXXX6789\"", app.Device.Tap("payNowButton"));
+            app.Device.Tap("ivback");
+            app.Device.Tap("EnterNewCardInfor");
+            app.Device.Type("confirmsAddCheckingBankAccountNumber", "12345678");
+            app.Device.Type("add_email_address", "First Bank");
+            app.Device.Type("AddCheckingNameOnAccount", "John Doe");
+            app.Device.Type("add_email_type", "Spare");
+            app.Device.Type("AddCheckingBankRoutingNumber", "021000021");
+            Assert.Contains("tv_pay_confirm_from: TextView \"Check ending in 5678\"", app.Device.Tap("email_NextButton"));
+            app.Device.Tap("ivback");
+            Choose(app, "Card Payment");
+            app.Device.Tap("EnterNewCardInfor");
+            FillCard(app, "4111111111111111", "Travel");
+            Assert.Contains("tv_pay_confirm_from: TextView \"Card ending in 1111\"", app.Device.Tap("btnPayNow"));
         }
 
         [Fact]
