@@ -64,6 +64,15 @@ namespace IxteRel.Tests
             app.Device.Type("etCardDescription", description);
         }
 
+        static void FillAccount(AppSession app, string number)
+        {
+            app.Device.Type("confirmsAddCheckingBankAccountNumber", number);
+            app.Device.Type("add_email_address", "First Bank");
+            app.Device.Type("AddCheckingNameOnAccount", "John Doe");
+            app.Device.Type("add_email_type", "Spare");
+            app.Device.Type("AddCheckingBankRoutingNumber", "021000021");
+        }
+
         [Fact]
         public void PaymentScreenShowsAmountsMinimumAndSavedMethodsFromTheService()
         {
@@ -327,11 +336,7 @@ namespace IxteRel.Tests
             Assert.Contains("tv_pay_confirm_from: TextView \"Check ending in XXXX6789\"", app.Device.Tap("payNowButton"));
             app.Device.Tap("ivback");
             app.Device.Tap("EnterNewCardInfor");
-            app.Device.Type("confirmsAddCheckingBankAccountNumber", "12345678");
-            app.Device.Type("add_email_address", "First Bank");
-            app.Device.Type("AddCheckingNameOnAccount", "John Doe");
-            app.Device.Type("add_email_type", "Spare");
-            app.Device.Type("AddCheckingBankRoutingNumber", "021000021");
+            FillAccount(app, "12345678");
             Assert.Contains("tv_pay_confirm_from: TextView \"Check ending in 5678\"", app.Device.Tap("email_NextButton"));
             app.Device.Tap("ivback");
             Choose(app, "Card Payment");
@@ -371,13 +376,9 @@ namespace IxteRel.Tests
             using var app = PayNow("jdoe", "Passw0rd!");
             Choose(app, "Check Payment");
             app.Device.Tap("EnterNewCardInfor");
-            app.Device.Type("add_email_address", "First Bank");
-            app.Device.Type("AddCheckingNameOnAccount", "John Doe");
-            app.Device.Type("add_email_type", "Spare");
-            app.Device.Type("AddCheckingBankRoutingNumber", "021000021");
             foreach (string number in new[] { "12345678901234567890", "1234-5678" })
             {
-                app.Device.Type("confirmsAddCheckingBankAccountNumber", number);
+                FillAccount(app, number);
                 Assert.DoesNotContain("CRASH", app.Device.Tap("email_NextButton"));
                 Assert.Equal("Invalid Account Number!", Message(app));
                 app.Device.Press("OK");
