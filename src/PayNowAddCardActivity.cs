@@ -391,13 +391,20 @@ namespace IxteRel
         {
             bool isValidated = true;
 
+            // The confirmation shows the last four digits, so a shorter number cannot be used.
+            if (AddCardNumber.Text.Length < 4)
+            {
+                ShowAlert("Error!", "Invalid Card Number!");
+                return false;
+            }
+
             if (!Validator.IsValidZip(AddCardZip.Text))
             {
                 ShowAlert("Error!", "Invalid Zip!");
                 return false;
             }
 
-            List<CreditCard> cardDescription = myCardDetails.Where(n => n.Description.ToLower() == AddCardDescription.Text.ToLower()).ToList();
+            List<CreditCard> cardDescription = myCardDetails.Where(n => n.Description?.ToLower() == AddCardDescription.Text.ToLower()).ToList();
             int cardCount = cardDescription.Count;
 
             if (cardCount > 0)
