@@ -855,13 +855,13 @@ namespace IxteRel
                     else
                     {
                         StopProgress(progressDialog);
-                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.", myCards == null);
                     }
                 }
                 catch (System.Exception)
                 {
                     StopProgress(progressDialog);
-                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.", myCards == null);
                 }
             }
             else
@@ -909,13 +909,13 @@ namespace IxteRel
                     else
                     {
                         StopProgress(progressDialog);
-                        ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                        ShowAlert("Error!", "Network Error, Please try again in a few moments.", myCards == null);
                     }
                 }
                 catch (System.Exception)
                 {
                     StopProgress(progressDialog);
-                    ShowAlert("Error!", "Network Error, Please try again in a few moments.");
+                    ShowAlert("Error!", "Network Error, Please try again in a few moments.", myCards == null);
                 }
             }
         }
@@ -969,7 +969,8 @@ namespace IxteRel
             progressDialog.Dismiss();
         }
 
-        private void ShowAlert(string title, string alertMsg)
+        /// <summary>With finish set (payment details that never loaded), OK closes the screen.</summary>
+        private void ShowAlert(string title, string alertMsg, bool finish = false)
         {
             try
             {
@@ -979,6 +980,10 @@ namespace IxteRel
                 alert.SetCanceledOnTouchOutside(false);
                 alert.SetButton("OK", (s, ev) =>
                 {
+                    if (finish)
+                    {
+                        Finish();
+                    }
                     return;
                 });
                 alert.Show();

@@ -356,7 +356,7 @@ namespace IxteRel.Tests
                 ShowsNetworkError(app, app.Device.Tap("btnPay"));
                 app.Fail(null);
                 app.Device.Press("OK");
-                app.Device.Tap("backButton");
+                Assert.Equal("LandingActivity", app.Top);
                 app.Device.Tap("btnPay");
                 Choose(app, "Check Payment", "XXXX6789-Checking");
                 app.Fail("Payment/ValidateRoutingNumber", status);
@@ -367,6 +367,8 @@ namespace IxteRel.Tests
                 app.Fail("Payment/PaymentDetails", status);
                 ShowsNetworkError(app, app.Device.Tap("ivback"));
                 Assert.Equal("PayNowActivity", app.Top);
+                Assert.DoesNotContain("CRASH", app.Device.Press("OK"));
+                Assert.Equal("LandingActivity", app.Top);
             }
         }
 
