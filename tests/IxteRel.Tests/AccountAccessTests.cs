@@ -111,15 +111,11 @@ namespace IxteRel.Tests
             Assert.Equal("LandingActivity", app.Top);
         }
 
-        const string NetworkError = "\"Network Error, Please try again in a few moments.\"";
-
         // After a failing call: the spinner is gone, nothing crashed, and the screen stays with the network error.
         static void AssertNetworkError(AppSession app, string screen, string top)
         {
             app.Fail(null);
-            Assert.DoesNotContain("progress:", screen);
-            Assert.DoesNotContain("CRASH", screen);
-            Assert.Contains(NetworkError, screen);
+            AppSession.AssertNetworkError(screen);
             app.Device.Press("OK");
             Assert.Equal(top, app.Top);
         }

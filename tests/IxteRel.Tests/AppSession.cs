@@ -59,6 +59,17 @@ namespace IxteRel.Tests
         /// </summary>
         public void Fail(string route, int status = 500) => failing = (route, status);
 
+        /// <summary>
+        /// The screen after a call the service failed: the progress dialog is closed, nothing
+        /// crashed, and the screen's alert shows the network error under this title.
+        /// </summary>
+        public static void AssertNetworkError(string screen, string title = "Error!")
+        {
+            Assert.DoesNotContain("progress:", screen);
+            Assert.DoesNotContain("CRASH", screen);
+            Assert.Contains("dialog: \"" + title + "\" \"Network Error, Please try again in a few moments.\"", screen);
+        }
+
         /// <summary>Types the credentials on the sign-in screen and taps Sign In.</summary>
         public string SignIn(string user, string password)
         {

@@ -37,14 +37,6 @@ namespace IxteRel.Tests
             app.Device.Press(entry);
         }
 
-        // The spinner is gone, the screen's network alert shows, and nothing crashed.
-        static void AssertNetworkError(string screen)
-        {
-            Assert.DoesNotContain("progress:", screen);
-            Assert.Contains("dialog: \"Error!\" \"Network Error, Please try again in a few moments.\"", screen);
-            Assert.DoesNotContain("CRASH", screen);
-        }
-
         [Fact]
         public void SummaryShowsMethodAmountAndScheduleWithTermsAndPhone()
         {
@@ -151,14 +143,14 @@ namespace IxteRel.Tests
         {
             using var app = Profile("agarcia", "Sunfl0wer$");
             app.Fail("MemberProfile/InsuredSummary");
-            AssertNetworkError(app.Device.Tap("txtAutoPayment"));
+            AppSession.AssertNetworkError(app.Device.Tap("txtAutoPayment"));
             app.Device.Press("OK");
             app.Fail("MemberAccountSettings/PaperlessTerms");
-            AssertNetworkError(app.Device.Tap("textViewAutoPayTNC"));
+            AppSession.AssertNetworkError(app.Device.Tap("textViewAutoPayTNC"));
             app.Device.Press("OK");
             app.Fail("MemberAccountSettings/UpdateAutomaticPaymentSettings");
             app.Device.Tap("buttonCancel");
-            AssertNetworkError(app.Device.Press("Yes"));
+            AppSession.AssertNetworkError(app.Device.Press("Yes"));
             Assert.Equal("AutomaticPaymentSetUpActivity", app.Top);
             Assert.Equal("True", Read(app, "agarcia", "IsAutomaticPay"));
         }
@@ -171,7 +163,7 @@ namespace IxteRel.Tests
                 using var app = Profile("jdoe", "Passw0rd!");
                 app.Device.Tap("txtAutoPayment");
                 app.Fail("MemberAccountSettings/CardInformationList", status);
-                AssertNetworkError(app.Device.Tap("buttonSelectPayment"));
+                AppSession.AssertNetworkError(app.Device.Tap("buttonSelectPayment"));
                 app.Device.Press("OK");
                 app.Device.Tap("SelectPaymentMethod");
                 app.Device.Press("Card Payment");
@@ -202,11 +194,11 @@ namespace IxteRel.Tests
             using var app = Profile("jdoe", "Passw0rd!");
             Choose(app, "Card Payment", "XXXX4242-Visa");
             app.Fail("MemberAccountSettings/AutomaticPaymentTermsConditions");
-            AssertNetworkError(app.Device.Tap("APNextButton"));
+            AppSession.AssertNetworkError(app.Device.Tap("APNextButton"));
             app.Device.Press("OK");
             app.Fail("MemberAccountSettings/UpdateAutomaticPaymentSettings");
             app.Device.Tap("buttonAPReviewSubmit");
-            AssertNetworkError(app.Device.Press("Yes"));
+            AppSession.AssertNetworkError(app.Device.Press("Yes"));
             Assert.Equal("AutomaticPaymentReviewDetails", app.Top);
             Assert.Equal("False", Automate(app, "jdoe", 7001));
         }
@@ -259,17 +251,17 @@ namespace IxteRel.Tests
             using (var app = Profile("agarcia", "Sunfl0wer$"))
             {
                 app.Fail("MemberProfile/InsuredSummary");
-                AssertNetworkError(app.Device.Tap("tvPaymentPlanEnrollment"));
+                AppSession.AssertNetworkError(app.Device.Tap("tvPaymentPlanEnrollment"));
                 app.Device.Press("OK");
                 app.Fail("MemberAccountSettings/PaperlessTerms");
-                AssertNetworkError(app.Device.Tap("tv_Terms_Conditions_summary_payment"));
+                AppSession.AssertNetworkError(app.Device.Tap("tv_Terms_Conditions_summary_payment"));
             }
             using (var app = Profile("jdoe", "Passw0rd!"))
             {
                 app.Fail("MemberProfile/InsuredSummary");
-                AssertNetworkError(app.Device.Tap("tvPaymentPlanEnrollment"));
+                AppSession.AssertNetworkError(app.Device.Tap("tvPaymentPlanEnrollment"));
                 app.Device.Press("OK");
-                AssertNetworkError(app.Device.Tap("btn_enroll_payment"));
+                AppSession.AssertNetworkError(app.Device.Tap("btn_enroll_payment"));
                 Assert.Equal("PaymentPlanEnrollmentActivity", app.Top);
             }
         }

@@ -143,10 +143,7 @@ namespace IxteRel.Tests
                 using var app = OnTab(tab);
                 open(app.Device);
                 app.Fail(route, status);
-                string s = app.Device.Tap(button);
-                Assert.DoesNotContain("progress:", s);
-                Assert.DoesNotContain("CRASH", s);
-                Assert.Contains("\"Error!\" \"Network Error, Please try again in a few moments.\"", s);
+                AppSession.AssertNetworkError(app.Device.Tap(button));
             }
 
             Fails(1, d => d.Item("lvClaimHistory", 1), "Document/EdocumentforApps", 500, "btnViewEOB");

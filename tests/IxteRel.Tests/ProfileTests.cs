@@ -33,9 +33,7 @@ namespace IxteRel.Tests
                 app.Fail(route, status);
                 string screen = app.Device.Tap(button);
                 app.Fail(null);
-                Assert.DoesNotContain("progress:", screen);
-                Assert.Contains("\"Error!\" \"Network Error, Please try again in a few moments.\"", screen);
-                Assert.DoesNotContain("CRASH", screen);
+                AppSession.AssertNetworkError(screen);
                 app.Device.Press("OK");
             }
         }

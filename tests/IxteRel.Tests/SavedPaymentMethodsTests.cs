@@ -43,8 +43,6 @@ namespace IxteRel.Tests
             return screen;
         }
 
-        const string NetworkError = "\"Error!\" \"Network Error, Please try again in a few moments.\"";
-
         /// <summary>Opens the group, another, then the group again, so its detail row is a recycled row bound a third time.</summary>
         static void Rebind(AppSession app, string list, int group, int other)
         {
@@ -59,9 +57,7 @@ namespace IxteRel.Tests
             foreach (var (route, button) in actions)
             {
                 app.Fail(route);
-                string screen = TapAndAck(app, button);
-                Assert.DoesNotContain("progress:", screen);
-                Assert.Contains(NetworkError, screen);
+                AppSession.AssertNetworkError(TapAndAck(app, button));
             }
             app.Fail(null);
         }
