@@ -64,7 +64,8 @@ namespace IxteRel
                     ShowAlert("Warning!", "Please enter your Current Password");
                     return;
                 }
-                else if (!Validator.IsValidPassword(etPassword.Text) || etPassword.Text != memberDetails["Password"])
+                // Activation keeps no password in the stored details; then the service alone checks the current one.
+                else if (!Validator.IsValidPassword(etPassword.Text) || (memberDetails["Password"] != string.Empty && etPassword.Text != memberDetails["Password"]))
                 {
                     ShowAlert("Warning!", "Invalid Password. ");
                     return;

@@ -75,7 +75,7 @@ namespace IxteRel
                           StopProgress(progressDialog);
                           memberDetails["Password"] = etNewPassword.Text;
                           var editor = pref.Edit();
-                          editor.PutString("Password", etNewPassword.Text.Trim());
+                          editor.PutString("Password", string.Empty);
                           editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
                           editor.Apply();
                           Intent intent = new Intent(this, typeof(LandingActivity));

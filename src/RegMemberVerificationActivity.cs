@@ -300,6 +300,7 @@ namespace IxteRel
             ISharedPreferences pref = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             IsPasscodeSet = pref.GetString("IsPasscodeSet", string.Empty);        
             ISharedPreferencesEditor editor = pref.Edit();
+            registrationDetails["Password"] = string.Empty;
             editor.PutString("MemberDetails", JsonConvert.SerializeObject(registrationDetails));
             editor.PutString("Username", registrationDetails["userName"].Trim());
             editor.PutString("Password", string.Empty);

@@ -102,6 +102,7 @@ namespace IxteRel.Tests
             Assert.Equal("N3w!Secret", member["Password"].ToString());
             Assert.Equal("False", member["ForgotPassword"].ToString());
             Assert.Contains("\"Password\":\"N3w!Secret\"", app.Prefs.GetString("MemberDetails", ""));
+            Assert.Empty(app.Prefs.GetString("Password", ""));
 
             app.Device.Menu("home");
             app.Device.Item("leftDrawer", 3);

@@ -223,6 +223,7 @@ namespace IxteRel.Tests
             app.Device.Press("OK");
             Assert.Equal("SetAppPasscodeActivity", app.Top);
             Assert.Empty(app.Prefs.GetString("Password", ""));
+            Assert.DoesNotContain("Tulip#2026", app.Prefs.GetString("MemberDetails", ""));
 
             // The cached registration carries no token, so the first signed-in call sends the member to sign in.
             app.Device.Type("etSetpasscode", "2468");
@@ -306,6 +307,29 @@ namespace IxteRel.Tests
             Assert.Contains("\"Account has already been created and awaiting for verification.\"", app.SignIn("msmith", "Welc0me#2026"));
             Assert.Contains("etNewEmail: EditText \"msmith@mail.example\"", app.Device.Press("OK"));
             Assert.Equal("RegMemberVerificationActivity", app.Top);
+
+            // Activated here, the signed-in session goes on with no password stored, and the service checks the current one on a change.
+            app.Device.Type("etPasscode", "482913");
+            app.Device.Tap("btnVerifyPasscode");
+            app.Device.Press("OK");
+            Assert.DoesNotContain("Welc0me#2026", app.Prefs.GetString("MemberDetails", ""));
+            app.Device.Type("etSetpasscode", "2468");
+            app.Device.Type("etConfirmPasscode", "2468");
+            app.Device.Tap("btnSetPasscode");
+            app.Device.Scroll("SCROLLER_ID");
+            app.Device.Check("chk_communnication");
+            app.Device.Check("chk_TiLa");
+            app.Device.Tap("btn_Submit");
+            app.Device.Menu("home");
+            app.Device.Item("leftDrawer", 1);
+            app.Device.Tap("txtUserInfo");
+            app.Device.Tap("txtuserInfo");
+            app.Device.Tap("tvEdit");
+            app.Device.Type("edtetPassword", "Welc0me#2026");
+            app.Device.Type("edtNewPassword", "Harb0r#Light");
+            app.Device.Type("edtConfirmpwd", "Harb0r#Light");
+            Assert.Contains("\"Success!\" \"Your password has been updated.\"", app.Device.Tap("btnSubmitProfile"));
+            Assert.Equal("Harb0r#Light", app.Store.FindByUsername("msmith")["Password"].ToString());
         }
 
         [Fact]
