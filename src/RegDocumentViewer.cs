@@ -53,8 +53,7 @@ namespace IxteRel
         {
             // Backslashes in the stored path become forward slashes so the path works as part of a
             // URL.
-            string url = pdfString.Replace('\\', '/');
-            return url;
+            return pdfString.Replace('\\', '/');
 
         }
 
