@@ -10,6 +10,7 @@ namespace IxteRel
     using IxteRel.Helper;
     using System;
     using System.Collections.Generic;
+    using System.Net;
     using System.Net.Http;
 
     [Activity(Label = "Member Verification",ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait,Theme = "@android:style/Theme.Holo.Light.NoActionBar")]
@@ -84,7 +85,7 @@ namespace IxteRel
                         return;
                     }
                     var resp = string.Empty;
-                    if ((int)response.StatusCode == 200)
+                    if (response.StatusCode == HttpStatusCode.OK)
                     {
                         resp = response.Content.ReadAsStringAsync().Result;
                         verifyPasscode = new Dictionary<string, string>();
@@ -104,7 +105,7 @@ namespace IxteRel
                             }
                         }
                     }
-                    else if ((int)response.StatusCode == 401)
+                    else if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         StopProgress(progress);
                         NavigateToLoginScreen();
@@ -128,16 +129,16 @@ namespace IxteRel
                 {
                     if (Validator.IsValidEmail(etNewEmail.Text))
                     {
-                        var ce = new Dictionary<string, string>();
-                        ce["username"] = registrationVerificationDetails["userName"].ToString();
-                        ce["emailaddress"] = etNewEmail.Text;
-                        ce["FirstName"] = registrationVerificationDetails["FirstName"].ToString();
-                        ce["LastName"] = registrationVerificationDetails["LastName"].ToString();
-                        ce["RequestFrom"] = registrationVerificationDetails["RegisteredFrom"].ToString();
+                        var emailDetails = new Dictionary<string, string>();
+                        emailDetails["username"] = registrationVerificationDetails["userName"].ToString();
+                        emailDetails["emailaddress"] = etNewEmail.Text;
+                        emailDetails["FirstName"] = registrationVerificationDetails["FirstName"].ToString();
+                        emailDetails["LastName"] = registrationVerificationDetails["LastName"].ToString();
+                        emailDetails["RequestFrom"] = registrationVerificationDetails["RegisteredFrom"].ToString();
                         HttpResponseMessage response;
                         try
                         {
-                            response = await ServicePostDetails.ServiceSecurePostAPIData(ce, "https://api.simplicity.example/simplicityapi/api/MemberDefault/UpdateUserEmail");
+                            response = await ServicePostDetails.ServiceSecurePostAPIData(emailDetails, "https://api.simplicity.example/simplicityapi/api/MemberDefault/UpdateUserEmail");
                         }
                         catch (Exception)
                         {
@@ -146,15 +147,15 @@ namespace IxteRel
                             return;
                         }
                         var result = string.Empty;
-                        if ((int)response.StatusCode == 200)
+                        if (response.StatusCode == HttpStatusCode.OK)
                         {
                             result = response.Content.ReadAsStringAsync().Result;
-                            ce = new Dictionary<string, string>();
-                            ce = JsonConvert.DeserializeObject<Dictionary<string, string>>(result);
+                            emailDetails = new Dictionary<string, string>();
+                            emailDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(result);
                             StopProgress(progressDialog);
-                            if (ce != null)
+                            if (emailDetails != null)
                             {
-                                if (ce.Count > 0)
+                                if (emailDetails.Count > 0)
                                 {
                                     registrationVerificationDetails["emailaddress"] = etNewEmail.Text;
                                     StopProgress(progressDialog);
@@ -174,7 +175,7 @@ namespace IxteRel
                                 }
                             }
                         }
-                        else if ((int)response.StatusCode == 401) 
+                        else if (response.StatusCode == HttpStatusCode.Unauthorized) 
                         {
                             StopProgress(progressDialog);
                             NavigateToLoginScreen();
@@ -222,7 +223,7 @@ namespace IxteRel
                 }
                 var result = string.Empty;
 
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     result = response.Content.ReadAsStringAsync().Result;
                     jsonDetails = new Dictionary<string, string>();
@@ -249,7 +250,7 @@ namespace IxteRel
                         }
                     }
                 }
-                else if ((int)response.StatusCode == 401) 
+                else if (response.StatusCode == HttpStatusCode.Unauthorized) 
                 {
                     StopProgress(progressDialog);
                     NavigateToLoginScreen();
@@ -281,8 +282,8 @@ namespace IxteRel
 
                         if (IsPasscodeSet == string.Empty)
                         {
-                            Intent inte = new Intent(this, typeof(SetAppPasscodeActivity));
-                            this.StartActivity(inte);
+                            Intent passcodeView = new Intent(this, typeof(SetAppPasscodeActivity));
+                            this.StartActivity(passcodeView);
                             Finish();
                         }
                     }
