@@ -88,12 +88,12 @@ namespace IxteRel
             tvRegisterTNC = FindViewById<TextView>(Resource.Id.tNCErrorTextView);
             // Opening the terms is what counts as acceptance; the flag is set only once the PDF
             // viewer is about to start.
-            tvRegisterTNC.Click += async (e, l) =>
+            tvRegisterTNC.Click += async (sender, e) =>
             {
 
-                var apicall = new Dictionary<String, String>();
-                apicall.Add("Content", "");
-                apicall.Add("FileName", "Registration");
+                var termsRequest = new Dictionary<String, String>();
+                termsRequest.Add("Content", "");
+                termsRequest.Add("FileName", "Registration");
                 var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
 
@@ -102,7 +102,7 @@ namespace IxteRel
                 HttpResponseMessage response;
                 try
                 {
-                    response = await ServicePostDetails.ServiceSecurePostAPIData(apicall, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
+                    response = await ServicePostDetails.ServiceSecurePostAPIData(termsRequest, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
                 }
                 catch (Exception)
                 {
@@ -110,21 +110,20 @@ namespace IxteRel
                     ShowAlert("Alert!", "Network Error, Please try again in a few moments.");
                     return;
                 }
-                var r_Json = string.Empty;
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    var termsUrl = JsonConvert.DeserializeObject<Dictionary<String, String>>(response.Content.ReadAsStringAsync().Result);
+                    var termsDetails = JsonConvert.DeserializeObject<Dictionary<String, String>>(response.Content.ReadAsStringAsync().Result);
                     StopProgress(progressDialog);
-                    if (termsUrl != null)
+                    if (termsDetails != null)
                     {
                         // Indexing throws KeyNotFoundException if the key is absent; only a
                         // present key with a null value reaches the alert below.
-                        if (termsUrl["SuccessPaperlessPDFUrl"] != null)
+                        if (termsDetails["SuccessPaperlessPDFUrl"] != null)
                         {
 
                             Intent docViewer = new Intent(this, typeof(RegDocumentViewer));
 
-                            docViewer.PutExtra("PDF_PATH", termsUrl["SuccessPaperlessPDFUrl"]);
+                            docViewer.PutExtra("PDF_PATH", termsDetails["SuccessPaperlessPDFUrl"]);
                             didUserAcceptTermsConditions = true;
                             this.StartActivity(docViewer);
                         }
@@ -135,7 +134,7 @@ namespace IxteRel
                     }
 
                 }
-                else if (response.StatusCode == (HttpStatusCode)401)
+                else if (response.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     // 401 means the session is no longer valid, so stored login state is cleared
                     // and the user is sent to the home screen.
@@ -196,14 +195,14 @@ namespace IxteRel
                         ShowAlert("Alert!", "Network Error, Please try again in a few moments.");
                         return;
                     }
-                    var r_Json = string.Empty;
+                    var responseJson = string.Empty;
 
 
 
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        r_Json = response.Content.ReadAsStringAsync().Result;
-                        registrationStatusDetails = JsonConvert.DeserializeObject<Dictionary<String, String>>(r_Json);
+                        responseJson = response.Content.ReadAsStringAsync().Result;
+                        registrationStatusDetails = JsonConvert.DeserializeObject<Dictionary<String, String>>(responseJson);
                         StopProgress(progressDialog);
                         if (registrationStatusDetails != null)
                         {
@@ -238,7 +237,7 @@ namespace IxteRel
                         }
 
                     }
-                    else if (response.StatusCode == (HttpStatusCode)401)
+                    else if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         StopProgress(progressDialog);
                         NavigateToLoginScreen();
@@ -391,7 +390,7 @@ namespace IxteRel
 
                 alert.Show();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
@@ -429,14 +428,14 @@ namespace IxteRel
         public void NavigateToLoginScreen()
         {
             // Login state is cleared after navigation; Apply writes it in the background.
-            ISharedPreferences IsAppInBackground = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+            ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
 
             Intent login = new Intent(this, typeof(HomeActivity));
 
             this.StartActivity(login);
             Finish();
 
-            ISharedPreferencesEditor editor = IsAppInBackground.Edit();
+            ISharedPreferencesEditor editor = prefs.Edit();
             editor.PutString("IsAppInBackground", "False");
             editor.PutString("MemberDetails", string.Empty);
             editor.PutString("Username", string.Empty);
