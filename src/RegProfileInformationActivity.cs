@@ -87,10 +87,10 @@ namespace IxteRel
             // onFinishEditDialog.
             etState.Click += delegate
             {
-                FragmentTransaction xft = FragmentManager.BeginTransaction();
+                FragmentTransaction transaction = FragmentManager.BeginTransaction();
 
-                StateListDialog editNameDialog = new StateListDialog();
-                editNameDialog.Show(xft, null);
+                StateListDialog stateDialog = new StateListDialog();
+                stateDialog.Show(transaction, null);
             };
 
 
@@ -147,7 +147,7 @@ namespace IxteRel
 
                 alert.Show();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
