@@ -118,18 +118,18 @@ namespace IxteRel
                         StopProgress(progressDialog);
                         return;
                     }
-                    IxteRel.Helper.AESEcryptor encriptor = new Helper.AESEcryptor();
+                    IxteRel.Helper.AESEcryptor encryptor = new Helper.AESEcryptor();
                     string initVector = AESEcryptor.GenerateRandomIV(16);
                     string secretKey = AESEcryptor.getHashSha256("YOUR_SECRET_KEY", 31);
                     LoginDetails login = new LoginDetails()
                     {
                         UserName = editTxtUserName.Text,
-                        UserPassword = encriptor.encrypt(editTxtPassword.Text, secretKey, initVector)
+                        UserPassword = encryptor.encrypt(editTxtPassword.Text, secretKey, initVector)
                     };
 
-                    var authToken = "https://view.example/simplicityapi/token";
+                    var tokenUrl = "https://view.example/simplicityapi/token";
 
-                    HttpResponseMessage response = await ServicePostDetails.GetAPIToken(authToken, login.UserName, login.UserPassword);
+                    HttpResponseMessage response = await ServicePostDetails.GetAPIToken(tokenUrl, login.UserName, login.UserPassword);
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         Dictionary<string, string> token = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
@@ -164,8 +164,8 @@ namespace IxteRel
 
                                     if (IsPasscodeSet == string.Empty)
                                     {
-                                        Android.Content.Intent intent1 = new Android.Content.Intent(this, typeof(SetAppPasscodeActivity));
-                                        StartActivity(intent1);
+                                        Intent setPasscodeIntent = new Intent(this, typeof(SetAppPasscodeActivity));
+                                        StartActivity(setPasscodeIntent);
                                         Finish();
                                     }
                                     else if (registrationDetails["IsActive"].Equals("True", StringComparison.OrdinalIgnoreCase) && registrationDetails["ForgotPassword"].Equals("True", StringComparison.OrdinalIgnoreCase))
@@ -173,9 +173,9 @@ namespace IxteRel
                                         StorePreferenceData(registrationDetails, token["access_token"]);
                                         StopProgress(progressDialog);
 
-                                        Intent temppassword = new Intent(this, typeof(MemberTempPasswordActivity));
-                                        temppassword.PutExtra("MemberDetails", JsonConvert.SerializeObject(registrationDetails));
-                                        StartActivity(temppassword);
+                                        Intent tempPasswordIntent = new Intent(this, typeof(MemberTempPasswordActivity));
+                                        tempPasswordIntent.PutExtra("MemberDetails", JsonConvert.SerializeObject(registrationDetails));
+                                        StartActivity(tempPasswordIntent);
                                         Finish();
                                     }
                                     else
@@ -183,8 +183,8 @@ namespace IxteRel
                                         StorePreferenceData(registrationDetails, token["access_token"]);
                                         StopProgress(progressDialog);
 
-                                        Intent changepasswordIntent = new Intent(this, typeof(LandingActivity));
-                                        StartActivity(changepasswordIntent);
+                                        Intent landingIntent = new Intent(this, typeof(LandingActivity));
+                                        StartActivity(landingIntent);
                                         Finish();
                                     }
                                 }
@@ -378,7 +378,7 @@ namespace IxteRel
                 }
             }
         }
-        void StorePreferenceData(Dictionary<string, string> registrationDetails,string TokenResponse)
+        void StorePreferenceData(Dictionary<string, string> registrationDetails,string authToken)
         {
             var prefs = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
 
@@ -397,7 +397,7 @@ namespace IxteRel
             prefEditor.PutString("Password", string.Empty);
             prefEditor.PutString("IsLogout", "False");
             prefEditor.PutString("IsAppInBackground", string.Empty);
-            prefEditor.PutString("AuthToken", TokenResponse);
+            prefEditor.PutString("AuthToken", authToken);
             if (Convert.ToBoolean(registrationDetails["CPTermsAgreed"]) == true)
             {
                 prefEditor.PutBoolean("TermsConditionsAccepted", true);
@@ -488,11 +488,11 @@ namespace IxteRel
             {
                 m_isAppWentToBg = false;
             }
-            ConnectivityManager cm = (ConnectivityManager)this.GetSystemService(Android.Content.Context.ConnectivityService);
-            var ActiveConnection = cm.ActiveNetworkInfo;
+            ConnectivityManager connectivityManager = (ConnectivityManager)this.GetSystemService(Android.Content.Context.ConnectivityService);
+            var activeConnection = connectivityManager.ActiveNetworkInfo;
             isAppConnectedToNetwork = "NO";
 
-            if ((ActiveConnection != null) && ActiveConnection.IsConnected)
+            if ((activeConnection != null) && activeConnection.IsConnected)
             {
                 isAppConnectedToNetwork = "YES";
                 updateUIWithVersionNumber();
@@ -515,8 +515,8 @@ namespace IxteRel
                 prefEditor.PutString("isAppConnectedToNetwork", isAppConnectedToNetwork);
                 prefEditor.Apply();
 
-                Intent intent1 = new Intent(this, typeof(LandingActivity));
-                StartActivity(intent1);
+                Intent landingIntent = new Intent(this, typeof(LandingActivity));
+                StartActivity(landingIntent);
                 Finish();
             }
             base.OnResume();
@@ -526,8 +526,8 @@ namespace IxteRel
         public void NavigateToLoginScreen()
         {
             var prefs = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-            Intent intent1 = new Intent(this, typeof(HomeActivity));
-            StartActivity(intent1);
+            Intent loginIntent = new Intent(this, typeof(HomeActivity));
+            StartActivity(loginIntent);
             Finish();
 
             //save information to local storage
