@@ -32,7 +32,7 @@ namespace IxteRel
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.ActivityForgotRecovery);
 
-            var fType = Intent.GetStringExtra("ForgotType");
+            var forgotType = Intent.GetStringExtra("ForgotType");
             tvCancel = FindViewById<ImageView>(Resource.Id.tvCancel);
             tvForgotType = FindViewById<TextView>(Resource.Id.tvForgotType);
             txtForgotMsg = FindViewById<TextView>(Resource.Id.txtForgotMsg);
@@ -41,7 +41,7 @@ namespace IxteRel
             etGrpNumber = FindViewById<EditText>(Resource.Id.etGrpNumber);
             btnSubmit = FindViewById<Button>(Resource.Id.btnForgotSubmit);
 
-            if (fType.Equals("Forgot Username", StringComparison.InvariantCultureIgnoreCase))
+            if (forgotType.Equals("Forgot Username", StringComparison.InvariantCultureIgnoreCase))
             {
                 tvForgotType.Text = "Forgot Username";
                 txtForgotMsg.Text = "Please fill in below details to recover your Username.";
@@ -81,7 +81,7 @@ namespace IxteRel
                     progressDialog = ProgressDialog.Show(this, "Please wait...", "Processing request..", true);
 
                     HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(requestObj, "https://view.payer.example/simplicityapi/api/MemberDefault/ForgotUserDetails");
-                    if ((int)response.StatusCode == 200)
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         Dictionary<string, string> obResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
                         if (obResponse != null)
@@ -109,7 +109,7 @@ namespace IxteRel
                         return;
 
                     }
-                    else if ((int)response.StatusCode == 401)
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         progressDialog.Dismiss();
                         NavigateToLoginScreen();
