@@ -46,27 +46,27 @@ namespace IxteRel
             {
               if (IsValidForm())
               {
-                  AESEcryptor objectAESDemo = new AESEcryptor();
-                  string string_iv = AESEcryptor.GenerateRandomIV(16);
-                  string hashString = AESEcryptor.getHashSha256("YOUR_ENCRYPTION_KEY", 31);
+                  AESEcryptor encryptor = new AESEcryptor();
+                  string initVector = AESEcryptor.GenerateRandomIV(16);
+                  string secretKey = AESEcryptor.getHashSha256("YOUR_ENCRYPTION_KEY", 31);
                   Android.App.ProgressDialog progressDialog = Android.App.ProgressDialog.Show(this, "Please wait...", "Updating password.", true);
                   try
                   {
                     changePassword = new Dictionary<string, string>();
                     changePassword.Add("CurrentPassword", etTempPassword.Text);
                  
-                    changePassword.Add("NewPassword", objectAESDemo.encrypt(etNewPassword.Text, hashString, string_iv));
+                    changePassword.Add("NewPassword", encryptor.encrypt(etNewPassword.Text, secretKey, initVector));
                     changePassword.Add("userName", memberDetails["userName"]);
                     changePassword.Add("emailaddress", memberDetails["emailaddress"]);
                     changePassword.Add("FirstName", memberDetails["FirstName"]);
                     changePassword.Add("LastName", memberDetails["LastName"]);
                     var response = await ServicePostDetails.ServiceSecurePostAPIData(changePassword, "https://view.example/simplicityapi/api/MemberAccountSettings/ChangePasswordAction");
-                    string strCardDetails = string.Empty;
+                    string jsonResponse = string.Empty;
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                      strCardDetails = response.Content.ReadAsStringAsync().Result;
+                      jsonResponse = response.Content.ReadAsStringAsync().Result;
                       changePassword = new Dictionary<string, string>();
-                      changePassword = JsonConvert.DeserializeObject<Dictionary<string, string>>(strCardDetails);
+                      changePassword = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonResponse);
 
                       if (changePassword != null)
                       {
@@ -116,7 +116,7 @@ namespace IxteRel
         private void StopProgress(Android.App.ProgressDialog progressDialog)
         {
             progressDialog.Hide();
-            progressDialog.Dismiss(); ;
+            progressDialog.Dismiss();
         }
         private bool IsValidForm()
         {
@@ -166,7 +166,7 @@ namespace IxteRel
                 });
                 alert.Show();
             }
-            catch (Exception Ex)
+            catch (Exception)
             {
                 // Showing failed (the screen is finishing or its window is gone): there is nothing left to show it on.
             }
