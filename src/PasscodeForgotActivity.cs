@@ -72,8 +72,8 @@ namespace IxteRel
         {
             memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(prefs.GetString("MemberDetails", String.Empty));
             var memberID = memberDetails["MemberID"];
-            string[] mId = memberID.Split('-');
-            if (memberID.Trim().ToLower().Equals(etMemberID.Text.Trim().ToLower()) || mId[0].Trim().ToLower().Equals(etMemberID.Text.Trim().ToLower()))
+            string[] memberIdParts = memberID.Split('-');
+            if (memberID.Trim().ToLower().Equals(etMemberID.Text.Trim().ToLower()) || memberIdParts[0].Trim().ToLower().Equals(etMemberID.Text.Trim().ToLower()))
             {
                 var prefEditor = prefs.Edit();
 

@@ -34,8 +34,8 @@ namespace IxteRel
 
         private void tvForgotPasscode_Click(object sender, EventArgs e)
         {
-            Intent dataActivity = new Intent(this, typeof(PasscodeForgotActivity));
-            StartActivity(dataActivity);
+            Intent forgotPasscodeIntent = new Intent(this, typeof(PasscodeForgotActivity));
+            StartActivity(forgotPasscodeIntent);
             Finish();
         }
 
