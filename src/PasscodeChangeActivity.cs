@@ -78,8 +78,8 @@ namespace IxteRel
 		}
 		private void btnCancelPasscode_Click (object sender, EventArgs e)
 		{
-			var Home_activity= new Intent (this, typeof(LandingActivity));
-			StartActivity (Home_activity);
+			var homeIntent= new Intent (this, typeof(LandingActivity));
+			StartActivity (homeIntent);
 			this.Finish ();
 		}
 		private void btnChangePasscode_Click (object sender, EventArgs e)
@@ -156,14 +156,14 @@ namespace IxteRel
 		private void ListItemClicked (int position){
 			switch (position) {
 			case 0:
-				var Home_activity= new Intent (this, typeof(LandingActivity));
-				StartActivity (Home_activity);
+				var homeIntent= new Intent (this, typeof(LandingActivity));
+				StartActivity (homeIntent);
 				this.Finish ();
 				break;
 
 			case 1:
-				var MyProfile_activity= new Intent (this, typeof(MyProfileActivity));
-				StartActivity (MyProfile_activity);
+				var myProfileIntent= new Intent (this, typeof(MyProfileActivity));
+				StartActivity (myProfileIntent);
 				this.Finish ();
 				break;
 

@@ -52,21 +52,21 @@ namespace IxteRel
                 // a missing key throws.
                 memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(prefs.GetString("MemberDetails", string.Empty));
 
-                ISharedPreferencesEditor memberInformation = prefs.Edit();
-                memberInformation.PutString("IsPasscodeSet", "True");
-                memberInformation.PutString("Passcode", etSetpasscode.Text.Trim());
-                memberInformation.Apply();
+                ISharedPreferencesEditor editor = prefs.Edit();
+                editor.PutString("IsPasscodeSet", "True");
+                editor.PutString("Passcode", etSetpasscode.Text.Trim());
+                editor.Apply();
 
                 if(memberDetails["IsActive"].Equals("True",StringComparison.OrdinalIgnoreCase) && memberDetails["ForgotPassword"].Equals("True", StringComparison.OrdinalIgnoreCase))
                 {
-                    var forgotPasswordView = new Intent(this, typeof(MemberTempPasswordActivity));
-                    this.StartActivity(forgotPasswordView);
+                    var tempPasswordIntent = new Intent(this, typeof(MemberTempPasswordActivity));
+                    this.StartActivity(tempPasswordIntent);
                     Finish();
                 }
                 else
                 {
-                    var landingView = new Intent(this, typeof(LandingActivity));
-                    this.StartActivity(landingView);
+                    var landingIntent = new Intent(this, typeof(LandingActivity));
+                    this.StartActivity(landingIntent);
                     Finish();
                 }
             }
