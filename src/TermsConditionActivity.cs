@@ -23,7 +23,7 @@ namespace IxteRel
     public class TermsConditionActivity : CustomBaseActivity, ScrollViewExt.ScrollViewListener
     {
         private bool _isReachedBottom = false;
-        private ScrollViewExt SCROLLER_ID;
+        private ScrollViewExt scroller;
         private TextView tvAPTermsConditions, tvAcceptMinimum, tvSimpleRewards;
         private CheckBox chkTila;
         private CheckBox chkCommunication;
@@ -39,7 +39,7 @@ namespace IxteRel
 
             SetContentView(Resource.Layout.accountterms);
 
-            SCROLLER_ID = FindViewById<ScrollViewExt>(Resource.Id.SCROLLER_ID);
+            scroller = FindViewById<ScrollViewExt>(Resource.Id.SCROLLER_ID);
             tvAPTermsConditions = FindViewById<TextView>(Resource.Id.APTermsCondition);
             tvAcceptMinimum = FindViewById<TextView>(Resource.Id.tvAcceptMinimumAmount);
             tvSimpleRewards = FindViewById<TextView>(Resource.Id.tvSimpleRewards);
@@ -50,12 +50,10 @@ namespace IxteRel
             btnClose = FindViewById<Button>(Resource.Id.btn_Close);
             
             //To Show TermsAndCondition in HMTL
-            string myEmailDisclosureHtml;
-            myEmailDisclosureHtml = GetString(Resource.String.APTermsConditions);
-            tvAPTermsConditions.SetText(Html.FromHtml(myEmailDisclosureHtml), TextView.BufferType.Normal);
+            tvAPTermsConditions.SetText(Html.FromHtml(GetString(Resource.String.APTermsConditions)), TextView.BufferType.Normal);
             tvAcceptMinimum.SetText(Html.FromHtml("<i><font color='#50BB7E'>Access to a Minimum Amount due</font></i> each month to make it easier to keep your Simplicity account in good standing."), TextView.BufferType.Normal);
             tvSimpleRewards.SetText(Html.FromHtml("<i><font color='#50BB7E'>Inclusion of SimpleRewards</font></i> so you get 5% rewards credits for every dollar you spend on your Ixterel"), TextView.BufferType.Normal);
-            SCROLLER_ID.setScrollViewListener(this);
+            scroller.setScrollViewListener(this);
             chkCommunication.CheckedChange += chkCommunication_CheckedChange;
             chkTila.CheckedChange += chkTila_CheckedChange;
 
@@ -101,12 +99,11 @@ namespace IxteRel
             submitDetails.ForEnrollment = false;
             submitDetails.IsTCAccepted = true;
             submitDetails.EnrolledBy = "App";
-            DateTime de = DateTime.Now;
             // Only the date part of the local clock is sent, in the current culture's format.
-            submitDetails.EnrollmentStartDate = de.Date.ToString();
+            submitDetails.EnrollmentStartDate = DateTime.Now.Date.ToString();
             submitDetails.InsuredRID = InsuredID;
             // The device Android ID is sent in the IPAddress field.
-            submitDetails.IPAddress = Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId); ;
+            submitDetails.IPAddress = Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId);
             submitDetails.TermsAndConditions = "SimplicityComplete";
             ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Processing the request.", true);
             try
