@@ -39,7 +39,7 @@ namespace IxteRel
         TextView titleUseCardEnding;
         Button payNowButton;
         //added
-        TableRow payMinimumRelativeLayout;
+        TableRow payMinimumRow;
 
         //declare data datastructures
         Dictionary<string, string> memberDetails;
@@ -83,7 +83,7 @@ namespace IxteRel
             edPayOtherEditText.Enabled = false;
 
             //added row for minimuym payness
-            payMinimumRelativeLayout = FindViewById<TableRow>(Resource.Id.raltivelayout2);
+            payMinimumRow = FindViewById<TableRow>(Resource.Id.raltivelayout2);
 
             SelectPaymentMethod = FindViewById<TextView>(Resource.Id.SelectPaymentMethod);
             useCardAccountEndingIn = FindViewById<TextView>(Resource.Id.useCardAccountEndingIn);
@@ -193,10 +193,10 @@ namespace IxteRel
                 }
                 else
                 {
-                    var cardInfo = myCards.echeck;
-                    for (int i = 0; i < cardInfo.Count; i++)
+                    var checkInfo = myCards.echeck;
+                    for (int i = 0; i < checkInfo.Count; i++)
                     {
-                        popup.Menu.Add(0, i, 0, cardInfo[i].AccountNumber + "-" + cardInfo[i].Description);
+                        popup.Menu.Add(0, i, 0, checkInfo[i].AccountNumber + "-" + checkInfo[i].Description);
                     }
                 }
 
@@ -365,7 +365,7 @@ namespace IxteRel
                     dataDictionary.Add("RoutingNumber", selectedCard[0].RoutingNumber);
                     dataDictionary.Add("SavedMode", "False");
                     dataDictionary.Add("Description", selectedCard[0].Description);
-                    dataDictionary.Add("SecuredReferenceID", Convert.ToString(selectedCard[0].SecuredReferenceID.ToString()));
+                    dataDictionary.Add("SecuredReferenceID", selectedCard[0].SecuredReferenceID.ToString());
                     dataDictionary.Add("Amount", selectedAmount);
                     dataDictionary.Add("emailAddress", memberDetails["emailaddress"]);
                     dataDictionary.Add("FirstName", memberDetails["FirstName"]);
@@ -373,7 +373,7 @@ namespace IxteRel
                     dataDictionary.Add("ModifiedBy", memberDetails["userName"]);
                     dataDictionary.Add("CardCustomerID", selectedCard[0].CardCustomerID);
                     dataDictionary.Add("CardFingerPrintID", selectedCard[0].CardFingerPrintID);
-                    dataDictionary.Add("InsuredPaymentSettingRID", Convert.ToString(selectedCard[0].InsuredPaymentSettingRID.ToString()));
+                    dataDictionary.Add("InsuredPaymentSettingRID", selectedCard[0].InsuredPaymentSettingRID.ToString());
                 }
                 else
                 {
@@ -390,13 +390,13 @@ namespace IxteRel
                     dataDictionary.Add("RoutingNumber", selectedAccount[0].RoutingNumber);
                     dataDictionary.Add("SavedMode", "False");
                     dataDictionary.Add("Description", selectedAccount[0].Description);
-                    dataDictionary.Add("SecuredReferenceID", Convert.ToString(selectedAccount[0].SecuredReferenceID.ToString()));
+                    dataDictionary.Add("SecuredReferenceID", selectedAccount[0].SecuredReferenceID.ToString());
                     dataDictionary.Add("Amount", selectedAmount);
                     dataDictionary.Add("emailAddress", memberDetails["emailaddress"]);
                     dataDictionary.Add("FirstName", memberDetails["FirstName"]);
                     dataDictionary.Add("LastName", memberDetails["LastName"]);
                     dataDictionary.Add("ModifiedBy", memberDetails["userName"]);
-                    dataDictionary.Add("InsuredPaymentSettingRID", Convert.ToString(selectedAccount[0].InsuredPaymentSettingRID.ToString()));
+                    dataDictionary.Add("InsuredPaymentSettingRID", selectedAccount[0].InsuredPaymentSettingRID.ToString());
                 }
 
                 var payOtherAmount = 0.0;
@@ -777,11 +777,11 @@ namespace IxteRel
             base.OnResume();
 
             //get what is stored in this custom var.
-            var getBundleMessage = Intent.GetStringExtra("didComeFromConfirmationPage");
+            var confirmationJson = Intent.GetStringExtra("didComeFromConfirmationPage");
             // The extra is expected to be JSON for a dictionary that holds at least
             // didComeFromConfirmationPage, OtherChecked, Amount, isCardOrAccount and
             // useCardAccountEndingIn.
-            Dictionary<string, string> dataDict = JsonConvert.DeserializeObject<Dictionary<string, string>>(getBundleMessage);
+            Dictionary<string, string> dataDict = JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationJson);
 
             // The confirmation step reopens this screen with the dictionary built in
             // callPayNowConfirmationActivity, so "YES" here means the member's earlier choices are
@@ -1067,12 +1067,12 @@ namespace IxteRel
         {
             if (memberDetails["PayFull"].Equals("False"))
             {
-                payMinimumRelativeLayout.Visibility = ViewStates.Visible;
+                payMinimumRow.Visibility = ViewStates.Visible;
                 tvPayamountSeparator.Visibility = ViewStates.Visible;
             }
             else
             {
-                payMinimumRelativeLayout.Visibility = ViewStates.Gone;
+                payMinimumRow.Visibility = ViewStates.Gone;
                 tvPayamountSeparator.Visibility = ViewStates.Gone;
             }
         }
