@@ -126,13 +126,13 @@ namespace IxteRel
             payNowButton = FindViewById<Button>(Resource.Id.btnPayNow);
             payNowButton.Click += (sender, e) =>
            {
-               double check = Convert.ToDouble(selectedAmount);
-               if (check <= 0)
+               double amount = Convert.ToDouble(selectedAmount);
+               if (amount <= 0)
                {
                    ShowAlert("Error", "Amount cannot be Zero");
                    return;
                }
-               else if (check < 0.50)
+               else if (amount < 0.50)
                {
                    ShowAlert("Error", "Amount cannot be less than or equal to $0.5");
                    return;
@@ -153,7 +153,7 @@ namespace IxteRel
                    dataDictionary.Add("CardNumber", encryptor.encrypt(AddCardNumber.Text, encryptionKey, passwordIV));
                    dataDictionary.Add("ExpirationDate", encryptor.encrypt(string.Format(Convert.ToString(_date.Month) + "/" + Convert.ToString(_date.Year)), encryptionKey, passwordIV));
                    dataDictionary.Add("InsuredRID", memberDetails["InsuredRid"]);
-                   dataDictionary.Add("IsActive", Convert.ToString("True"));
+                   dataDictionary.Add("IsActive", "True");
                    dataDictionary.Add("NameOnCard", encryptor.encrypt(AddCardNameOnCard.Text, encryptionKey, passwordIV));
                    dataDictionary.Add("PaymentMethod", "Card Payment");
                    dataDictionary.Add("SavedMode", (saveInfoTextView.Text == "Yes") ? "True" : "False");
@@ -169,8 +169,7 @@ namespace IxteRel
                    confirmDictionary.Add("DueDate", dueDate);
                    confirmDictionary.Add("isCardOrAccount", "Card Payment");
 
-                   int AddCardNumberLength = AddCardNumber.Text.Length;
-                   String cardNumber = AddCardNumber.Text.Substring(AddCardNumberLength - 4, 4);
+                   String cardNumber = AddCardNumber.Text.Substring(AddCardNumber.Text.Length - 4, 4);
                    confirmDictionary.Add("CardAccountDetails", cardNumber);
                    confirmDictionary.Add("Amount", selectedAmount);
                    confirmDictionary.Add("isNewCard", "True");
@@ -404,10 +403,9 @@ namespace IxteRel
                 return false;
             }
 
-            List<CreditCard> cardDescription = myCardDetails.Where(n => n.Description?.ToLower() == AddCardDescription.Text.ToLower()).ToList();
-            int cardCount = cardDescription.Count;
+            List<CreditCard> sameDescriptionCards = myCardDetails.Where(n => n.Description?.ToLower() == AddCardDescription.Text.ToLower()).ToList();
 
-            if (cardCount > 0)
+            if (sameDescriptionCards.Count > 0)
             {
                 ShowAlert("Error!", "Card Description already exists.");
                 return false;
