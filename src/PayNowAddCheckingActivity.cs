@@ -24,7 +24,7 @@ namespace IxteRel
         // Views 
         string selectedAmount;
         string dueDate;
-        ImageView txtCheckCancel;
+        ImageView ivCheckCancel;
         List<Echeck> myCheckDetails;
         // Controls
         EditText AddCheckingBankName;
@@ -59,8 +59,8 @@ namespace IxteRel
             dueDate = Intent.GetStringExtra("DueDate").ToString();
 
             // cancel Button Image View
-            txtCheckCancel = FindViewById<ImageView>(Resource.Id.add_email_cancel);
-            txtCheckCancel.Click += (sender, e) =>
+            ivCheckCancel = FindViewById<ImageView>(Resource.Id.add_email_cancel);
+            ivCheckCancel.Click += (sender, e) =>
             {
                 Finish();
             };
@@ -84,23 +84,23 @@ namespace IxteRel
             // PopUp menu for is IsHSATextView field
             IsHSATextView.Click += ((e, l) =>
             {
-                PopupMenu pomenu = new PopupMenu(this, IsHSATextView);
-                pomenu.Menu.Add(0, 0, 0, "Yes");
-                pomenu.Menu.Add(0, 1, 0, "No");
+                PopupMenu menu = new PopupMenu(this, IsHSATextView);
+                menu.Menu.Add(0, 0, 0, "Yes");
+                menu.Menu.Add(0, 1, 0, "No");
                 // Two Yes/No items are added in code; the inflated menu layout adds its own items
                 // to the same menu.
-                pomenu.Inflate(Resource.Layout.Menulayout);
-                pomenu.MenuItemClick += (s1, arg1) =>
+                menu.Inflate(Resource.Layout.Menulayout);
+                menu.MenuItemClick += (s1, arg1) =>
                 {
                     Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
                     IsHSATextView.Text = arg1.Item.TitleFormatted.ToString();
                 };
 
-                pomenu.DismissEvent += (s2, arg2) =>
+                menu.DismissEvent += (s2, arg2) =>
                 {
                     Console.WriteLine("menu dismissed");
                 };
-                pomenu.Show();
+                menu.Show();
             });
 
             // ON Click of Pay Now Button
@@ -116,7 +116,7 @@ namespace IxteRel
                         // memberDetails comes from shared preferences; an indexer lookup throws if
                         // any of these keys is absent.
                         dataObject.Add("InsuredRID", memberDetails["InsuredRid"]);
-                        dataObject.Add("IsActive", Convert.ToString(true));
+                        dataObject.Add("IsActive", "True");
                         dataObject.Add("NameOnCard", AddCheckingNameOnAccount.Text);
                         dataObject.Add("PaymentMethod", "Check Payment");
                         dataObject.Add("RoutingNumber", AddCheckingBankRoutingNumber.Text);
@@ -138,21 +138,21 @@ namespace IxteRel
             //On Click of  SAVE INFO TextView
             saveInfoTextView.Click += ((e, l) =>
             {
-                PopupMenu pomenu = new PopupMenu(this, saveInfoTextView);
-                pomenu.Menu.Add(0, 0, 0, "Yes");
-                pomenu.Menu.Add(0, 1, 0, "No");
-                pomenu.Inflate(Resource.Layout.Menulayout);
-                pomenu.MenuItemClick += (s1, arg1) =>
+                PopupMenu menu = new PopupMenu(this, saveInfoTextView);
+                menu.Menu.Add(0, 0, 0, "Yes");
+                menu.Menu.Add(0, 1, 0, "No");
+                menu.Inflate(Resource.Layout.Menulayout);
+                menu.MenuItemClick += (s1, arg1) =>
                 {
                     Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
                     saveInfoTextView.Text = arg1.Item.TitleFormatted.ToString();
                 };
 
-                pomenu.DismissEvent += (s2, arg2) =>
+                menu.DismissEvent += (s2, arg2) =>
                 {
                     Console.WriteLine("menu dismissed");
                 };
-                pomenu.Show();
+                menu.Show();
             });
 
             // SHOW Terms & Conditions
@@ -205,11 +205,10 @@ namespace IxteRel
                             var dataObject = new Dictionary<string, string>();
                             dataObject.Add("DueDate", dueDate);
                             dataObject.Add("isCardOrAccount", "Check Payment");
-                            int cardLength = AddCheckingBankAccountNumber.Text.Length;
                             // Only the last four digits of the account number go to the confirmation
                             // screen; validation guarantees at least four digits, so for "123456789"
                             // this gives "6789".
-                            string enteredAccountDetails = AddCheckingBankAccountNumber.Text.Substring(cardLength - 4, 4);
+                            string enteredAccountDetails = AddCheckingBankAccountNumber.Text.Substring(AddCheckingBankAccountNumber.Text.Length - 4, 4);
                             dataObject.Add("CardAccountDetails", enteredAccountDetails);
                             dataObject.Add("Amount", selectedAmount);
                             // The full request is passed along as JSON so the confirmation screen can
@@ -294,10 +293,10 @@ namespace IxteRel
                 apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
                 if (apiResponse != null)
                 {
-                    string accountorCardDetail = apiResponse["AccountNumber"];
+                    string accountNumber = apiResponse["AccountNumber"];
                     // The account number from the response is shown as "Account ending" followed
                     // by this value in the receipt message.
-                    accountorCardDetail = string.Format("{0}", accountorCardDetail);
+                    accountNumber = string.Format("{0}", accountNumber);
 
                     // An empty status is a rejection and is checked before the named statuses so
                     // Equals is never called on null.
@@ -320,7 +319,7 @@ namespace IxteRel
                         " Payment received from : {3} {4}" +
                         " Payment Confirmation Number : {5} " +
                         " This Transaction will appear on Simplicity on your payment",
-                        apiResponse["emailAddress"], apiResponse["Amount"], DateTime.Today, "Account ending", accountorCardDetail, apiResponse["PaymentConfirmationNumber"]);
+                        apiResponse["emailAddress"], apiResponse["Amount"], DateTime.Today, "Account ending", accountNumber, apiResponse["PaymentConfirmationNumber"]);
                         ShowSuccessAlert("Thank you for your Payment", result);
                     }
                     else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
@@ -414,8 +413,8 @@ namespace IxteRel
 
             // Descriptions must be unique among the member's saved checking accounts, compared
             // without regard to case, so "Savings" clashes with "savings".
-            var AccountDescription = myCheckDetails.Where(n => n.Description?.ToLower() == AddCheckingDescription.Text.ToLower()).ToList();
-            if (AccountDescription.Count > 0)
+            var sameDescriptionAccounts = myCheckDetails.Where(n => n.Description?.ToLower() == AddCheckingDescription.Text.ToLower()).ToList();
+            if (sameDescriptionAccounts.Count > 0)
             {
                 ShowAlert("Error!", "Account Description already exists.");
                 return false;
@@ -466,43 +465,43 @@ namespace IxteRel
                 alert.SetCanceledOnTouchOutside(false);
                 alert.SetButton("View PDF", async (c, ev) =>
                 {
-                    var viewViewPdfParams = new Dictionary<string, string>();
+                    var viewPdfParams = new Dictionary<string, string>();
                     // These values come from the last MakePayment response kept in apiResponse, so
                     // the PDF matches the payment just shown.
-                    viewViewPdfParams.Add("FirstName", apiResponse["FirstName"]);
-                    viewViewPdfParams.Add("LastName", apiResponse["LastName"]);
-                    viewViewPdfParams.Add("Amount", apiResponse["Amount"]);
-                    viewViewPdfParams.Add("CardNumber", apiResponse["CardNumber"]);
-                    viewViewPdfParams.Add("AccountNumber", apiResponse["AccountNumber"]);
-                    viewViewPdfParams.Add("Status", apiResponse["Status"]);
+                    viewPdfParams.Add("FirstName", apiResponse["FirstName"]);
+                    viewPdfParams.Add("LastName", apiResponse["LastName"]);
+                    viewPdfParams.Add("Amount", apiResponse["Amount"]);
+                    viewPdfParams.Add("CardNumber", apiResponse["CardNumber"]);
+                    viewPdfParams.Add("AccountNumber", apiResponse["AccountNumber"]);
+                    viewPdfParams.Add("Status", apiResponse["Status"]);
 
                     // show progress dialog
                     var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
                     // call to Post Data API
-                    var httpresponse = await ServicePostDetails.ServiceSecurePostAPIData(viewViewPdfParams, "https://view.payments-api.example/simplicityapi/api/Payment/ViewPaymentDetailPDF");
+                    var httpresponse = await ServicePostDetails.ServiceSecurePostAPIData(viewPdfParams, "https://view.payments-api.example/simplicityapi/api/Payment/ViewPaymentDetailPDF");
                     string content = string.Empty;
                     if (httpresponse.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         // if successfully recieved data then parse it to JSON Dictionary
                         content = httpresponse.Content.ReadAsStringAsync().Result;
-                        var apiResponse1 = JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
+                        var pdfResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(content);
 
                         //hide progress dialog
                         StopProgress(progressDialog);
 
-                        if (apiResponse1 != null)
+                        if (pdfResponse != null)
                         {
                             // An empty URL means the receipt is not available, so the viewer is
                             // not opened.
-                            if (string.IsNullOrEmpty(apiResponse1["SuccessPaymentPDFUrl"]))
+                            if (string.IsNullOrEmpty(pdfResponse["SuccessPaymentPDFUrl"]))
                             {
                                 ShowAlert("Error!", "Unable to load Data");
                             }
                             else
                             {
                                 Intent intent = new Intent(this, typeof(DocumentViewerActivity));
-                                intent.PutExtra("PDF_PATH", apiResponse1["SuccessPaymentPDFUrl"]);
+                                intent.PutExtra("PDF_PATH", pdfResponse["SuccessPaymentPDFUrl"]);
                                 StartActivity(intent);
                             }
                         }
