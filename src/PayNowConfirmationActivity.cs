@@ -73,10 +73,9 @@ namespace IxteRel
 			// Create your application here
 			SetContentView(Resource.Layout.payment_confirmation);
 
-			var jsonCalldata = Intent.GetStringExtra("ConfirmationDictionary");
 			// The dictionary is passed in as a JSON string under "ConfirmationDictionary". It is
 			// reused both for display and for building the request bodies.
-			confirmationDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonCalldata);
+			confirmationDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(Intent.GetStringExtra("ConfirmationDictionary"));
 
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentUnhandledExceptionRaiser;
 			ivBack = FindViewById<ImageView>(Resource.Id.ivback);
@@ -106,12 +105,10 @@ namespace IxteRel
 			// DueDate and JsonCall, and isNewCard is also needed for card payments. A missing key
 			// throws KeyNotFoundException.
 			tvPaymentFrom.Text = String.Format("{0}", confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " + confirmationDictionary["CardAccountDetails"] : "Check ending in " + confirmationDictionary["CardAccountDetails"]);
-			var d = Convert.ToDouble(confirmationDictionary["Amount"]);
 			// "n" adds group separators and two decimals in the current culture, e.g. 1234.5
 			// becomes "$1,234.50" under en-US.
-			tvPaymentAmount.Text = String.Format("${0:n}", d);
-			var dt = DateTime.Now;
-			tvPaymentDate.Text = dt.Date.ToString("MM/dd/yyyy");
+			tvPaymentAmount.Text = String.Format("${0:n}", Convert.ToDouble(confirmationDictionary["Amount"]));
+			tvPaymentDate.Text = DateTime.Now.Date.ToString("MM/dd/yyyy");
 			// In a custom format the '/' takes the culture's date separator, so some cultures
 			// produce '-'. This replace restores '/', e.g. "03-05-2024" becomes "03/05/2024".
 			tvPaymentDate.Text = tvPaymentDate.Text.Replace('-', '/');
@@ -148,8 +145,7 @@ namespace IxteRel
 								// Only the last four digits are kept, e.g. "123456789" becomes
 								// "6789". Numbers of four characters or fewer are shown whole.
 								accountNumber = accountNumber.Length > 4 ? accountNumber.Substring(accountNumber.Length - 4) : accountNumber;
-								var dt1 = DateTime.Now;
-								var date = dt1.Date.ToString("MM/dd/yyyy");
+								var date = DateTime.Now.Date.ToString("MM/dd/yyyy");
 								date = date.Replace('-', '/');
 								accountNumber = String.Format("{0}", accountNumber);
 
@@ -160,9 +156,8 @@ namespace IxteRel
 								{
 									StopProgress(progressDialog);
 									string fromAccount = "Check ending in ";
-									var amount = Convert.ToDouble(apiResponse["Amount"]);
-									var amount1 = String.Format("${0:n}", amount);
-									var alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from : " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
+									var amount = String.Format("${0:n}", Convert.ToDouble(apiResponse["Amount"]));
+									var alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount + "\r\nPayment Date: " + date + "\r\nPayment received from : " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
 									ShowSuccessAlert("Thank you for your Payment", alertMsgs);
 									return;
 								}
@@ -170,9 +165,8 @@ namespace IxteRel
 								{
 									StopProgress(progressDialog);
 									string fromAccount = "Check ending in ";
-									var amount = Convert.ToDouble(apiResponse["Amount"]);
-									var amount1 = String.Format("${0:n}", amount);
-									var alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from : " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
+									var amount = String.Format("${0:n}", Convert.ToDouble(apiResponse["Amount"]));
+									var alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount + "\r\nPayment Date: " + date + "\r\nPayment received from : " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
 									ShowSuccessAlert("Thank you for your Payment", alertMsgs);
 									return;
 								}
@@ -186,8 +180,8 @@ namespace IxteRel
 								// point, and the raw status is appended to the message, e.g. "Your
 								// payment was rejected,Voided".
 								StopProgress(progressDialog);
-								string alertMsg1 = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
-								ShowAlert("Error", alertMsg1);
+								string alertMsg = string.Format("Your payment was rejected,{0}", apiResponse["Status"]);
+								ShowAlert("Error", alertMsg);
 							}
 							else
 							{
@@ -235,7 +229,6 @@ namespace IxteRel
 					HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://brightpay.example/paymentgateway/api/Payment/StripePayment");
 
 
-					string responseData = string.Empty;
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
 						dataDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
@@ -274,14 +267,12 @@ namespace IxteRel
 										if (apiResponse["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
 										{
 											StopProgress(progressDialog);
-											var dt1 = DateTime.Now;
-											var date = dt1.Date.ToString("MM/dd/yyyy");
+											var date = DateTime.Now.Date.ToString("MM/dd/yyyy");
 											date = date.Replace('-', '/');
 
 											string fromAccount = confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " : "Check ending in ";
-											var amount = Convert.ToDouble(apiResponse["Amount"]);
-											var amount1 = String.Format("${0:n}", amount);
-											string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
+											var amount = String.Format("${0:n}", Convert.ToDouble(apiResponse["Amount"]));
+											string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
 											ShowSuccessAlert("Thank you for your Payment", alertMsgs);
 										}
 										else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
@@ -340,7 +331,6 @@ namespace IxteRel
 				else
 				{
 					HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(JsonConvert.DeserializeObject<Dictionary<string, string>>(confirmationDictionary["JsonCall"]), "https://brightpay.example/paymentgateway/api/Payment/MakePaymentThruStripe");
-					string responseData = string.Empty;
 					if (response.StatusCode == System.Net.HttpStatusCode.OK)
 					{
 						dataDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
@@ -420,13 +410,11 @@ namespace IxteRel
 						if (apiResponse["Status"].Equals("Success", StringComparison.OrdinalIgnoreCase))
 						{
 							StopProgress(progressDialog);
-							var dt1 = DateTime.Now;
-							var date = dt1.Date.ToString("MM/dd/yyyy");
+							var date = DateTime.Now.Date.ToString("MM/dd/yyyy");
 							date = date.Replace('-', '/');
 							string fromAccount = confirmationDictionary["isCardOrAccount"] == "Card Payment" ? "Card ending in " : "Check ending in ";
-							var amount = Convert.ToDouble(apiResponse["Amount"]);
-							var amount1 = String.Format("${0:n}", amount);
-							string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount1 + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
+							var amount = String.Format("${0:n}", Convert.ToDouble(apiResponse["Amount"]));
+							string alertMsgs = "Email Confirmation has been sent to: \r\n" + apiResponse["emailAddress"] + "\r\nPayment Amount: " + amount + "\r\nPayment Date: " + date + "\r\nPayment received from: " + fromAccount + accountNumber + "\r\nPayment Confirmation Number: " + apiResponse["PaymentConfirmationNumber"] + "\r\nThis transaction will appear as Brightpay on your credit card or bank statement";
 							ShowSuccessAlert("Thank you for your Payment", alertMsgs);
 						}
 						else if (apiResponse["Status"].Equals("Pending", StringComparison.OrdinalIgnoreCase))
@@ -539,19 +527,18 @@ namespace IxteRel
 					try
 					{
 						HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.healthportal.example/brightpayapi/api/Payment/ViewPaymentDetailPDF");
-						string responseData = string.Empty;
 						if (response.StatusCode == System.Net.HttpStatusCode.OK)
 						{
-							Dictionary<string, string> apiResponses = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
+							Dictionary<string, string> pdfResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
 							StopProgress(progressDialog);
-							if (apiResponses != null)
+							if (pdfResponse != null)
 							{
 								// An empty or null PDF URL is treated as a load failure rather than
 								// being opened.
-								if (!String.IsNullOrEmpty(apiResponses["SuccessPaymentPDFUrl"]))
+								if (!String.IsNullOrEmpty(pdfResponse["SuccessPaymentPDFUrl"]))
 								{
 									var intent = new Intent(this, typeof(DocumentViewerActivity));
-									intent.PutExtra("PDF_PATH", apiResponses["SuccessPaymentPDFUrl"]);
+									intent.PutExtra("PDF_PATH", pdfResponse["SuccessPaymentPDFUrl"]);
 									this.StartActivity(intent);
 								}
 								else
