@@ -69,7 +69,7 @@ namespace IxteRel.Adapter
             // Dates are shown with slashes, so "2017-05-01" becomes "2017/05/01".
             row.FindViewById<TextView>(Resource.Id.tvClaimHistoryRowDate).Text = DataList[groupPosition].StatementDate.Replace('-', '/');
             // Toggle indicators for item expanded/hidden                
-            ImageView imageview = (ImageView)row.FindViewById<ImageView>(Resource.Id.imageView1);
+            ImageView imageview = row.FindViewById<ImageView>(Resource.Id.imageView1);
             if (isExpanded)
             {
                 imageview.SetImageResource(Resource.Drawable.down_collapse_arrow);
@@ -117,7 +117,7 @@ namespace IxteRel.Adapter
             row.FindViewById<TextView>(Resource.Id.tvClaimHistoryChildNotPayable).Text = "$" + string.Format("{0:n}",
                                                 Convert.ToDouble(DataList[groupPosition].CoPayments) + Convert.ToDouble(DataList[groupPosition].Ineligible));
 
-            Button contactSimplicity = (Button)row.FindViewById<Button>(Resource.Id.btnContactSimplicity);
+            Button contactSimplicity = row.FindViewById<Button>(Resource.Id.btnContactSimplicity);
             // The tag is offset by 100 from the group position, so group 3 gets the tag 103.
             contactSimplicity.Tag = 100 + groupPosition;
 
@@ -193,10 +193,10 @@ namespace IxteRel.Adapter
                 }
             };
 
-            Button viewEoB = (Button)row.FindViewById<Button>(Resource.Id.btnViewEOB);
+            Button viewEoB = row.FindViewById<Button>(Resource.Id.btnViewEOB);
             // The click acts only for the expanded group and only once per expansion, because
             // isViewEOBClicked blocks repeat requests.
-            viewEoB.Click += async (e, sender) =>
+            viewEoB.Click += async (sender, e) =>
             {
                 if (CurrentGroupPosition == groupPosition && !isViewEOBClicked)
                 {

@@ -1,5 +1,4 @@
 using Android.Support.V4.App;
-using Human = Java.Lang.Object;
 using Android.Widget;
 using Android.Content;
 using Java.Lang;
@@ -44,7 +43,7 @@ namespace IxteRel.Adapter
             }
         }
 
-        public override int GetItemPosition(Human @object)
+        public override int GetItemPosition(Java.Lang.Object @object)
         {
             return base.GetItemPosition(@object);
         }

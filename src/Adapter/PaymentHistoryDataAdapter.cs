@@ -6,7 +6,6 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using IxteRel.Models;
-using Human = Java.Lang.Object;
 
 namespace IxteRel.Adapter
 {
@@ -35,14 +34,14 @@ namespace IxteRel.Adapter
                 row = Context.LayoutInflater.Inflate(Resource.Layout.PaymentHistoryRow, null);
             }
 
-            tvPaymentHistoryRowTitle = (TextView)row.FindViewById<TextView>(Resource.Id.tvPaymentHistoryRowTitle);
+            tvPaymentHistoryRowTitle = row.FindViewById<TextView>(Resource.Id.tvPaymentHistoryRowTitle);
             // The service's date is read and shown as month/day/year, for example "05/01/2017",
             // whatever the device's culture.
             tvPaymentHistoryRowTitle.Text = Convert.ToDateTime(paymentHistoryDataList[groupPosition].TransactionDate, System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
 
             // Toggle indicators for item expanded/hidden                
-            ImageView imageview = (ImageView)row.FindViewById<ImageView>(Resource.Id.imageView1);
+            ImageView imageview = row.FindViewById<ImageView>(Resource.Id.imageView1);
             if (isExpanded)
             {
                 imageview.SetImageResource(Resource.Drawable.down_collapse_arrow);
@@ -102,7 +101,7 @@ namespace IxteRel.Adapter
         }
 
         // Unused code segments
-        public override Human GetChild(int groupPosition, int childPosition)
+        public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
         {
             return null;
         }
@@ -110,7 +109,7 @@ namespace IxteRel.Adapter
         {
             return childPosition;
         }
-        public override Human GetGroup(int groupPosition)
+        public override Java.Lang.Object GetGroup(int groupPosition)
         {
             return null;
         }
