@@ -127,13 +127,13 @@ namespace IxteRel.Fragments
                 }
             };
 
-            TextView tvStatementHistoryDataDoc = view.FindViewById<TextView>(Resource.Id.tvStatementHistoryDataDeliveredDate);
-            TextView  tvStatementHistoryDataDoc1 = view.FindViewById<TextView>(Resource.Id.tvStatementHistoryDataAmountDue);
+            TextView tvStatementHistoryDataDeliveredDate = view.FindViewById<TextView>(Resource.Id.tvStatementHistoryDataDeliveredDate);
+            TextView  tvStatementHistoryDataAmountDue = view.FindViewById<TextView>(Resource.Id.tvStatementHistoryDataAmountDue);
 
-            tvStatementHistoryDataDoc.Text = DataList[groupPosition].DeliveryDate;
+            tvStatementHistoryDataDeliveredDate.Text = DataList[groupPosition].DeliveryDate;
             // The "n" format adds group separators and two decimals, e.g. 1234.5 shows as
             // "$1,234.50".
-            tvStatementHistoryDataDoc1.Text = "$" + String.Format("{0:n}", DataList[groupPosition].AmountDue);
+            tvStatementHistoryDataAmountDue.Text = "$" + String.Format("{0:n}", DataList[groupPosition].AmountDue);
 
 
 
@@ -198,17 +198,17 @@ namespace IxteRel.Fragments
         {
 
             isViewStatementTapped = true;
-            StatementHistoryModel Item = DataList[cellPosition];
+            StatementHistoryModel statement = DataList[cellPosition];
 
             Dictionary<string, string> postValues = new Dictionary<string, string>();
             postValues.Add("InsuredRid", memberDetails["InsuredRid"]);
 
 
             // FromDate is sent the statement RID rather than a date, and ToDate is left empty.
-            postValues.Add("FromDate", Convert.ToString(Item.InsuredStatementRID));
+            postValues.Add("FromDate", statement.InsuredStatementRID);
             postValues.Add("ToDate", "");
 
-            postValues.Add("InsuredStatementRID", Convert.ToString(Item.InsuredStatementRID));
+            postValues.Add("InsuredStatementRID", statement.InsuredStatementRID);
 
             ProgressDialog progressDialog = ProgressDialog.Show(Context, "Please wait...", "Fetching Data", true);
 
@@ -238,7 +238,7 @@ namespace IxteRel.Fragments
                     {
                         Intent intent = new Intent(Context, typeof(DocumentViewerActivity));
                         intent.PutExtra("PDF_PATH", apiResponse["SuccessStatementPDFUrl"]);
-                        ((Android.Content.Context)Context).StartActivity(intent);
+                        Context.StartActivity(intent);
 
                         isViewStatementTapped = false;
                     }
@@ -265,12 +265,12 @@ namespace IxteRel.Fragments
         {
 
             isSendStatementTapped = true;
-            StatementHistoryModel Item = DataList[cellPosition];
+            StatementHistoryModel statement = DataList[cellPosition];
             Dictionary<string, string> postValues = new Dictionary<string, string>();
 
             // StatementDate is expected as "from-to"; with no '-' present, dates[1] throws
             // IndexOutOfRangeException.
-            string[] dates = Item.StatementDate.Split('-');
+            string[] dates = statement.StatementDate.Split('-');
             postValues.Add("InsuredRid", memberDetails["InsuredRid"]);
 
             postValues.Add("FromDate", dates[0]);
@@ -278,7 +278,7 @@ namespace IxteRel.Fragments
 
             postValues.Add("emailaddress", memberDetails["emailaddress"]);
             postValues.Add("FirstName", memberDetails["FirstName"]);
-            postValues.Add("InsuredStatementRID", Convert.ToString(Item.InsuredStatementRID));
+            postValues.Add("InsuredStatementRID", statement.InsuredStatementRID);
 
             ProgressDialog progressDialog = ProgressDialog.Show(Context, "Please wait...", "Fetching Data", true);
 
