@@ -120,7 +120,7 @@ namespace IxteRel.Fragments
                             {
                                 Intent intent = new Intent(view.Context, typeof(DocumentViewerActivity));
                                 intent.PutExtra("PDF_PATH", apiResponse["SuccessStatementPDFUrl"]);
-                                ((Android.Content.Context)(Android.App.Activity)view.Context).StartActivity(intent);
+                                ((Android.App.Activity)view.Context).StartActivity(intent);
                             }
                         }
                     }
@@ -243,31 +243,31 @@ namespace IxteRel.Fragments
             }
 
             tvMemberDueDate.Text = checkMinimumDateValue(m_AccountSummary.DueDate);
-            tvCurrentBalance.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.CurrentBalance));
-            tvTotalAmountDue_Main.Text = checkNegativeValueReturnZeroValue(Convert.ToDecimal(m_AccountSummary.AmountDue));
+            tvCurrentBalance.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.CurrentBalance);
+            tvTotalAmountDue_Main.Text = checkNegativeValueReturnZeroValue(m_AccountSummary.AmountDue);
 
             tvStatementPeriod.Text = checkMinimumDateValue(m_AccountSummary.FromDate) + "-" + checkMinimumDateValue(m_AccountSummary.ToDate);
             // Total medical charges are the payor's part plus the member's new charges, e.g. 80 +
             // 20 shows "$100.00".
             tvMedicalCharges.Text = "$" + String.Format("{0:n}", m_AccountSummary.PayorPayment + m_AccountSummary.StatementAmount);
-            tvAmountPaidBy.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.PayorPayment));
-            tvNewChargesYouOwe.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.StatementAmount));
-            tvLastStatementBalance.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.PreviousBalance));
+            tvAmountPaidBy.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.PayorPayment);
+            tvNewChargesYouOwe.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.StatementAmount);
+            tvLastStatementBalance.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.PreviousBalance);
             tvCreditAdjustment.Text = checkForCreditAdjustmentsValues(Convert.ToDecimal(m_AccountSummary.CreditAdjustments));
-            tvAdjustedBalance.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.PastDue));
-            tvNewCharges.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.StatementAmount));
-            tvStatementBalance.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.StatementDue));
-            tvTotalAmountDue.Text = checkNegativeValueReturnZeroValue(Convert.ToDecimal(m_AccountSummary.AmountDue));
+            tvAdjustedBalance.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.PastDue);
+            tvNewCharges.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.StatementAmount);
+            tvStatementBalance.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.StatementDue);
+            tvTotalAmountDue.Text = checkNegativeValueReturnZeroValue(m_AccountSummary.AmountDue);
             tvTotalAmountDueTitle.Text = string.Format("Amount Due by {0}:", checkMinimumDateValue(m_AccountSummary.DueDate));
             // Throws if MemberDetails has no EmployerName key.
             tvAmountPaidByTitle.Text = string.Format("Amount Paid by {0}:", memberDetails["EmployerName"]);
-            tvLatefee.Text = checkforNegativeValuePutParenthesis(Convert.ToDecimal(m_AccountSummary.LateFee));
+            tvLatefee.Text = checkforNegativeValuePutParenthesis(m_AccountSummary.LateFee);
 
             // Only the first received payment is shown; the row is hidden when there are none.
             if (paymentReceivedList.Count > 0)
             {
                 tvPaymentReceivedText.Text = string.Format("Payment received on {0}:", checkMinimumDateValue(paymentReceivedList[0].CreatedOn));
-                tvPaymentReceived.Text = appendParenthis(Convert.ToDecimal(paymentReceivedList[0].PaymentAmount));
+                tvPaymentReceived.Text = appendParenthis(paymentReceivedList[0].PaymentAmount);
                 trPaymentReceived.Visibility = ViewStates.Visible;
             }
             else
