@@ -309,8 +309,7 @@ namespace IxteRel.Fragments
                 Jsoncontent.Add("errorBrief", null);
 
                 progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
-                var result = await paymentHistoryModel.GetFilterData("https://view.payments.example/simplicityapi/api/MemberProfile/FilteredPaymentHistory", Jsoncontent);
-                m_lstPaymentHistory = result;
+                m_lstPaymentHistory = await paymentHistoryModel.GetFilterData("https://view.payments.example/simplicityapi/api/MemberProfile/FilteredPaymentHistory", Jsoncontent);
 
                 // A null list from the model is taken as an expired session and sends the member
                 // to login. An empty list means the query simply matched nothing.
@@ -456,8 +455,7 @@ namespace IxteRel.Fragments
         public void NavigateToLoginScreen()
         {
             ISharedPreferences prefs = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-            Intent intent;
-            intent = new Intent(this.Activity, typeof(HomeActivity));
+            Intent intent = new Intent(this.Activity, typeof(HomeActivity));
             StartActivity(intent);   
             Activity.Finish();
             ISharedPreferencesEditor editor = prefs.Edit();

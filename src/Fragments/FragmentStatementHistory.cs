@@ -113,10 +113,9 @@ namespace IxteRel.Fragments
             Jsoncontent.Add("errorBrief", null);
 
             var progressDialog = ProgressDialog.Show(view.Context, "Please wait...", "Fetching Data", true);
-            var result = await statementHistoryModel.GetFilterData("https://view.payments.example/simplicityapi/api/MemberProfile/FilteredStatementHistory", Jsoncontent);
+            m_lstStatementHistory = await statementHistoryModel.GetFilterData("https://view.payments.example/simplicityapi/api/MemberProfile/FilteredStatementHistory", Jsoncontent);
             // Null means the session expired, and an empty list means no matches. The progress
             // dialog closes first, so it never stays over the login screen or the alert.
-            m_lstStatementHistory = result;
             StopProgress(progressDialog);
             if (m_lstStatementHistory == null)
             {               
@@ -261,8 +260,7 @@ namespace IxteRel.Fragments
         public void NavigateToLoginScreen()
         {
             ISharedPreferences prefs = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-            Intent intent;
-            intent = new Intent(this.Activity, typeof(HomeActivity));
+            Intent intent = new Intent(this.Activity, typeof(HomeActivity));
             StartActivity(intent);
             Activity.Finish();
             ISharedPreferencesEditor editor = prefs.Edit();
