@@ -79,24 +79,24 @@ namespace IxteRel.Fragments
 
         private void etClaimHistoryPrepaid_Click(object sender, EventArgs e)
         {
-            PopupMenu menu1 = new PopupMenu(Activity, etClaimHistoryPrepaid);
-            menu1.Menu.Add(0, 0, 0, "Yes");
-            menu1.Menu.Add(0, 1, 0, "No");
+            PopupMenu popupMenu = new PopupMenu(Activity, etClaimHistoryPrepaid);
+            popupMenu.Menu.Add(0, 0, 0, "Yes");
+            popupMenu.Menu.Add(0, 1, 0, "No");
             // The menu resource is inflated after the two items are added, so its entries appear
             // together with "Yes" and "No".
-            menu1.Inflate(Resource.Menu.example_popup);
-            menu1.MenuItemClick += (s1, arg1) =>
+            popupMenu.Inflate(Resource.Menu.example_popup);
+            popupMenu.MenuItemClick += (s1, arg1) =>
             {
                 System.Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
                 // Whichever title is picked becomes the inNetwork filter text that the search
                 // sends.
                 etClaimHistoryPrepaid.Text = arg1.Item.TitleFormatted.ToString();
             };
-            menu1.DismissEvent += (s2, arg2) =>
+            popupMenu.DismissEvent += (s2, arg2) =>
             {
                 System.Console.WriteLine("menu dismissed");
             };
-            menu1.Show();
+            popupMenu.Show();
         }
 
         private void etClaimHistoryDOSTo_Click(object sender, EventArgs e)
