@@ -102,13 +102,13 @@ namespace IxteRel
                 };
                 view.FindViewById<Button>(Resource.Id.btnEdit).Click += (sender, e) =>
                 {
-                    var editIntentinstance = new Intent(Context, typeof(AddNewCard));
+                    var editIntent = new Intent(Context, typeof(AddNewCard));
                     // The edit screen receives the whole card list as JSON plus the selected
                     // card's InsuredPaymentSettingRID as a separate extra.
-                    editIntentinstance.PutExtra("CardDetails",JsonConvert.SerializeObject(DataList));
-                    editIntentinstance.PutExtra("EditCardRID",JsonConvert.SerializeObject(DataList[CurrentGroupPosition].InsuredPaymentSettingRID));
+                    editIntent.PutExtra("CardDetails",JsonConvert.SerializeObject(DataList));
+                    editIntent.PutExtra("EditCardRID",JsonConvert.SerializeObject(DataList[CurrentGroupPosition].InsuredPaymentSettingRID));
 
-                    Context.StartActivity(editIntentinstance);
+                    Context.StartActivity(editIntent);
                 };
             }
             return view;
@@ -319,8 +319,8 @@ namespace IxteRel
          private void ShowAlert(string title, string alertMsg, bool IsOperationDone)
         {
             try {
-                var alertDialog = new AlertDialog.Builder(Context);
-                customAlertDialog = alertDialog.Create();
+                var builder = new AlertDialog.Builder(Context);
+                customAlertDialog = builder.Create();
                 customAlertDialog.SetTitle(title);
                 customAlertDialog.SetMessage(alertMsg);
                 customAlertDialog.SetCanceledOnTouchOutside(false);

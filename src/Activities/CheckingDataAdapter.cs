@@ -53,7 +53,7 @@ namespace IxteRel.Activities
             row.FindViewById<TextView>(Resource.Id.tvPaymentMethodRowTitle).Text = DataList[groupPosition].Description;
 
             // Toggle indicators for item expanded/hidden                
-            ImageView arrowImageView = (ImageView)row.FindViewById<ImageView>(Resource.Id.imageView1);
+            ImageView arrowImageView = row.FindViewById<ImageView>(Resource.Id.imageView1);
             if (isExpanded)
             {
                 arrowImageView.SetImageResource(Resource.Drawable.down_collapse_arrow);
@@ -63,7 +63,7 @@ namespace IxteRel.Activities
                 arrowImageView.SetImageResource(Resource.Drawable.right_collapse_arrow);
             }
 
-            ImageView defaultImageView = (ImageView)row.FindViewById<ImageView>(Resource.Id.imgDefaultCard);
+            ImageView defaultImageView = row.FindViewById<ImageView>(Resource.Id.imgDefaultCard);
             // The default marker icon is shown only for the account flagged as default.
             if (DataList[groupPosition].DefaultCard)
             {
@@ -91,8 +91,8 @@ namespace IxteRel.Activities
             row.FindViewById<TextView>(Resource.Id.tvRoutingNumber).Text = maskData(DataList[groupPosition].RoutingNumber);
             row.FindViewById<TextView>(Resource.Id.tvAccountNumber).Text = DataList[groupPosition].AccountNumber;
 
-            Button setDefault = (Button)row.FindViewById<Button>(Resource.Id.setDefault);
-            Button delete = (Button)row.FindViewById<Button>(Resource.Id.Delete);
+            Button setDefault = row.FindViewById<Button>(Resource.Id.setDefault);
+            Button delete = row.FindViewById<Button>(Resource.Id.Delete);
 
             // Handlers are added only to a newly inflated row, so a recycled row keeps one each;
             // they act on the expanded group, the only one whose row is shown.
@@ -118,9 +118,7 @@ namespace IxteRel.Activities
         /// </summary>
         public string maskData(string currentValue)
         {
-            string result = null;
-            result = currentValue.Substring(currentValue.Length - 4);
-            return result;
+            return currentValue.Substring(currentValue.Length - 4);
         }
 
         public async void DeleteCard(int groupPosition)
