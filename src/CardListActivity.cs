@@ -24,7 +24,7 @@ namespace IxteRel
         ExpandableListView listView;
         string insuredRID;
         Dictionary<string, string> memberDetails;
-        ImageView txtCardCancel;
+        ImageView ivCardCancel;
         TextView tvAddCard;
         TextView tvCardNoRecord;
         protected override void OnCreate(Bundle bundle)
@@ -37,7 +37,7 @@ namespace IxteRel
             memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(prefs.GetString("MemberDetails", ""));
             insuredRID = memberDetails["InsuredRid"].ToString();
 
-            txtCardCancel = FindViewById<ImageView>(Resource.Id.tvCardCancel);
+            ivCardCancel = FindViewById<ImageView>(Resource.Id.tvCardCancel);
             tvCardNoRecord = FindViewById<TextView>(Resource.Id.tvCardNoRecord);
             tvAddCard = FindViewById<TextView>(Resource.Id.tvAddCard);
             listView = FindViewById<ExpandableListView>(Resource.Id.cardExpListView);
@@ -47,13 +47,13 @@ namespace IxteRel
 
             tvAddCard.Click += delegate (object sender, EventArgs e)
             {
-                var detailsPage = new Intent(this, typeof(AddNewCard));
+                var addCardPage = new Intent(this, typeof(AddNewCard));
                 // The add screen checks the new description against this list.
-                detailsPage.PutExtra("CardDetails", JsonConvert.SerializeObject(myCards));
-                this.StartActivity(detailsPage);
+                addCardPage.PutExtra("CardDetails", JsonConvert.SerializeObject(myCards));
+                this.StartActivity(addCardPage);
             };
 
-            txtCardCancel.Click += delegate (object sender, EventArgs e)
+            ivCardCancel.Click += delegate (object sender, EventArgs e)
             {
                 Finish();
             };
@@ -62,9 +62,9 @@ namespace IxteRel
 
             if (!termsConditionsAccepted.Equals(true))
             {
-                Intent termsCondtion = new Intent(this, typeof(TermsConditionActivity));
-                termsCondtion.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(termsCondtion, 0);
+                Intent termsCondition = new Intent(this, typeof(TermsConditionActivity));
+                termsCondition.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsCondition, 0);
             }
         }
 
@@ -110,8 +110,7 @@ namespace IxteRel
                 }
                 else
                 {
-                    CardInformation cardInformation = new CardInformation();
-                    cardInformation = JsonConvert.DeserializeObject<CardInformation>(stringContent);
+                    CardInformation cardInformation = JsonConvert.DeserializeObject<CardInformation>(stringContent);
                     // A reply without a card list counts as no cards.
                     myCards = cardInformation.creditCard ?? new List<CreditCard>();
                     StopProgress(progressDialog);

@@ -30,11 +30,11 @@ namespace IxteRel
     [Activity(Label = "Simplicity", MainLauncher = false, ScreenOrientation = ScreenOrientation.Portrait, Theme = "@android:style/Theme.Holo.Light.NoActionBar", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class CheckListActivity : CustomBaseActivity
     {
-        List<Echeck> myCards;
+        List<Echeck> myChecks;
         ExpandableListView listView;
         string insuredRID;
         Dictionary<string, string> memberDetails;
-        ImageView txtCheckCancel;
+        ImageView ivCheckCancel;
         TextView txtAddCheck;
         TextView tvCheckNoRecord;
         protected override void OnCreate(Bundle bundle)
@@ -47,7 +47,7 @@ namespace IxteRel
             memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(prefs.GetString("MemberDetails", ""));
             insuredRID = memberDetails["InsuredRid"].ToString();
 
-            txtCheckCancel = FindViewById<ImageView>(Resource.Id.checkBackButton);
+            ivCheckCancel = FindViewById<ImageView>(Resource.Id.checkBackButton);
             tvCheckNoRecord = FindViewById<TextView>(Resource.Id.tvCheckNoRecord);
             txtAddCheck = FindViewById<TextView>(Resource.Id.txtAddCheck);
             listView = FindViewById<ExpandableListView>(Resource.Id.expandCheckingListView);
@@ -57,14 +57,14 @@ namespace IxteRel
 
             txtAddCheck.Click += delegate (object sender, EventArgs e)
             {
-                var detailstPage = new Intent(this, typeof(AddChecking));
+                var addCheckPage = new Intent(this, typeof(AddChecking));
                 // Passes the current account list as JSON. While a load is running this is an
                 // empty list.
-                detailstPage.PutExtra("CheckDetails", JsonConvert.SerializeObject(myCards));
-                this.StartActivity(detailstPage);
+                addCheckPage.PutExtra("CheckDetails", JsonConvert.SerializeObject(myChecks));
+                this.StartActivity(addCheckPage);
             };
 
-            txtCheckCancel.Click += delegate (object sender, EventArgs e)
+            ivCheckCancel.Click += delegate (object sender, EventArgs e)
             {
                 Finish();
             };
@@ -73,9 +73,9 @@ namespace IxteRel
 
             if (!termsConditionsAccepted.Equals(true))
             {
-                Intent termsCondtion = new Intent(this, typeof(TermsConditionActivity));
-                termsCondtion.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(termsCondtion, 0);
+                Intent termsCondition = new Intent(this, typeof(TermsConditionActivity));
+                termsCondition.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsCondition, 0);
             }
         }
 
@@ -110,7 +110,7 @@ namespace IxteRel
             createUserDetails.Add("InsuredRid", insuredRID);
             // Reset before the request, so a failed or empty load leaves an empty list rather than
             // older data.
-            myCards = new List<Echeck>();
+            myChecks = new List<Echeck>();
 
             var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
@@ -127,15 +127,14 @@ namespace IxteRel
                 }
                 else
                 {
-                    CardInformation cardInformation = new CardInformation();
-                    cardInformation = JsonConvert.DeserializeObject<CardInformation>(stringContent);
-                    myCards = cardInformation.echeck;
+                    CardInformation cardInformation = JsonConvert.DeserializeObject<CardInformation>(stringContent);
+                    myChecks = cardInformation.echeck;
                     StopProgress(progressDialog);
                     // With zero accounts, the no-record label is shown over an empty adapter.
-                    if (myCards.Count > 0)
+                    if (myChecks.Count > 0)
                     {
                         tvCheckNoRecord.Visibility = ViewStates.Gone;
-                        listView.SetAdapter(new CheckingDataAdapter(this, myCards, memberDetails));
+                        listView.SetAdapter(new CheckingDataAdapter(this, myChecks, memberDetails));
                     }
                     else
                     {
