@@ -81,30 +81,30 @@ namespace IxteRel
                 // reached when every field is filled and well-formed.
                 if (this.validateMandatoryFields() && this.isAccountDetailsValidated())
                 {
-                    var paramenters = new Dictionary<string, string>();
+                    var parameters = new Dictionary<string, string>();
 
-                    paramenters.Add("AccountNumber", AddCheckingBankAccountNumber.Text);
-                    paramenters.Add("BankName", AddCheckingBankName.Text);
+                    parameters.Add("AccountNumber", AddCheckingBankAccountNumber.Text);
+                    parameters.Add("BankName", AddCheckingBankName.Text);
                     // These lookups throw KeyNotFoundException if the stored member details lack
                     // the key.
-                    paramenters.Add("InsuredRID", memberDetails["InsuredRid"]);
-                    paramenters.Add("IsActive", Convert.ToString(true));
-                    paramenters.Add("NameOnCard", AddCheckingNameOnAccount.Text);
-                    paramenters.Add("PaymentMethod", "Check Payment");
-                    paramenters.Add("RoutingNumber", AddCheckingBankRoutingNumber.Text);
-                    paramenters.Add("SavedMode", Convert.ToString(true));
+                    parameters.Add("InsuredRID", memberDetails["InsuredRid"]);
+                    parameters.Add("IsActive", Convert.ToString(true));
+                    parameters.Add("NameOnCard", AddCheckingNameOnAccount.Text);
+                    parameters.Add("PaymentMethod", "Check Payment");
+                    parameters.Add("RoutingNumber", AddCheckingBankRoutingNumber.Text);
+                    parameters.Add("SavedMode", Convert.ToString(true));
                     // The server receives "True" or "False"; any text other than exactly "Yes",
                     // including an empty field, is sent as "False".
-                    paramenters.Add("IsHSA", IsHSATextView.Text == "Yes" ? "True" : "False");
-                    paramenters.Add("Description", AddCheckingDescription.Text);
-                    paramenters.Add("LastName", memberDetails["LastName"]);
-                    paramenters.Add("emailAddress", memberDetails["emailaddress"]);
-                    paramenters.Add("FirstName", memberDetails["FirstName"]);
-                    paramenters.Add("ModifiedBy", memberDetails["userName"]);
+                    parameters.Add("IsHSA", IsHSATextView.Text == "Yes" ? "True" : "False");
+                    parameters.Add("Description", AddCheckingDescription.Text);
+                    parameters.Add("LastName", memberDetails["LastName"]);
+                    parameters.Add("emailAddress", memberDetails["emailaddress"]);
+                    parameters.Add("FirstName", memberDetails["FirstName"]);
+                    parameters.Add("ModifiedBy", memberDetails["userName"]);
 
                     // Saving happens in two steps: the routing number is validated first, and only
                     // on a "Success" of "True" is the same dictionary posted to save the account.
-                    makeAPICallValidateRoutingNumber(paramenters);
+                    makeAPICallValidateRoutingNumber(parameters);
                 }
             };
 
@@ -131,7 +131,7 @@ namespace IxteRel
                 menu.MenuItemClick += (s1, arg1) =>
                 {
                     System.Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
-                    IsHSATextView.Text = (arg1.Item.TitleFormatted).ToString();
+                    IsHSATextView.Text = arg1.Item.TitleFormatted.ToString();
                 };
                 menu.DismissEvent += (s2, arg2) =>
                 {
@@ -149,9 +149,9 @@ namespace IxteRel
             bool termsAccepted = sharedPreferences.GetBoolean("TermsConditionsAccepted", false);
             if (!termsAccepted)
             {
-                Intent intent1 = new Intent(this, typeof(TermsConditionActivity));
-                intent1.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(intent1, 0);
+                Intent termsIntent = new Intent(this, typeof(TermsConditionActivity));
+                termsIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsIntent, 0);
             }
         }
 

@@ -59,9 +59,9 @@ namespace IxteRel
             };
             if (!prefs.GetBoolean("TermsConditionsAccepted", false))
             {
-                Intent dataActivity = new Intent(this, typeof(TermsConditionActivity));
-                dataActivity.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(dataActivity, 0);
+                Intent termsIntent = new Intent(this, typeof(TermsConditionActivity));
+                termsIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsIntent, 0);
 
             }
         }
@@ -76,16 +76,16 @@ namespace IxteRel
 
         private void GoToMyCardInfo()
         {
-            Intent navPayments = new Intent(this, typeof(CardListActivity));
-            navPayments.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-            StartActivity(navPayments);
+            Intent navCards = new Intent(this, typeof(CardListActivity));
+            navCards.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+            StartActivity(navCards);
         }
 
         private void GoToCheckInfo()
         {
-            Intent navProfile = new Intent(this, typeof(CheckListActivity));
-            navProfile.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-            StartActivity(navProfile);
+            Intent navChecks = new Intent(this, typeof(CheckListActivity));
+            navChecks.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+            StartActivity(navChecks);
         }
 
         private void GoToMyProfile()
