@@ -33,8 +33,8 @@ namespace IxteRel
         private EditText IsHSATextView;
         private long editCardRID;
         private CreditCard editCard;
-        private int EditexpMonth = 0;
-        private int EditexpYear = 0;
+        private int editExpMonth = 0;
+        private int editExpYear = 0;
         private Dictionary<string, string> memberDetails;
         protected override void OnCreate(Bundle bundle)
         {
@@ -134,19 +134,19 @@ namespace IxteRel
                     Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
 
                     AESEcryptor aesEcryptor = new AESEcryptor();
-                    string rInitVector = AESEcryptor.GenerateRandomIV(16);
-                    string rFrase = AESEcryptor.getHashSha256("YOUR_ENCRYPTION_PASSPHRASE", 31);
+                    string initVector = AESEcryptor.GenerateRandomIV(16);
+                    string encryptionKey = AESEcryptor.getHashSha256("YOUR_ENCRYPTION_PASSPHRASE", 31);
 
-                    dataDictionary.Add("BillingAddress1", aesEcryptor.encrypt(etBillingAddressLine1.Text, rFrase, rInitVector));
-                    dataDictionary.Add("BillingAddress2", aesEcryptor.encrypt(etBillingAddressLine2.Text, rFrase, rInitVector));
-                    dataDictionary.Add("BillingCity", aesEcryptor.encrypt(etCity.Text, rFrase, rInitVector));
-                    dataDictionary.Add("BillingState", aesEcryptor.encrypt(string.Format(Convert.ToString(etState.Text[0]) + Convert.ToString(etState.Text[1])), rFrase, rInitVector));
-                    dataDictionary.Add("BillingZip", aesEcryptor.encrypt(etZip.Text, rFrase, rInitVector));
-                    dataDictionary.Add("CVC", aesEcryptor.encrypt(etCardCVC.Text, rFrase, rInitVector));
-                    dataDictionary.Add("CardNumber", aesEcryptor.encrypt(etCardNumber.Text, rFrase, rInitVector));
-                    dataDictionary.Add("ExpirationDate", aesEcryptor.encrypt(string.Format(Convert.ToString(_date.Month) + "/" + Convert.ToString(_date.Year)), rFrase, rInitVector));
-                    dataDictionary.Add("NameOnCard", aesEcryptor.encrypt(etNameOnCard.Text, rFrase, rInitVector));
-                    dataDictionary.Add("Description", aesEcryptor.encrypt(etDescription.Text, rFrase, rInitVector));
+                    dataDictionary.Add("BillingAddress1", aesEcryptor.encrypt(etBillingAddressLine1.Text, encryptionKey, initVector));
+                    dataDictionary.Add("BillingAddress2", aesEcryptor.encrypt(etBillingAddressLine2.Text, encryptionKey, initVector));
+                    dataDictionary.Add("BillingCity", aesEcryptor.encrypt(etCity.Text, encryptionKey, initVector));
+                    dataDictionary.Add("BillingState", aesEcryptor.encrypt(string.Format(Convert.ToString(etState.Text[0]) + Convert.ToString(etState.Text[1])), encryptionKey, initVector));
+                    dataDictionary.Add("BillingZip", aesEcryptor.encrypt(etZip.Text, encryptionKey, initVector));
+                    dataDictionary.Add("CVC", aesEcryptor.encrypt(etCardCVC.Text, encryptionKey, initVector));
+                    dataDictionary.Add("CardNumber", aesEcryptor.encrypt(etCardNumber.Text, encryptionKey, initVector));
+                    dataDictionary.Add("ExpirationDate", aesEcryptor.encrypt(string.Format(Convert.ToString(_date.Month) + "/" + Convert.ToString(_date.Year)), encryptionKey, initVector));
+                    dataDictionary.Add("NameOnCard", aesEcryptor.encrypt(etNameOnCard.Text, encryptionKey, initVector));
+                    dataDictionary.Add("Description", aesEcryptor.encrypt(etDescription.Text, encryptionKey, initVector));
                     dataDictionary.Add("InsuredRID", memberDetails["InsuredRid"]);
                     dataDictionary.Add("IsHSA", IsHSATextView.Text == "Yes" ? "True" : "False");
                     dataDictionary.Add("IsActive", Convert.ToString(true));
@@ -235,12 +235,11 @@ namespace IxteRel
         {
             ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
             HttpResponseMessage memberAccountSettingsResponseMessage = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://view.member-portal.example/simplicityapi/api/MemberAccountSettings/MemberNewCard");
-            var statusCode = (int)memberAccountSettingsResponseMessage.StatusCode;
 
-            switch (statusCode)
+            switch (memberAccountSettingsResponseMessage.StatusCode)
             {
 
-                case 200:
+                case System.Net.HttpStatusCode.OK:
                     var memberAccountSettingsResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(memberAccountSettingsResponseMessage.Content.ReadAsStringAsync().Result);
                     StopProgress(progressDialog);
                     if (memberAccountSettingsResponse != null)
@@ -272,7 +271,7 @@ namespace IxteRel
                     }
 
                     break;
-                case 401:
+                case System.Net.HttpStatusCode.Unauthorized:
                     StopProgress(progressDialog);
                     NavigateToLoginScreen();
                     break;
@@ -285,33 +284,32 @@ namespace IxteRel
         private async void makeStripeApiToSaveNewCard(Dictionary<string, string> dataDictionary)
         {
             ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-            HttpResponseMessage memberAccountSettingsResponseMessage = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://gateway.payments.example/paymentgateway/api/Payment/MemberNewCardStripeDetails");
-            var statusCode = (int)memberAccountSettingsResponseMessage.StatusCode;
+            HttpResponseMessage stripeResponseMessage = await ServicePostDetails.ServiceSecurePostAPIData(dataDictionary, "https://gateway.payments.example/paymentgateway/api/Payment/MemberNewCardStripeDetails");
 
-            switch (statusCode)
+            switch (stripeResponseMessage.StatusCode)
             {
 
-                case 200:
-                    var memberAccountSettingsResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(memberAccountSettingsResponseMessage.Content.ReadAsStringAsync().Result);
+                case System.Net.HttpStatusCode.OK:
+                    var stripeResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(stripeResponseMessage.Content.ReadAsStringAsync().Result);
                     StopProgress(progressDialog);
 
-                    if (memberAccountSettingsResponse != null)
+                    if (stripeResponse != null)
                     {
-                        if (memberAccountSettingsResponse["errorBrief"].Equals("Success", StringComparison.OrdinalIgnoreCase))
+                        if (stripeResponse["errorBrief"].Equals("Success", StringComparison.OrdinalIgnoreCase))
                         {
-                            memberAccountSettingsResponse["CVC"] = null;
-                            makeSimplicityApiCallToSaveNewCard(memberAccountSettingsResponse);
+                            stripeResponse["CVC"] = null;
+                            makeSimplicityApiCallToSaveNewCard(stripeResponse);
                           
                         }
                         else
                         {
-                            ShowAlert("Error !", memberAccountSettingsResponse["errorBrief"]);
+                            ShowAlert("Error !", stripeResponse["errorBrief"]);
                         }
                       
                     }
 
                     break;
-                case 401:
+                case System.Net.HttpStatusCode.Unauthorized:
                     StopProgress(progressDialog);
                     NavigateToLoginScreen();
                     break;
@@ -331,10 +329,10 @@ namespace IxteRel
             etCardCVC.Text = string.Empty; // Do not populate CVC
             etCardNumber.Text = string.Empty; // Do not populate CardNumber
             etNameOnCard.Text = editCardDetail.Name;
-            EditexpMonth = Convert.ToInt32(editCardDetail.ExpirationDate.Substring(0, editCardDetail.ExpirationDate.IndexOf("/")));
-            EditexpYear = Convert.ToInt32("20" + editCardDetail.ExpirationDate.Substring(editCardDetail.ExpirationDate.IndexOf("/") + 1));
-            etExpirationDate.Text = EditexpMonth + "/" + EditexpYear;
-            _date = new DateTime(EditexpYear, EditexpMonth, 1);
+            editExpMonth = Convert.ToInt32(editCardDetail.ExpirationDate.Substring(0, editCardDetail.ExpirationDate.IndexOf("/")));
+            editExpYear = Convert.ToInt32("20" + editCardDetail.ExpirationDate.Substring(editCardDetail.ExpirationDate.IndexOf("/") + 1));
+            etExpirationDate.Text = editExpMonth + "/" + editExpYear;
+            _date = new DateTime(editExpYear, editExpMonth, 1);
             etNameOnCard.Text = editCardDetail.Name;
             etDescription.Text = editCardDetail.Description;
             if (editCardDetail.IsHSA == "True")
@@ -480,9 +478,9 @@ namespace IxteRel
         }
         protected override Dialog OnCreateDialog(int id)
         {
-            if (EditexpMonth != 0)
+            if (editExpMonth != 0)
             {
-                return new Android.App.DatePickerDialog(this, HandleDateSet, EditexpYear, EditexpMonth - 1, DateTime.DaysInMonth(EditexpYear, EditexpMonth));
+                return new Android.App.DatePickerDialog(this, HandleDateSet, editExpYear, editExpMonth - 1, DateTime.DaysInMonth(editExpYear, editExpMonth));
             }
             else
             {
