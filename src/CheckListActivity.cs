@@ -17,7 +17,7 @@ using System.Net.Http;
 using System.Text;
 using IxteRel.Models;
 using Newtonsoft.Json;
-using Refractored.PagerSlidingTabStrip;
+using com.refractored;
 using System.Collections.Generic;
 using Android.Graphics.Pdf;
 

@@ -21,7 +21,7 @@ using IxteRel.Helper;
 using System.Net.Http;
 using Android.Graphics.Pdf;
 using static IxteRel.DocumentViewerActivity;
-using Refractored.PagerSlidingTabStrip;
+using com.refractored;
 using Android.Support.Design.Widget;
 using System.Windows;
 using Android.Support.V4.Widget;

@@ -21,7 +21,7 @@ using System.Net.Http;
 using Android.Support.V4.Widget;
 using Android.Graphics.Pdf;
 using static IxteRel.DocumentViewerActivity;
-using Refractored.PagerSlidingTabStrip;
+using com.refractored;
 using Android.Support.Design.Widget;
 using System.Windows;
 

@@ -26,8 +26,3 @@ namespace com.refractored
             string.Join(" | ", Titles.Select((t, i) => i == Pager.CurrentItem ? "[" + t + "]" : t));
     }
 }
-
-namespace Refractored.PagerSlidingTabStrip
-{
-    public static class StandInMarker { }
-}
