@@ -197,8 +197,8 @@ namespace IxteRel
 				return true;
 			case Resource.Id.action_refresh:
 				{
-					var x = (ConnectivityManager)GetSystemService(Context.ConnectivityService);
-					NetworkInfo activeNetworkInfo = x.ActiveNetworkInfo;
+					var connectivityManager = (ConnectivityManager)GetSystemService(Context.ConnectivityService);
+					NetworkInfo activeNetworkInfo = connectivityManager.ActiveNetworkInfo;
 					string isNetAvailable = "NO";
 					if (activeNetworkInfo != null && activeNetworkInfo.IsConnected)
 					{
@@ -230,20 +230,17 @@ namespace IxteRel
 			string strPwdIV = AESEcryptor.GenerateRandomIV(16);
 			string strPwdKey = AESEcryptor.getHashSha256("<secret-key>", 31);
 
-			HttpResponseMessage responseMessage;
-
-			LoginDetails testObjLogin = new LoginDetails
+			LoginDetails loginDetails = new LoginDetails
 			{
 				UserName =memberDetails["userName"],
 				UserPassword = objEnc.encrypt(memberDetails["Password"],strPwdKey, strPwdIV)
 			};
 
-			responseMessage = await ServicePostDetails.ServiceSecurePostAPIData(testObjLogin,"https://api.example/simplicityapi/api/MemberDefault/MemberLoginDetails");
+			HttpResponseMessage responseMessage = await ServicePostDetails.ServiceSecurePostAPIData(loginDetails,"https://api.example/simplicityapi/api/MemberDefault/MemberLoginDetails");
 
-			if ((int)responseMessage.StatusCode == 200)
+			if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK)
 			{
-				Dictionary<string, string> objMemberDetails  = new Dictionary<string, string>();
-				objMemberDetails=JsonConvert.DeserializeObject<Dictionary<string, string>>(responseMessage.Content.ReadAsStringAsync().Result);
+				Dictionary<string, string> objMemberDetails=JsonConvert.DeserializeObject<Dictionary<string, string>>(responseMessage.Content.ReadAsStringAsync().Result);
 
 				if(objMemberDetails!=null)
 				{
@@ -258,7 +255,7 @@ namespace IxteRel
 
 
 			}
-			else if((int)responseMessage.StatusCode == 401){
+			else if(responseMessage.StatusCode == System.Net.HttpStatusCode.Unauthorized){
 				StopProgress(progress);
 				NavigateToLoginScreen();
 			}
@@ -326,8 +323,8 @@ namespace IxteRel
 		}
 		protected override void OnResume()
 		{            
-			ConnectivityManager x = (ConnectivityManager)GetSystemService(Context.ConnectivityService);
-			NetworkInfo activeNetworkInfo = x.ActiveNetworkInfo;
+			ConnectivityManager connectivityManager = (ConnectivityManager)GetSystemService(Context.ConnectivityService);
+			NetworkInfo activeNetworkInfo = connectivityManager.ActiveNetworkInfo;
 			string isNetAvailable = "NO";
 
 			if (activeNetworkInfo != null && activeNetworkInfo.IsConnected)
