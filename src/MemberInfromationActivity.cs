@@ -95,7 +95,6 @@ namespace IxteRel
 
                     AssignValuesToDictionary();
                     HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(_mProfileInformation, "https://view.example/simplicityapi/api/MemberAccountSettings/ChangePasswordAction");
-                    string strofferdetails = string.Empty;
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         Dictionary<string, string> dictDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
@@ -196,14 +195,14 @@ namespace IxteRel
         private void StopProgress(Android.App.ProgressDialog progressDialog)
         {
             progressDialog.Hide();
-            progressDialog.Dismiss(); ;
+            progressDialog.Dismiss();
         }
         private void AssignValuesToDictionary()
         {
-            AESEcryptor objectAESDemo = new AESEcryptor();
-            string string_iv = AESEcryptor.GenerateRandomIV(16);
+            AESEcryptor encryptor = new AESEcryptor();
+            string iv = AESEcryptor.GenerateRandomIV(16);
             string hashString = AESEcryptor.getHashSha256("YOUR_ENCRYPTION_KEY", 31);
-            _mProfileInformation["NewPassword"] = objectAESDemo.encrypt(etNewPassword.Text, hashString, string_iv);
+            _mProfileInformation["NewPassword"] = encryptor.encrypt(etNewPassword.Text, hashString, iv);
             _mProfileInformation["CurrentPassword"] = etPassword.Text;
             _mProfileInformation["userName"] = memberDetails["userName"];
             _mProfileInformation["FirstName"] = memberDetails["FirstName"];
@@ -250,8 +249,8 @@ namespace IxteRel
         {
             if (m_isAppWentToBg)
             {
-                Intent notificationIntent = new Intent(this, typeof(PasscodeSignInActivity));
-                this.StartActivity(notificationIntent);
+                Intent intent = new Intent(this, typeof(PasscodeSignInActivity));
+                this.StartActivity(intent);
                 m_isAppWentToBg = false;
             }
             base.OnResume();
