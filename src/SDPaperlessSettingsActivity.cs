@@ -57,10 +57,10 @@ namespace IxteRel
             ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(prefs.GetString("MemberDetails", ""));
             headerTitle = FindViewById<TextView>(Resource.Id.headerTitle);
-            var text = String.Format("Notifications will be sent to: {0}.", memberDetails["emailaddress"]);
+            var emailLine = String.Format("Notifications will be sent to: {0}.", memberDetails["emailaddress"]);
             // This text goes through Html.FromHtml, so the <i> tags render as italics and the
             // embedded line breaks count as ordinary HTML whitespace.
-            var summary = "See your <i>SIMPLICITY</i> statements online as soon as they are available. We will email you each month when your online statement is ready. \r\n" + text + " \r\n\r\nHow would you like to receive your <i>SIMPLICITY</i> statements?";
+            var summary = "See your <i>SIMPLICITY</i> statements online as soon as they are available. We will email you each month when your online statement is ready. \r\n" + emailLine + " \r\n\r\nHow would you like to receive your <i>SIMPLICITY</i> statements?";
             headerTitle.TextFormatted = Html.FromHtml(summary);
             backButton = FindViewById<ImageView>(Resource.Id.backButton);
             backButton.Click += delegate (object sender, EventArgs e)
@@ -75,8 +75,8 @@ namespace IxteRel
             termsConditions = FindViewById<RelativeLayout>(Resource.Id.termsConditions);
             txttermsConditions = FindViewById<TextView>(Resource.Id.txtTermsConditions);
 
-            var summaryone = "<b>Terms & Conditions:</b> I have read and accept the Paperless Terms & Conditions. I understand that once I click the \"Save\" button below, I will no longer receive paper statements or documents for this account if I selected online only.";
-            txttermsConditions.TextFormatted = Html.FromHtml(summaryone);
+            var termsSummary = "<b>Terms & Conditions:</b> I have read and accept the Paperless Terms & Conditions. I understand that once I click the \"Save\" button below, I will no longer receive paper statements or documents for this account if I selected online only.";
+            txttermsConditions.TextFormatted = Html.FromHtml(termsSummary);
 
             saveButton = FindViewById<Button>(Resource.Id.save);
 
@@ -99,21 +99,21 @@ namespace IxteRel
                 OptionOnlineMailSelected();
             };
 
-            txttermsConditions.Click += delegate (Object e, EventArgs l)
+            txttermsConditions.Click += delegate (object sender, EventArgs e)
             {
                 ShowTermsAndConditionsPage();
             };
-            disclosurebutton.Click += delegate (Object e, EventArgs l)
+            disclosurebutton.Click += delegate (object sender, EventArgs e)
             {
                 ShowTermsAndConditionsPage();
             };
-            termsConditions.Click += delegate (Object e, EventArgs l)
+            termsConditions.Click += delegate (object sender, EventArgs e)
             {
                 ShowTermsAndConditionsPage();
             };
             // Online only ends paper statements, so saving that choice first asks the member to
             // confirm the terms. The mail option saves straight away.
-            saveButton.Click += async delegate (Object e, EventArgs l)
+            saveButton.Click += async delegate (object sender, EventArgs e)
             {
                 if (selectedValue == "Online Only")
                 {
@@ -131,13 +131,11 @@ namespace IxteRel
 
             // The terms screen is opened for a result. If the member cancels it, OnActivityResult
             // closes this page and the pages below it.
-            bool termsConditionsAccepted = prefs.GetBoolean("TermsConditionsAccepted", false);
-
-            if (!termsConditionsAccepted.Equals(true))
+            if (!prefs.GetBoolean("TermsConditionsAccepted", false))
             {
-                Intent termsCondtion = new Intent(this, typeof(TermsConditionActivity));
-                termsCondtion.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(termsCondtion, 0);
+                Intent termsCondition = new Intent(this, typeof(TermsConditionActivity));
+                termsCondition.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsCondition, 0);
             }
         }
 
@@ -165,21 +163,19 @@ namespace IxteRel
             {
                 // Request body for the notification update. The key names and their casing follow
                 // the service, e.g. "InsuredRID" here against "InsuredRid" in the cached details.
-                Dictionary<string, string> createUserDetails = new Dictionary<string, string>();
-                createUserDetails.Add("InsuredRID", memberDetails["InsuredRid"]);
-                createUserDetails.Add("NotificationFrequency", memberDetails["NotificationFrequency"]);
-                createUserDetails.Add("ReceiveMode", selectedValue);
-                createUserDetails.Add("RequestFrom", "App");
-                createUserDetails.Add("emailAddress", memberDetails["emailaddress"]);
-                createUserDetails.Add("FirstName", memberDetails["FirstName"]);
+                Dictionary<string, string> notificationUpdate = new Dictionary<string, string>();
+                notificationUpdate.Add("InsuredRID", memberDetails["InsuredRid"]);
+                notificationUpdate.Add("NotificationFrequency", memberDetails["NotificationFrequency"]);
+                notificationUpdate.Add("ReceiveMode", selectedValue);
+                notificationUpdate.Add("RequestFrom", "App");
+                notificationUpdate.Add("emailAddress", memberDetails["emailaddress"]);
+                notificationUpdate.Add("FirstName", memberDetails["FirstName"]);
 
-                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(createUserDetails, "https://payments.example/simplicityapi/api/MemberAccountSettings/NotifcationUpdate");
+                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(notificationUpdate, "https://payments.example/simplicityapi/api/MemberAccountSettings/NotifcationUpdate");
 
-                var stringContent = string.Empty;
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    stringContent = await response.Content.ReadAsStringAsync();
-                    apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(stringContent);
+                    apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(await response.Content.ReadAsStringAsync());
                     // The dialog is dismissed as soon as the body is read, before any alert
                     // appears.
                     StopProgress(progressDialog);
@@ -196,9 +192,9 @@ namespace IxteRel
                             ShowAlert("Alert!", "Your preferences have been updated.");
 
                             ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-                            var memberInformation = prefs.Edit();
-                            memberInformation.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-                            memberInformation.Apply();
+                            var editor = prefs.Edit();
+                            editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+                            editor.Apply();
                         }
                         else
                         {
@@ -343,17 +339,15 @@ namespace IxteRel
 
             try
             {
-                Dictionary<string, string> createUserDetails = new Dictionary<string, string>();
-                createUserDetails.Add("Content", "");
-                createUserDetails.Add("FileName", "Paperless Terms And Conditions");
+                Dictionary<string, string> termsRequest = new Dictionary<string, string>();
+                termsRequest.Add("Content", "");
+                termsRequest.Add("FileName", "Paperless Terms And Conditions");
 
-                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(createUserDetails, "https://payments.example/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
+                HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(termsRequest, "https://payments.example/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
 
-                var stringContent = string.Empty;
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
-                    stringContent = await response.Content.ReadAsStringAsync();
-                    apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(stringContent);
+                    apiResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(await response.Content.ReadAsStringAsync());
                     StopProgress(progressDialog);
 
                     if (apiResponse != null)
@@ -440,14 +434,14 @@ namespace IxteRel
             this.StartActivity(home);
             Finish();
 
-            ISharedPreferencesEditor memberInformation = prefs.Edit();
-            memberInformation.PutString("IsAppInBackground", "False");
-            memberInformation.PutString("MemberDetails", string.Empty);
-            memberInformation.PutString("Username", string.Empty);
-            memberInformation.PutString("Password", string.Empty);
-            memberInformation.PutString("IsLogout", "True");
-            memberInformation.PutString("AuthToken", string.Empty);
-            memberInformation.Apply();
+            ISharedPreferencesEditor editor = prefs.Edit();
+            editor.PutString("IsAppInBackground", "False");
+            editor.PutString("MemberDetails", string.Empty);
+            editor.PutString("Username", string.Empty);
+            editor.PutString("Password", string.Empty);
+            editor.PutString("IsLogout", "True");
+            editor.PutString("AuthToken", string.Empty);
+            editor.Apply();
         }
     }
 }

@@ -79,13 +79,11 @@ namespace IxteRel
 
             // If the terms have not been accepted, the terms screen opens for a result, and
             // cancelling it closes this page and the pages below.
-            bool termsConditionsAccepted = prefs.GetBoolean("TermsConditionsAccepted", false);
-
-            if (!termsConditionsAccepted.Equals(true))
+            if (!prefs.GetBoolean("TermsConditionsAccepted", false))
             {
-                Intent termsCondtion = new Intent(this, typeof(TermsConditionActivity));
-                termsCondtion.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(termsCondtion, 0);
+                Intent termsCondition = new Intent(this, typeof(TermsConditionActivity));
+                termsCondition.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsCondition, 0);
             }
         }
 
@@ -110,17 +108,17 @@ namespace IxteRel
         /// </summary>
         void GoToPaperlessSettingsPage()
         {
-            var detailstPage = new Intent(this, typeof(SDPaperlessSettingsActivity));
-            detailstPage.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-            this.StartActivity(detailstPage);
+            var paperlessSettingsPage = new Intent(this, typeof(SDPaperlessSettingsActivity));
+            paperlessSettingsPage.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+            this.StartActivity(paperlessSettingsPage);
 
             Console.WriteLine("GoToPaperlessSettingsPage Row Selected");
         }
         void GoToNewChargesSettingsPage()
         {
-            var detailstPage = new Intent(this, typeof(SDNewChargesActivity));
-            detailstPage.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
-            this.StartActivity(detailstPage);
+            var newChargesPage = new Intent(this, typeof(SDNewChargesActivity));
+            newChargesPage.PutExtra("MemberDetails", JsonConvert.SerializeObject(memberDetails));
+            this.StartActivity(newChargesPage);
             Console.WriteLine("GoToNewChargesSettingsPage");
         }
         /// <summary>
