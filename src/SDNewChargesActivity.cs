@@ -86,28 +86,26 @@ namespace IxteRel
 
             // Sends the chosen option with the member's stored mode, email and name; a missing key
             // in the stored details throws before the request.
-            saveButton.Click += async (e, l) =>
+            saveButton.Click += async (sender, e) =>
             {
 
-                var apicall = new Dictionary<String, String>();
+                var notificationUpdate = new Dictionary<String, String>();
 
-                apicall.Add("InsuredRID", memberDetails["InsuredRid"]);
-                apicall.Add("NotificationFrequency", selectedValue);
-                apicall.Add("ReceiveMode", memberDetails["ReceiveMode"]);
-                apicall.Add("RequestFrom", "App");
-                apicall.Add("emailAddress", memberDetails["emailaddress"]);
-                apicall.Add("FirstName", memberDetails["FirstName"]);
+                notificationUpdate.Add("InsuredRID", memberDetails["InsuredRid"]);
+                notificationUpdate.Add("NotificationFrequency", selectedValue);
+                notificationUpdate.Add("ReceiveMode", memberDetails["ReceiveMode"]);
+                notificationUpdate.Add("RequestFrom", "App");
+                notificationUpdate.Add("emailAddress", memberDetails["emailaddress"]);
+                notificationUpdate.Add("FirstName", memberDetails["FirstName"]);
                 var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
                 try
                 {
-                    HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(apicall, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/NotifcationUpdate");
-                    var r_Json = string.Empty;
+                    HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(notificationUpdate, "https://view.raldanor.com/simplicityapi/api/MemberAccountSettings/NotifcationUpdate");
 
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        r_Json = response.Content.ReadAsStringAsync().Result;
-                        apiResponse = JsonConvert.DeserializeObject<Dictionary<String, String>>(r_Json);
+                        apiResponse = JsonConvert.DeserializeObject<Dictionary<String, String>>(response.Content.ReadAsStringAsync().Result);
                         StopProgress(progressDialog);
                         if (apiResponse != null)
                         {
@@ -120,8 +118,8 @@ namespace IxteRel
                                 StopProgress(progressDialog);
                                 ShowAlert("Alert!", "Your preferences have been updated.");
 
-                                ISharedPreferences contactListLocal = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
-                                ISharedPreferencesEditor editor = contactListLocal.Edit();
+                                ISharedPreferences prefs = Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+                                ISharedPreferencesEditor editor = prefs.Edit();
                                 // Written back so later screens and reopening this one show the new
                                 // choice.
                                 editor.PutString("MemberDetails", JsonConvert.SerializeObject(memberDetails));
@@ -135,7 +133,7 @@ namespace IxteRel
                         }
 
                     }
-                    else if (response.StatusCode == (HttpStatusCode)401)
+                    else if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         StopProgress(progressDialog);
                         NavigateToLoginScreen();
@@ -307,14 +305,14 @@ namespace IxteRel
 
         public void NavigateToLoginScreen()
         {
-            ISharedPreferences IsAppInBackground = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
+            ISharedPreferences prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
 
             Intent login = new Intent(this, typeof(HomeActivity));
 
             this.StartActivity(login);
             Finish();
 
-            ISharedPreferencesEditor editor = IsAppInBackground.Edit();
+            ISharedPreferencesEditor editor = prefs.Edit();
             editor.PutString("IsAppInBackground", "False");
             editor.PutString("MemberDetails", string.Empty);
             editor.PutString("Username", string.Empty);
