@@ -56,8 +56,8 @@ namespace IxteRel
 
             ivBackButton.Click += delegate
             {
-                var manageCardsIntent = new Intent(this, typeof(AutomaticPaymentSetUpActivity));
-                StartActivity(manageCardsIntent);
+                var setUpIntent = new Intent(this, typeof(AutomaticPaymentSetUpActivity));
+                StartActivity(setUpIntent);
                 Finish();
 
             };
@@ -88,7 +88,7 @@ namespace IxteRel
                 // The picked entry is built as number, a hyphen, then description, so splitting at
                 // the first '-' gives the number at index 0 and the whole description, hyphens and
                 // all, at index 1.
-                string[] seperateString = useCardAccountEndingIn.Text.Split(new[] { '-' }, 2);
+                string[] numberAndDescription = useCardAccountEndingIn.Text.Split(new[] { '-' }, 2);
 
                 Dictionary<string, string> dictParameters = new Dictionary<string, string>();
                 Dictionary<string, string> reviewDetails;
@@ -98,79 +98,79 @@ namespace IxteRel
                     // Matching needs both the number and the description, because two saved cards
                     // can end in the same digits; no match leaves the list empty and indexing it
                     // throws.
-                    var selectedlSetPaymentMethod = myCards.creditCard.Where(n => n.cardNumber == seperateString[0] && n.Description == seperateString[1]).ToList();
+                    var matchingCards = myCards.creditCard.Where(n => n.cardNumber == numberAndDescription[0] && n.Description == numberAndDescription[1]).ToList();
 
 
                     // Both the card field and the setting field carry the setting RID rather than
                     // the card number, and the unused account field is sent as null.
-                    dictParameters.Add("CardNumber", Convert.ToString(selectedlSetPaymentMethod[0].InsuredPaymentSettingRID));
+                    dictParameters.Add("CardNumber", Convert.ToString(matchingCards[0].InsuredPaymentSettingRID));
                     dictParameters.Add("AccountNumber", null);
                     dictParameters.Add("Automate", "True");
                     dictParameters.Add("Amount", "True");
                     dictParameters.Add("InsuredRID", memberDetails["InsuredRid"]);
-                    dictParameters.Add("PaymentType", selectedlSetPaymentMethod[0].PaymentType);
-                    dictParameters.Add("InsuredPaymentSettingRID", Convert.ToString(selectedlSetPaymentMethod[0].InsuredPaymentSettingRID));
+                    dictParameters.Add("PaymentType", matchingCards[0].PaymentType);
+                    dictParameters.Add("InsuredPaymentSettingRID", Convert.ToString(matchingCards[0].InsuredPaymentSettingRID));
                     dictParameters.Add("emailAddress", memberDetails["emailaddress"]);
                     dictParameters.Add("FirstName", memberDetails["FirstName"]);
-                    dictParameters.Add("Description", selectedlSetPaymentMethod[0].Description);
-                    dictParameters.Add("AccountEndingIn", selectedlSetPaymentMethod[0].cardNumber);
+                    dictParameters.Add("Description", matchingCards[0].Description);
+                    dictParameters.Add("AccountEndingIn", matchingCards[0].cardNumber);
                     dictParameters.Add("IsPaymentPlanUpdate", "False");
 
                 }
                 else
                 {
 
-                    var selectedlSetPaymentMethod = myCards.echeck.Where(n => n.AccountNumber == seperateString[0] && n.Description == seperateString[1]).ToList();
+                    var matchingAccounts = myCards.echeck.Where(n => n.AccountNumber == numberAndDescription[0] && n.Description == numberAndDescription[1]).ToList();
 
                     dictParameters.Add("CardNumber", null);
-                    dictParameters.Add("AccountNumber", Convert.ToString(selectedlSetPaymentMethod[0].InsuredPaymentSettingRID));
+                    dictParameters.Add("AccountNumber", Convert.ToString(matchingAccounts[0].InsuredPaymentSettingRID));
                     dictParameters.Add("Automate", "True");
                     dictParameters.Add("Amount", "True");
                     dictParameters.Add("InsuredRID", memberDetails["InsuredRid"]);
-                    dictParameters.Add("PaymentType", selectedlSetPaymentMethod[0].PaymentType);
-                    dictParameters.Add("InsuredPaymentSettingRID", Convert.ToString(selectedlSetPaymentMethod[0].InsuredPaymentSettingRID));
+                    dictParameters.Add("PaymentType", matchingAccounts[0].PaymentType);
+                    dictParameters.Add("InsuredPaymentSettingRID", Convert.ToString(matchingAccounts[0].InsuredPaymentSettingRID));
                     dictParameters.Add("emailAddress", memberDetails["emailaddress"]);
                     dictParameters.Add("FirstName", memberDetails["FirstName"]);
-                    dictParameters.Add("Description", selectedlSetPaymentMethod[0].Description);
-                    dictParameters.Add("AccountEndingIn", selectedlSetPaymentMethod[0].AccountNumber);
+                    dictParameters.Add("Description", matchingAccounts[0].Description);
+                    dictParameters.Add("AccountEndingIn", matchingAccounts[0].AccountNumber);
                     dictParameters.Add("IsPaymentPlanUpdate", "False");
                 }
 
 
 
                 reviewDetails = new Dictionary<string, string>();
-                reviewDetails.Add("endingIn", seperateString[0]);
+                reviewDetails.Add("endingIn", numberAndDescription[0]);
                 reviewDetails.Add("isCardOrAccount", SelectPaymentMethod.Text);
                 reviewDetails.Add("dueDate", myCards.DueDate);
-                reviewDetails.Add("cardAccountDescription", seperateString[1]);
+                reviewDetails.Add("cardAccountDescription", numberAndDescription[1]);
                 // The request body is serialized here and carried to the review screen as a string
                 // inside the review dictionary, so the review screen sends exactly what was chosen
                 // on this one.
                 reviewDetails.Add("JsonCall", JsonConvert.SerializeObject(dictParameters));
 
-                var accountActivityIntent = new Intent(this, typeof(AutomaticPaymentReviewDetails));
+                var reviewIntent = new Intent(this, typeof(AutomaticPaymentReviewDetails));
 
-                accountActivityIntent.PutExtra("APReviewDataDictionary", JsonConvert.SerializeObject(reviewDetails));
+                reviewIntent.PutExtra("APReviewDataDictionary", JsonConvert.SerializeObject(reviewDetails));
 
-                StartActivity(accountActivityIntent);
+                StartActivity(reviewIntent);
                 Finish();
 
             };
 
             SelectPaymentMethod.Click += delegate
             {
-                PopupMenu menu1 = new PopupMenu(this, SelectPaymentMethod);
+                PopupMenu methodMenu = new PopupMenu(this, SelectPaymentMethod);
 
-                menu1.Menu.Add(0, 0, 0, "Card Payment");
-                menu1.Menu.Add(0, 1, 0, "Check Payment");
+                methodMenu.Menu.Add(0, 0, 0, "Card Payment");
+                methodMenu.Menu.Add(0, 1, 0, "Check Payment");
 
-                menu1.Inflate(Resource.Menu.popup_menu);
-                menu1.MenuItemClick += (s1, arg1) =>
+                methodMenu.Inflate(Resource.Menu.popup_menu);
+                methodMenu.MenuItemClick += (sender, e) =>
                 {
-                    Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
+                    Console.WriteLine("{0} selected", e.Item.TitleFormatted);
                     // Changing the method clears the chosen card or account, so a card entry can
                     // never be sent as a check account or the other way round.
-                    SelectPaymentMethod.Text = arg1.Item.TitleFormatted.ToString();
+                    SelectPaymentMethod.Text = e.Item.TitleFormatted.ToString();
 
                     if (SelectPaymentMethod.Text == "Card Payment")
                     {
@@ -189,12 +189,12 @@ namespace IxteRel
 
                 };
 
-                menu1.DismissEvent += (s2, arg2) =>
+                methodMenu.DismissEvent += (sender, e) =>
                 {
                     Console.WriteLine("menu dismissed");
                 };
 
-                menu1.Show();
+                methodMenu.Show();
             };
 
             useCardAccountEndingIn.Click += delegate
@@ -233,13 +233,13 @@ namespace IxteRel
                 }
 
                 ccDropDown.Inflate(Resource.Menu.popup_menu);
-                ccDropDown.MenuItemClick += (s1, arg1) =>
+                ccDropDown.MenuItemClick += (sender, e) =>
                 {
-                    Console.WriteLine("{0} selected", arg1.Item.TitleFormatted);
-                    useCardAccountEndingIn.Text = arg1.Item.TitleFormatted.ToString();
+                    Console.WriteLine("{0} selected", e.Item.TitleFormatted);
+                    useCardAccountEndingIn.Text = e.Item.TitleFormatted.ToString();
                 };
 
-                ccDropDown.DismissEvent += (s2, arg2) =>
+                ccDropDown.DismissEvent += (sender, e) =>
                 {
                     Console.WriteLine("menu dismissed");
                 };
@@ -250,28 +250,27 @@ namespace IxteRel
             {
                 if (SelectPaymentMethod.Text == "Check Payment")
                 {
-                    var accountActivityIntent = new Intent(this, typeof(AddChecking));
+                    var addCheckingIntent = new Intent(this, typeof(AddChecking));
                     // The saved entries of the current kind are passed on as JSON so the add
                     // screen has the existing list.
-                    accountActivityIntent.PutExtra("CheckDetails", JsonConvert.SerializeObject(myCards.echeck));
-                    StartActivity(accountActivityIntent);
+                    addCheckingIntent.PutExtra("CheckDetails", JsonConvert.SerializeObject(myCards.echeck));
+                    StartActivity(addCheckingIntent);
                 }
                 else
                 {
-                    var accountActivityIntent = new Intent(this, typeof(AddNewCard));
-                    accountActivityIntent.PutExtra("CardDetails", JsonConvert.SerializeObject(myCards.creditCard));
-                    StartActivity(accountActivityIntent);
+                    var addCardIntent = new Intent(this, typeof(AddNewCard));
+                    addCardIntent.PutExtra("CardDetails", JsonConvert.SerializeObject(myCards.creditCard));
+                    StartActivity(addCardIntent);
                 }
             };
 
             // Terms are checked on every create; if they were never accepted the terms screen
             // opens for a result and the member cannot use this screen until it returns.
-            bool iagreed = prefs.GetBoolean("TermsConditionsAccepted", false);
-            if (!iagreed)
+            if (!prefs.GetBoolean("TermsConditionsAccepted", false))
             {
-                var accountActivityIntent = new Intent(this, typeof(TermsConditionActivity));
-                accountActivityIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(accountActivityIntent, 0);
+                var termsIntent = new Intent(this, typeof(TermsConditionActivity));
+                termsIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsIntent, 0);
             }
         }
 
@@ -279,7 +278,7 @@ namespace IxteRel
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             //Terms and Conditions were declined, so close the activity stack
-            if (resultCode == 0)
+            if (resultCode == Result.Canceled)
             {
                 // Any result other than OK (cancel from Close is 0) finishes every activity in
                 // this task, not just this one.
@@ -398,9 +397,9 @@ namespace IxteRel
         /// </summary>
         private void checkIfAutomaticPayment()
         {
-            var isAutomatic = myCards.creditCard.Where(n => n.Automate == "True").ToList();
+            var automaticCards = myCards.creditCard.Where(n => n.Automate == "True").ToList();
 
-            if (isAutomatic == null || isAutomatic.Count == 0)
+            if (automaticCards == null || automaticCards.Count == 0)
             {
                 var checkPayments = myCards.echeck.Where(n => n.Automate == "True").ToList();
 
@@ -422,8 +421,8 @@ namespace IxteRel
                 return;
             }
 
-            APLastUpdatedLabel.Text = string.Format("Last updated on: {0}", (string.IsNullOrEmpty(isAutomatic[0].ModifiedDate) ? "--" : isAutomatic[0].ModifiedDate));
-            useCardAccountEndingIn.Text = isAutomatic[0].cardNumber + "-" + isAutomatic[0].Description;
+            APLastUpdatedLabel.Text = string.Format("Last updated on: {0}", (string.IsNullOrEmpty(automaticCards[0].ModifiedDate) ? "--" : automaticCards[0].ModifiedDate));
+            useCardAccountEndingIn.Text = automaticCards[0].cardNumber + "-" + automaticCards[0].Description;
             titleUseCardEnding.Text = "Use Card Ending In";
             SelectPaymentMethod.Text = "Card Payment";
             EnterNewCardInfor.Text = "Enter New Card Information";
@@ -435,8 +434,8 @@ namespace IxteRel
             // asynchronously, so the next screen may still read the old values for a moment.
             var prefs = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
 
-            var accountActivityIntent = new Intent(this, typeof(HomeActivity));
-            StartActivity(accountActivityIntent);
+            var homeIntent = new Intent(this, typeof(HomeActivity));
+            StartActivity(homeIntent);
             Finish();
 
             var prefEditor = prefs.Edit();
