@@ -58,9 +58,9 @@ namespace IxteRel
             };
             if (!prefs.GetBoolean("TermsConditionsAccepted", false))
          {
-            Intent dataActivity = new Intent(this, typeof(TermsConditionActivity));
-            dataActivity.PutExtra("Insured", memberDetails["InsuredRid"]);
-            StartActivityForResult(dataActivity, 0);
+            Intent termsIntent = new Intent(this, typeof(TermsConditionActivity));
+            termsIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
+            StartActivityForResult(termsIntent, 0);
          }
         }
 
@@ -96,12 +96,12 @@ namespace IxteRel
         base.OnResume();
           
             ProgressDialog progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
-            Dictionary<string, string> json = new Dictionary<string, string>();
-            json.Add("insuredRid", memberDetails["InsuredRid"]);
-            var response = await ServicePostDetails.ServiceSecurePostAPIData(json, "https://api.simplicity.example/simplicityapi/api/MemberProfile/InsuredSummary");
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            parameters.Add("insuredRid", memberDetails["InsuredRid"]);
+            var response = await ServicePostDetails.ServiceSecurePostAPIData(parameters, "https://api.simplicity.example/simplicityapi/api/MemberProfile/InsuredSummary");
             var result = string.Empty;
             AccountSummary accountSummaryDetails;
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 result = response.Content.ReadAsStringAsync().Result;
                 accountSummaryDetails = JsonConvert.DeserializeObject<AccountSummary>(result);
@@ -112,7 +112,7 @@ namespace IxteRel
                  }
                 
             }
-            else if ((int)response.StatusCode == 401)
+            else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
                 StopProgress(progressDialog);
                 NavigateToLoginScreen();
