@@ -52,12 +52,12 @@ namespace IxteRel
                 DataHelper.checkForNegativeValueReturnZero(Convert.ToDouble(newMinValue)), DataHelper.checkForMinimumDate(paymentDueDate));
             txtPaymentPlanAuthTNCmsg.Text = "By tapping Authorize, I agree to the";
 
-            ivBackButton.Click += (e, l) =>
+            ivBackButton.Click += (sender, e) =>
             {
                 Finish();
             };
 
-            txtPaymentPlanAuthTNC.Click += async (e, l) =>
+            txtPaymentPlanAuthTNC.Click += async (sender, e) =>
             {
                 var parameters = new Dictionary<string, string>();
                 parameters.Add("Content", "");

@@ -91,7 +91,7 @@ namespace IxteRel
                 summaryTotalAmountBalance = FindViewById<TextView>(Resource.Id.tv_totalBalance_payment);
 
                 // TERMS AND CONDITIONS
-                summaryTermsConditions.Click += async (e, l) =>
+                summaryTermsConditions.Click += async (sender, e) =>
                 {
                     var parameters = new Dictionary<string, string>();
 
@@ -100,7 +100,6 @@ namespace IxteRel
 
                     var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
                     HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(parameters, "https://api.payments.example/simplicityapi/api/MemberAccountSettings/PaperlessTerms");
-                    String result = String.Empty; 
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         Dictionary<string, string> res = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Content.ReadAsStringAsync().Result);
@@ -149,7 +148,7 @@ namespace IxteRel
 
             // back page
             ivBackButton = FindViewById<ImageView>(Resource.Id.backButtonToolbar);
-            ivBackButton.Click += (e,l)=>
+            ivBackButton.Click += (sender, e) =>
             {
                 Finish();
             };
@@ -157,7 +156,7 @@ namespace IxteRel
 
             // enroll button
             enrollButton = FindViewById<Button>(Resource.Id.btn_enroll_payment);
-            enrollButton.Click += (e, l) =>
+            enrollButton.Click += (sender, e) =>
             {
                 // Without a summary (its fetch failed) there is no minimum to carry on.
                 if (summaryResponse == null)
@@ -165,12 +164,12 @@ namespace IxteRel
                     ShowAlert("Error!", "Network Error, Please try again in a few moments.");
                     return;
                 }
-                Intent yourIntent = new Intent(this, typeof(PaymentPlanAuthActivity));
+                Intent authIntent = new Intent(this, typeof(PaymentPlanAuthActivity));
                 // The plan authorization screen receives the minimum payment as a string and the
                 // due date as stored in the summary.
-                yourIntent.PutExtra("NewMin", Convert.ToString(summaryResponse.NewMin));
-                yourIntent.PutExtra("DueDate", summaryResponse.DueDate);
-                this.StartActivity(yourIntent);
+                authIntent.PutExtra("NewMin", Convert.ToString(summaryResponse.NewMin));
+                authIntent.PutExtra("DueDate", summaryResponse.DueDate);
+                this.StartActivity(authIntent);
                 // This screen is finished, so returning from authorization does not land here.
                 Finish();
             };
@@ -182,9 +181,9 @@ namespace IxteRel
             // terms screen first. The outcome is handled in OnActivityResult.
             if (!appPrefs.GetBoolean("TermsConditionsAccepted", false))
             {
-                Intent yourIntent = new Intent(this, typeof(TermsConditionActivity));
-                yourIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
-                StartActivityForResult(yourIntent, 0);
+                Intent termsIntent = new Intent(this, typeof(TermsConditionActivity));
+                termsIntent.PutExtra("Insured", memberDetails["InsuredRid"]);
+                StartActivityForResult(termsIntent, 0);
             }
         }
 
