@@ -65,7 +65,7 @@ namespace IxteRel
             rlAutoPaySetup = FindViewById<RelativeLayout>(Resource.Id.rlAutoPaySetup);
 
             ivAutoPaymentBack = FindViewById<ImageView>(Resource.Id.ivAPBack);
-            ivAutoPaymentBack.Click += delegate (object e, EventArgs l)
+            ivAutoPaymentBack.Click += delegate (object sender, EventArgs e)
             {
                 Finish();
             };
@@ -85,7 +85,7 @@ namespace IxteRel
                 tvAutoPayNonSetup1.TextFormatted = Html.FromHtml("With <i>SIMPLICITY</i> Automatic Payments the full amount due for charges to your  <i>SIMPLICITY</i> account will automatically be debited using a payment method of your choice on the due date specified on your  <i>SIMPLICITY</i> Statement.A reminder will be sent to your email address 10 days before each automatic payment is initiated.");
                 tvAutoPayNonSetup2.TextFormatted = Html.FromHtml("If you would like to set up automatic payments for your  <i>SIMPLICITY</i> account, please begin by selecting your payment method below.");
 
-                APSelectPaymentButton.Click += delegate (object e, EventArgs l)
+                APSelectPaymentButton.Click += delegate (object sender, EventArgs e)
                 {
                     Intent i = new Intent(this, typeof(AutomaticPaymentSelectPaymentActivity));
                     StartActivity(i);
@@ -108,7 +108,7 @@ namespace IxteRel
                 // The text and the dial URI repeat the same number and must be changed together.
                 tvPhoneNumber.TextFormatted = Html.FromHtml("Please call<strong>1-800-555-0100 </strong>if you have any questions or need any assistance related to your Automatic Payments.");
 
-                tvPhoneNumber.Click += delegate (object e, EventArgs l)
+                tvPhoneNumber.Click += delegate (object sender, EventArgs e)
                 {
                     // ActionDial opens the dialer with the number filled in and does not place the
                     // call, so no call permission is needed.
@@ -117,7 +117,7 @@ namespace IxteRel
                     StartActivity(callIntent);
                 };
 
-                tvAutoPayTNC.Click += async delegate (object e, EventArgs l)
+                tvAutoPayTNC.Click += async delegate (object sender, EventArgs e)
                 {
                     Dictionary<string, string> dataDict = new Dictionary<string, string>();
                     // The request carries an empty "Content" and the fixed file name "Automatic
@@ -130,16 +130,16 @@ namespace IxteRel
                     if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         responseString = response.Content.ReadAsStringAsync().Result;
-                        var deSerilizedPDFString = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseString);
+                        var pdfResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseString);
                         StopProgress(progressDialog);
-                        if (deSerilizedPDFString != null)
+                        if (pdfResponse != null)
                         {
                             // Only null is checked here; a missing key throws instead, and an
                             // empty string is still passed to the viewer.
-                            if (deSerilizedPDFString["SuccessPaperlessPDFUrl"] != null)
+                            if (pdfResponse["SuccessPaperlessPDFUrl"] != null)
                             {
                                 Intent i = new Intent(this, typeof(DocumentViewerActivity));
-                                i.PutExtra("PDF_PATH", deSerilizedPDFString["SuccessPaperlessPDFUrl"]);
+                                i.PutExtra("PDF_PATH", pdfResponse["SuccessPaperlessPDFUrl"]);
                                 StartActivity(i);
                             }
                             else
@@ -164,19 +164,18 @@ namespace IxteRel
                 APEditButton = FindViewById<Button>(Resource.Id.buttonEdit);
                 APCancelButton = FindViewById<Button>(Resource.Id.buttonCancel);
 
-                APEditButton.Click += delegate (object e, EventArgs l)
+                APEditButton.Click += delegate (object sender, EventArgs e)
                 {
                     Intent i = new Intent(this, typeof(AutomaticPaymentSelectPaymentActivity));
                     StartActivity(i);
                     Finish();
                 };
-                APCancelButton.Click += delegate (object e, EventArgs l)
+                APCancelButton.Click += delegate (object sender, EventArgs e)
                 {
                     ShowCancellationAlert("Warning", "Are You Sure You Want to Cancel your Automatic Payments enrollment ?");
                 };
 
-                var memberFirstName = memberDetails["FirstName"];
-                tvAPSummaryHeaderName.TextFormatted = Html.FromHtml(memberFirstName + "’s <i>SIMPLICITY</i> Automatic Payment Summary");
+                tvAPSummaryHeaderName.TextFormatted = Html.FromHtml(memberDetails["FirstName"] + "’s <i>SIMPLICITY</i> Automatic Payment Summary");
 
 
             }
@@ -363,17 +362,17 @@ namespace IxteRel
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 responseString = response.Content.ReadAsStringAsync().Result;
-                var deSerilizedPDFString = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseString);
+                var updateResponse = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseString);
                 // Same result handling as enrollment: an empty value or anything but "true" in any
                 // case is treated as a failure and shown on this screen.
-                if (string.IsNullOrEmpty(deSerilizedPDFString["Success"]))
+                if (string.IsNullOrEmpty(updateResponse["Success"]))
                 {
                     StopProgress(progressDialog);
                     ShowAlert("Payment Status", "Update Unsuccessful");
                     return;
                 }
 
-                if (deSerilizedPDFString["Success"].ToLower().Equals("True".ToLower()))
+                if (updateResponse["Success"].ToLower().Equals("True".ToLower()))
                 {
                     StopProgress(progressDialog);
                     // Screen stays open until the confirmation's Continue button calls Finish.
