@@ -39,8 +39,7 @@ namespace IxteRel
             // The extra must hold a JSON object of string values with "endingIn",
             // "isCardOrAccount", "dueDate" and "JsonCall"; a missing key throws
             // KeyNotFoundException here in OnCreate.
-            var inputDataDictionary = Intent.GetStringExtra("APReviewDataDictionary");
-            reviewDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(inputDataDictionary);
+            reviewDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(Intent.GetStringExtra("APReviewDataDictionary"));
 
             tvCardDetails = FindViewById<TextView>(Resource.Id.textViewDueCardDetails);
             tvDueDate = FindViewById<TextView>(Resource.Id.textViewDueDate);
@@ -58,11 +57,11 @@ namespace IxteRel
             tvCardDetails.Text = "You are enabling Auto Pay as your payment method using " + (accountType == "Card Payment" ? "Card ending in " : "Check ending in ") + accEndingNumbers;
             var dueDateString = reviewDictionary["dueDate"];
             // The due date is expected as slash-separated with the day second, e.g. "03/21/2024"
-            // gives "21" and "21st"; a string without a slash makes arr[1] throw.
-            String[] arr = dueDateString.Split('/');
-            tvDueDate.Text = "Your payment will occur on the " + getDateSubStringForDate(arr[1]) + " of each month";
+            // gives "21" and "21st"; a string without a slash makes dateParts[1] throw.
+            String[] dateParts = dueDateString.Split('/');
+            tvDueDate.Text = "Your payment will occur on the " + getDateSubStringForDate(dateParts[1]) + " of each month";
 
-            APReviewSubmitButton.Click += delegate (object e, EventArgs l)
+            APReviewSubmitButton.Click += delegate (object sender, EventArgs e)
             {
                 // "JsonCall" is itself a JSON string holding the request body, so it is
                 // deserialized a second time before being posted.
@@ -70,7 +69,7 @@ namespace IxteRel
 
                 ShowAuthorisePaymentAlert("", "I Agree to the Terms and Conditions", inputDataDictionary);
             };
-            ivBack.Click += delegate (object e, EventArgs l)
+            ivBack.Click += delegate (object sender, EventArgs e)
             {
                 Intent i = new Intent(this, typeof(AutomaticPaymentSelectPaymentActivity));
                 StartActivity(i);
@@ -204,10 +203,6 @@ namespace IxteRel
             progressDialog.Dismiss();
         }
 
-        /// <summary>
-        /// A failure while building or showing the dialog calls this method again with a fixed
-        /// message, so a failure that keeps recurring keeps recursing.
-        /// </summary>
         private void ShowAlert(string title, string alertMsg)
         {
             try
