@@ -27,8 +27,7 @@ namespace IxteRel
         {
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.AutomaticPaymentConfirmation);
-            string getConfirmDictionary = Intent.GetStringExtra("APConfirmationDataDictionary");
-            confirmDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(getConfirmDictionary);
+            confirmDictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(Intent.GetStringExtra("APConfirmationDataDictionary"));
             ISharedPreferences preferences = Android.App.Application.Context.GetSharedPreferences("User_Info", FileCreationMode.Private);
             memberDetails = JsonConvert.DeserializeObject<Dictionary<string, string>>(preferences.GetString("MemberDetails", ""));
             tvClose = FindViewById<TextView>(Resource.Id.tvAutoPayClose);
@@ -53,8 +52,7 @@ namespace IxteRel
             string[] dateArray;
             dateArray = DataHelper.checkForMinimumDate(confirmDictionary["dueDate"]).Split('/');
 
-            int count = dateArray.Length;
-            dayDate = getDateSubStringForDate(count>1? dateArray[1]:" ");
+            dayDate = getDateSubStringForDate(dateArray.Length > 1 ? dateArray[1] : " ");
             tvAPcardDetails.Text = (String.Format("Your amount due will be paid on the {0} of each month using {1} ending in {2} when a charge has been added to your account", dayDate, confirmDictionary["cardAccountDescription"], confirmDictionary["endingIn"]));
             tvClose.Click += (sender, e) =>
             {
