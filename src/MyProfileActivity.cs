@@ -157,14 +157,14 @@ namespace IxteRel
 		private void ListItemClicked (int position){
 			switch (position) {
 			case 0:
-				var Home_activity= new Intent (this, typeof(LandingActivity));
-				StartActivity (Home_activity);
+				var homeIntent= new Intent (this, typeof(LandingActivity));
+				StartActivity (homeIntent);
 				this.Finish ();
 				break;
 
 			case 2:
-				var changePin_activity= new Intent (this, typeof(PasscodeChangeActivity));
-				StartActivity (changePin_activity);
+				var changePinIntent= new Intent (this, typeof(PasscodeChangeActivity));
+				StartActivity (changePinIntent);
 				this.Finish ();
 				break;
 
