@@ -102,19 +102,19 @@ namespace IxteRel
             base.OnResume();
             // Only InsuredRid carries a value; the account fields are sent as null to request the
             // whole list.
-            Dictionary<string, string> createUserDetails = new Dictionary<string, string>();
-            createUserDetails.Add("AccountNumber", null);
-            createUserDetails.Add("BankName", null);
-            createUserDetails.Add("NameOnAccount", null);
-            createUserDetails.Add("RoutingNumber", null);
-            createUserDetails.Add("InsuredRid", insuredRID);
+            Dictionary<string, string> cardListRequest = new Dictionary<string, string>();
+            cardListRequest.Add("AccountNumber", null);
+            cardListRequest.Add("BankName", null);
+            cardListRequest.Add("NameOnAccount", null);
+            cardListRequest.Add("RoutingNumber", null);
+            cardListRequest.Add("InsuredRid", insuredRID);
             // Reset before the request, so a failed or empty load leaves an empty list rather than
             // older data.
             myChecks = new List<Echeck>();
 
             var progressDialog = ProgressDialog.Show(this, "Please wait...", "Fetching Data", true);
 
-            HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(createUserDetails, "https://payments.example/simplicityapi/api/MemberAccountSettings/CardInformationList");
+            HttpResponseMessage response = await ServicePostDetails.ServiceSecurePostAPIData(cardListRequest, "https://payments.example/simplicityapi/api/MemberAccountSettings/CardInformationList");
             var stringContent = string.Empty;
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
@@ -184,14 +184,14 @@ namespace IxteRel
             this.StartActivity(home);
             Finish();
 
-            ISharedPreferencesEditor memberInformation = prefs.Edit();
-            memberInformation.PutString("IsAppInBackground", "False");
-            memberInformation.PutString("MemberDetails", string.Empty);
-            memberInformation.PutString("Username", string.Empty);
-            memberInformation.PutString("Password", string.Empty);
-            memberInformation.PutString("IsLogout", "True");
-            memberInformation.PutString("AuthToken", string.Empty);
-            memberInformation.Apply();
+            ISharedPreferencesEditor editor = prefs.Edit();
+            editor.PutString("IsAppInBackground", "False");
+            editor.PutString("MemberDetails", string.Empty);
+            editor.PutString("Username", string.Empty);
+            editor.PutString("Password", string.Empty);
+            editor.PutString("IsLogout", "True");
+            editor.PutString("AuthToken", string.Empty);
+            editor.Apply();
         }
     }
 }

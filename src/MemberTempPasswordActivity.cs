@@ -207,8 +207,8 @@ namespace IxteRel
         {
             if (m_isAppWentToBg)
             {
-                Intent notificationIntent = new Intent(this, typeof(PasscodeSignInActivity));
-                this.StartActivity(notificationIntent);
+                Intent intent = new Intent(this, typeof(PasscodeSignInActivity));
+                this.StartActivity(intent);
                 m_isAppWentToBg = false;
             }
             base.OnResume();
