@@ -122,7 +122,7 @@ namespace IxteRel
 
             // The Yes/No choice is shown in a popup menu, so the field's text is always one of
             // those titles once picked.
-            IsHSATextView.Click += (e, l) =>
+            IsHSATextView.Click += (sender, e) =>
             {
                 PopupMenu menu = new PopupMenu(this, IsHSATextView);
                 menu.Menu.Add(0, 0, 0, "Yes");

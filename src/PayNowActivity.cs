@@ -104,33 +104,33 @@ namespace IxteRel
 
 
             //setting up tap gestures manually
-            checkBoxFull.Click += (e, l) =>
+            checkBoxFull.Click += (sender, e) =>
             {
                 payFull();
             };
 
-            checkBoxMinimum.Click += (e, l) =>
+            checkBoxMinimum.Click += (sender, e) =>
             {
                 payMinimum();
             };
 
-            checkBoxOther.Click += (e, l) =>
+            checkBoxOther.Click += (sender, e) =>
             {
                 payOther();
             };
 
-            tvPayinFull.Click += (e, l) =>
+            tvPayinFull.Click += (sender, e) =>
             {
                 payFull();
             };
 
-            tvPayMinimum.Click += (e, l) =>
+            tvPayMinimum.Click += (sender, e) =>
             {
                 payMinimum();
             };
 
             //single tap for selecting payment method
-            SelectPaymentMethod.Click += (e, l) =>
+            SelectPaymentMethod.Click += (sender, e) =>
             {
                 var popup = new PopupMenu(this, SelectPaymentMethod);
 
@@ -169,7 +169,7 @@ namespace IxteRel
             };
 
             //card selection pop up menu
-            useCardAccountEndingIn.Click += (e, l) =>
+            useCardAccountEndingIn.Click += (sender, e) =>
             {
 
                 var popup = new PopupMenu(this, SelectPaymentMethod);
@@ -214,7 +214,7 @@ namespace IxteRel
             };
 
             //enter new card information
-            EnterNewCardInfor.Click += (e, l) =>
+            EnterNewCardInfor.Click += (sender, e) =>
             {
                 edPayOtherEditText = FindViewById<EditText>(Resource.Id.edPayOtherEditText);
 
@@ -287,7 +287,7 @@ namespace IxteRel
             };
 
             //makePaymentButton
-            payNowButton.Click += (e, l) =>
+            payNowButton.Click += (sender, e) =>
             {
                 //validate if amount is empty
                 edPayOtherEditText = FindViewById<EditText>(Resource.Id.edPayOtherEditText);
@@ -1004,7 +1004,7 @@ namespace IxteRel
                 alert.SetCanceledOnTouchOutside(false);
                 // The receipt request reuses apiResponse from the last MakePayment call, so it has
                 // to stay unchanged until this button is used.
-                alert.SetButton("View PDF", async (e, l) =>
+                alert.SetButton("View PDF", async (sender, e) =>
                 {
                     Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
                     dataDictionary.Add("FirstName", apiResponse["FirstName"]);

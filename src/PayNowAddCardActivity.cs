@@ -71,7 +71,7 @@ namespace IxteRel
                 dialog.Show(transaction, null);
             };
 
-            saveInfoTextView.Click += (e, args) =>
+            saveInfoTextView.Click += (sender, e) =>
             {
                 PopupMenu menu = new PopupMenu(this, saveInfoTextView);
                 menu.Menu.Add(0, 0, 0, "Yes");
@@ -92,7 +92,7 @@ namespace IxteRel
                 menu.Show();
             };
 
-            IsHSATextView.Click += (e, args) =>
+            IsHSATextView.Click += (sender, e) =>
             {
                 PopupMenu menu = new PopupMenu(this, IsHSATextView);
                 menu.Menu.Add(0, 0, 0, "Yes");
@@ -113,7 +113,7 @@ namespace IxteRel
                 menu.Show();
             };
 
-            AddCardExpirationDate.Click += (e, args) =>
+            AddCardExpirationDate.Click += (sender, e) =>
             {
                 ShowDialog(0);
             };
@@ -481,7 +481,7 @@ namespace IxteRel
                 alertDialog.SetTitle(title);
                 alertDialog.SetMessage(alertMsg);
                 alertDialog.SetCanceledOnTouchOutside(false);
-                alertDialog.SetButton("View PDF", async (e, l) =>
+                alertDialog.SetButton("View PDF", async (sender, e) =>
                 {
                     Dictionary<string, string> dataDictionary = new Dictionary<string, string>();
                     dataDictionary.Add("FirstName", apiResponse["FirstName"]);

@@ -82,7 +82,7 @@ namespace IxteRel
             payNowButton = FindViewById<Button>(Resource.Id.email_NextButton);
           
             // PopUp menu for is IsHSATextView field
-            IsHSATextView.Click += ((e, l) =>
+            IsHSATextView.Click += ((sender, e) =>
             {
                 PopupMenu menu = new PopupMenu(this, IsHSATextView);
                 menu.Menu.Add(0, 0, 0, "Yes");
@@ -104,7 +104,7 @@ namespace IxteRel
             });
 
             // ON Click of Pay Now Button
-            payNowButton.Click += ((e, l) =>
+            payNowButton.Click += ((sender, e) =>
             {
                 // The mandatory-field check runs first so the length and number checks never see
                 // blank text.
@@ -136,7 +136,7 @@ namespace IxteRel
             });
 
             //On Click of  SAVE INFO TextView
-            saveInfoTextView.Click += ((e, l) =>
+            saveInfoTextView.Click += ((sender, e) =>
             {
                 PopupMenu menu = new PopupMenu(this, saveInfoTextView);
                 menu.Menu.Add(0, 0, 0, "Yes");

@@ -79,7 +79,7 @@ namespace IxteRel
 
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentUnhandledExceptionRaiser;
 			ivBack = FindViewById<ImageView>(Resource.Id.ivback);
-			ivBack.Click += (e, l) =>
+			ivBack.Click += (sender, e) =>
 			{
 				var intent = new Intent(this, typeof(PayNowActivity));
 				// Dictionary.Add throws on a duplicate key, so the flag is added only the first
@@ -117,7 +117,7 @@ namespace IxteRel
 			tvDueDate.Text = DataHelper.checkForMinimumDate(tvDueDate.Text);
 
 			ApproveButton = FindViewById<Button>(Resource.Id.btn_confirm_payment);
-            ApproveButton.Click += async (e, l) =>
+            ApproveButton.Click += async (sender, e) =>
             {
                 ProgressDialog progressDialog = null;
                 try
@@ -507,7 +507,7 @@ namespace IxteRel
 				alert.SetTitle(title);
 				alert.SetMessage(alertMsg);
 				alert.SetCanceledOnTouchOutside(false);
-				alert.SetButton("View PDF", async (e, l) =>
+				alert.SetButton("View PDF", async (sender, e) =>
 				{
 					// The flag is set before the request, so this screen finishes on its next
 					// resume even if the PDF request then fails.
